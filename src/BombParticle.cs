@@ -1,0 +1,42 @@
+/*
+ * Spawns short-lived coloured particle bursts at a transform; each instance destroys itself one
+ * second after Init.
+ */
+using System;
+using UnityEngine;
+
+public class BombParticle : MonoBehaviour
+{
+    ParticleSystem _particleSystem;
+    public Color Color = Color.yellow;
+    [ContextMenu("Init")]
+    void Awake()
+    {
+        _particleSystem = GetComponent<ParticleSystem>();
+        // Instantiate runs Awake with the inspector Color before CreateBombParticle's Init sets
+        // the requested colour. Both calls schedule the same one-second Destroy.
+        Init(Color);
+    }
+
+
+    public void Init(Color color)
+    {
+        _particleSystem.startColor = color;
+        Destroy(gameObject,1f);
+    }
+
+
+    public static void CreateBombParticle(Transform transform,Color color)
+    {
+        
+         ResourceMgr.Instance.Load<UnityEngine.Object>("ParticleSystem/BombParticle",delegate(UnityEngine.Object e)
+         {
+             GameObject obj = GameObject.Instantiate(e) as GameObject;
+             // The position is read when the load completes, so the first, uncached burst may
+             // appear where the transform has moved by then.
+             obj.transform.position = transform.position;
+             obj.transform.position -= new Vector3(0,0,1);
+             obj.GetComponent<BombParticle>().Init(color);
+         });
+    }
+}

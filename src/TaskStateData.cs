@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TaskStateData
+{
+    public int id;
+    public TaskState mState;
+}

@@ -1,0 +1,54 @@
+/*
+ * UI test behaviour that on Awake starts an asynchronous Addressables load of a building prefab.
+ * When the load completes, it places one instance at the world origin. It also holds a 1.2× yo-yo
+ * scale pulse for btnScale and a completion handler that puts a loaded sprite into mImage.
+ */
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.UI;
+
+public class TestCui : MonoBehaviour
+{
+    public Button btnScale;
+    public Transform targetTran;
+    private AsyncOperationHandle<Sprite> temp;
+
+    [SerializeField] private Image mImage;
+    private void Awake()
+    {
+        AsyncOperationHandle<Object> handle = Addressables.LoadAssetAsync<Object>("Prefabs/Building/ShiLaJiDuiFeiChang_level1");
+        // The instance is created only inside this handler, after the load finishes.
+        handle.Completed += (go) => {
+            GameObject temp = Instantiate(go.Result) as GameObject;
+            temp.transform.position = Vector3.zero;
+        };
+    }
+
+    void OnClickScale()
+    {
+        btnScale.transform.DOScale(Vector3.one * 1.2f, .2f).SetLoops(2, LoopType.Yoyo);
+    }
+
+    private void LoadCompleted(AsyncOperationHandle<Sprite> obj)
+    {
+        mImage.sprite = obj.Result;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    private void OnBecameVisible()
+    {
+
+    }
+
+    private void OnBecameInvisible()
+    {
+
+    }
+}
