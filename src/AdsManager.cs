@@ -24,6 +24,7 @@ public class AdsManager
     /// 使用哪个广告商
     /// </summary>
     IAds CurAds = new YouLiangHuiAds();
+    public const string AddTask1RewardID = AdsIDS.AddTask1RewardID;
 
     public AdsManager()
     {

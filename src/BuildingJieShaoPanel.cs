@@ -1,4 +1,3 @@
-using Smart;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@
  * then configures the building and clears CurBuilding. The building list is also used to pick
  * random sites for garbage.
  */
-using RandomNum_Sys;
 using System;
 using System.Collections.Generic;
 using System.Linq;

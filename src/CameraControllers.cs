@@ -108,7 +108,7 @@ public class CameraController : MonoBehaviour
     /// pos is under 2 units away, no tween is made and complete runs at once; for example, a target
     /// 1.5 units off finishes in the same call.
     /// </summary>
-    public void SetTargetPos(Vector3 pos,Action complete)
+    public void SetTargetPos(Vector3 pos,Action complete = null)
     {
         if(_tween!=null)
         {

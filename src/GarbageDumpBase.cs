@@ -1,9 +1,9 @@
 /*
  * Base component for garbage dumps: it holds the dump's GarbageStateData, hidden from the
  * Inspector, and a FinishPort that subclasses override; here that method does nothing.
+ * MoneyAndPos bundles an amount, its source transform and a collect callback.
  */
 using DG.Tweening;
-using RandomNum_Sys;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,5 +14,19 @@ public class GarbageDumpBase : MonoBehaviour, IFinishPort
     public virtual void FinishPort(GarbageDataBase data)
     {
 
+    }
+}
+
+public class MoneyAndPos
+{
+    public int money;
+    public Transform transform;
+    public System.Action OnClick;
+
+    public MoneyAndPos(int money, Transform tran, System.Action onClick)
+    {
+        this.money = money;
+        this.transform = tran;
+        this.OnClick = onClick;
     }
 }

@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using PriroNex;
-using TMPro;
 
 public class GeneratingPanel : BaseView
 {

@@ -68,7 +68,7 @@ public class MoveingSpriteManagerPanel : MonoBehaviour
                     ParentGarbageDumpIcon.gameObject.SetActive(false);
                     ParentBuildingIcon.gameObject.SetActive(false);
                     break;
-                case YAxisType.Center:
+                case YAxisType.Middle:
                 case YAxisType.Far:
                     ParentGarbageDumpIcon.gameObject.SetActive(true);
                     ParentBuildingIcon.gameObject.SetActive(true);

@@ -203,7 +203,7 @@ public class SceneMgr : MonoBehaviour
         InstantiateBuilding(data, action);
     }
 
-    public void InstantiateBuilding(BuildingPosData data, Action<Building> action)
+    public void InstantiateBuilding(BuildingPosData data, Action<Building> action = null)
     {
         var buildingData = ExcelDataManager.Instance.mBuildingDataSerialize.GetBuildingDataData(data.buildingId);
         if (buildingData.ResourceID.Count <= data.level)

@@ -207,7 +207,7 @@ public class TalkPanel : BaseView
 
     public void OnClickBtnBaoXiang()
     {
-        AudioManager.Instance.PlayAudio(AudioClipType.BtnClickAudios);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         GuideManager.Instance.FinishCurStep(GuideStep_Money);
         EventManager.AddListener(EventType.BaoXiangAnimation, BaoXiangAnimation);
         EventManager.Broadcast(EventType.OnClickBaoXiang, null);

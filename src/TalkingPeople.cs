@@ -23,7 +23,7 @@ public class TalkingPeople : MonoBehaviour
     }
     private void OnClickBtnBG()
     {
-        AudioManager.Instance.PlayAudio(AudioClipType.BtnClickAudios);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         _OnclikAction?.Invoke();
     }
 }

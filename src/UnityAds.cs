@@ -3,7 +3,6 @@
  * listener. The play calls show a ready placement or request its load. The listener callbacks
  * close the loading UI and broadcast OnRewarded.
  */
-using NordevoFrame.Core;
 using Tencent.GDT;
 using UnityEngine;
 using UnityEngine.Advertisements;

@@ -3,7 +3,6 @@
  * whose callback broadcasts OnRewarded with the same id, so listeners handle both ad networks
  * through one event.
  */
-using NordevoFrame.Core;
 using Tencent.GDT;
 using UnityEngine;
 using UnityEngine.Advertisements;

@@ -16,7 +16,7 @@ public class million : MonoBehaviour {
 	}
     public void OnClickBnt_Jia_Qian()
     {
-        AudioManager.Instance.PlayAudio(AudioManager.AudioTypeEve.ChangJing_jinbi);
+        AudioManager.Instance.PlayAudio((int)AudioType.ChangJing_jinbi);
 
         GameManager.Instance.AddMoney(1000000);
 

@@ -1,0 +1,112 @@
+// The host's finger: taps, long presses and drags, delivered as Unity's EventSystem and Input would.
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+static class Pointer
+{
+    static bool IsUI(GameObject go) => go.GetComponentInParent<Canvas>() != null;
+
+    // UI objects stand in screen space; 3D objects go through the main camera.
+    internal static Vector2 ScreenPos(GameObject go)
+    {
+        if (IsUI(go)) return go.transform.position;
+        var cam = Camera.main;
+        return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+    }
+
+    static PointerEventData Event(GameObject go, Vector2 pos)
+    {
+        var ev = new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos, clickCount = 1 };
+        Hit(ev, go);
+        return ev;
+    }
+
+    static void Hit(PointerEventData ev, GameObject go)
+    {
+        var hit = new RaycastResult { gameObject = go };
+        if (go != null) hit.worldPosition = go.transform.position;
+        ev.pointerCurrentRaycast = hit;
+        ev.pointerEnter = go;
+    }
+
+    static void Down(GameObject go, PointerEventData ev)
+    {
+        EventSystem.HostPointerOverUI = IsUI(go);
+        Input.HostTouch(0, ev.position, true);
+        ev.pointerPressRaycast = ev.pointerCurrentRaycast;
+        var handler = ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
+        if (handler != null) ExecuteEvents.Execute(handler, ev, ExecuteEvents.pointerDownHandler);
+        ev.pointerPress = handler ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+        ev.rawPointerPress = go;
+    }
+
+    static void Up(GameObject go, PointerEventData ev, bool click)
+    {
+        Input.HostTouch(0, ev.position, false);
+        if (ev.pointerPress != null) ExecuteEvents.Execute(ev.pointerPress, ev, ExecuteEvents.pointerUpHandler);
+        var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+        if (click && clickHandler != null) ExecuteEvents.Execute(clickHandler, ev, ExecuteEvents.pointerClickHandler);
+        Program.Frames(1);
+        EventSystem.HostPointerOverUI = false;
+    }
+
+    public static void Click(GameObject go) => Press(go, 0);
+
+    public static void Press(GameObject go, float seconds)
+    {
+        var ev = Event(go, ScreenPos(go));
+        Down(go, ev);
+        Program.Frames(1);
+        if (seconds > 0) Program.Wait(seconds);
+        Up(go, ev, true);
+    }
+
+    // TARGET is an object's path or world "x,z" on the ground.
+    public static void Drag(GameObject go, string target)
+    {
+        GameObject targetGo = null;
+        Vector2 end;
+        if (target.Contains(',') && !target.Contains('/'))
+        {
+            var xz = target.Split(',');
+            var world = new Vector3(float.Parse(xz[0], CultureInfo.InvariantCulture), 0, float.Parse(xz[1], CultureInfo.InvariantCulture));
+            end = Camera.main.WorldToScreenPoint(world);
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(end), out var hit, 1000f)) targetGo = hit.collider.gameObject;
+        }
+        else
+        {
+            targetGo = Program.Find(target);
+            end = ScreenPos(targetGo);
+        }
+        var start = ScreenPos(go);
+        var ev = Event(go, start);
+        Down(go, ev);
+        Program.Frames(1);
+        ev.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(go);
+        ev.dragging = true;
+        if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.beginDragHandler);
+        const int steps = 10;
+        for (int i = 1; i <= steps; i++)
+        {
+            var pos = Vector2.Lerp(start, end, i / (float)steps);
+            ev.delta = pos - ev.position;
+            ev.position = pos;
+            if (i == steps) Hit(ev, targetGo);
+            else Hit(ev, null);
+            if (i > steps / 2) EventSystem.HostPointerOverUI = targetGo != null && IsUI(targetGo);
+            Input.HostTouch(0, pos, true);
+            if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.dragHandler);
+            Program.Frames(1);
+        }
+        if (targetGo != null)
+        {
+            var dropHandler = ExecuteEvents.GetEventHandler<IDropHandler>(targetGo);
+            if (dropHandler != null) ExecuteEvents.Execute(dropHandler, ev, ExecuteEvents.dropHandler);
+        }
+        if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.endDragHandler);
+        ev.dragging = false;
+        Up(targetGo ?? go, ev, false);
+    }
+}

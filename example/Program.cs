@@ -1,0 +1,82 @@
+// The host example: stands where the Unity player would. It builds the boot scene, runs frames,
+// and reads one command a line from standard input (click, drag, press, wait, key, tree, quit).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+    static void Main(string[] args)
+    {
+        Console.OutputEncoding = System.Text.Encoding.UTF8;
+        SceneBuilders.RegisterAll();
+        SceneManager.LoadNow("Boot", LoadSceneMode.Single);
+        Frames(2);
+        string line;
+        while (!Application.HasQuit && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line == "" || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            Frames(2);
+        }
+        Console.Out.Flush();
+    }
+
+    static void Run(string line)
+    {
+        var parts = line.Split(' ', 2);
+        var arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+            case "click": Pointer.Click(Find(arg)); break;
+            case "press":
+                var p = arg.Split(' ');
+                Pointer.Press(Find(string.Join(" ", p.Take(p.Length - 1))), float.Parse(p.Last(), CultureInfo.InvariantCulture));
+                break;
+            case "drag":
+                var d = arg.Split(' ');
+                Pointer.Drag(Find(d[0]), d[1]);
+                break;
+            case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(1); break;
+            case "tree": Console.Write(Screen2Text.Tree(arg == "" ? null : Find(arg))); break;
+            case "quit": Application.Quit(); break;
+            default: Console.WriteLine("unknown command: " + parts[0]); break;
+        }
+    }
+
+    // A hierarchy path ("UIMgr/MainUI/BtnShop") or an object name; active objects first.
+    internal static GameObject Find(string path)
+    {
+        var go = GameObject.Find(path);
+        if (go != null) return go;
+        var all = UnityEngine.Object.FindObjectsOfType<Transform>();
+        var t = all.FirstOrDefault(x => PathOf(x).EndsWith("/" + path) || PathOf(x) == path);
+        return t != null ? t.gameObject : throw new Exception("no active object " + path);
+    }
+
+    internal static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    internal static void Frames(int n) { for (int i = 0; i < n && !Application.HasQuit; i++) EngineLoop.Step(); }
+
+    // Runs frames for the game time asked, keeping the wall clock in step for code that reads DateTime.Now.
+    internal static void Wait(float seconds)
+    {
+        var start = DateTime.Now;
+        int frames = Math.Max(1, (int)Math.Round(seconds / EngineLoop.FixedStep));
+        for (int i = 0; i < frames && !Application.HasQuit; i++)
+        {
+            EngineLoop.Step();
+            var due = start.AddSeconds((i + 1) * EngineLoop.FixedStep);
+            var ahead = due - DateTime.Now;
+            if (ahead > TimeSpan.Zero) Thread.Sleep(ahead);
+        }
+    }
+}
