@@ -10,6 +10,9 @@ static class SceneBuilders
     {
         SceneManager.RegisterSceneBuilder("Boot", Boot);
         SceneManager.RegisterSceneBuilder("DownloadScene", Download);
+        SceneManager.RegisterSceneBuilder("Assets/Scenes/LoginScene.unity", Login);
+        SceneManager.RegisterSceneBuilder("Assets/Scenes/Main.unity", MainScene);
+        SceneManager.RegisterSceneBuilder("Scenes/Main", MainScene);
     }
 
     static T Make<T>(string name, Transform parent = null) where T : Component
@@ -18,6 +21,10 @@ static class SceneBuilders
         if (parent != null) go.transform.SetParent(parent, false);
         return go.AddComponent<T>();
     }
+
+    // A serialized private field, as the scene file would set it.
+    static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
 
     static Canvas MakeCanvas(string name)
     {
@@ -38,5 +45,76 @@ static class SceneBuilders
         var canvas = MakeCanvas("Canvas");
         var view = Make<DownloadScene>("DownloadScene", canvas.transform);
         ViewLoader.FillPlaceholders(view.gameObject);
+    }
+
+    // The persistent managers: GameManager, AudioManager with its two sources, and the UIMgr canvas.
+    static void Login()
+    {
+        Make<EventSystem>("EventSystem");
+        Make<GameManager>("GameManager");
+        var audio = Make<AudioManager>("AudioManager");
+        audio.AudioSources.Add(Make<AudioSource>("BGAudio", audio.transform));
+        audio.AudioSources.Add(Make<AudioSource>("EffectAudio", audio.transform));
+
+        var canvas = MakeCanvas("UIMgr");
+        canvas.gameObject.AddComponent<DontDestory>();
+        var ui = canvas.gameObject.AddComponent<UIMgr>();
+        var uiCamera = Make<Camera>("UICamera", canvas.transform);
+        uiCamera.orthographic = true;
+        ui.UICamera = uiCamera;
+        for (int i = 1; i <= 3; i++) ui.UiLevelTransforms.Add(Make<RectTransform>("Level" + i, canvas.transform));
+        ui.TextContent = Make<Text>("TextContent", canvas.transform);
+        ui.LoadingGO = new GameObject("Loading");
+        ui.LoadingGO.transform.SetParent(canvas.transform, false);
+        ui.TextLoading = Make<Text>("TextLoading", ui.LoadingGO.transform);
+        ui.MaskGO = new GameObject("Mask");
+        ui.MaskGO.transform.SetParent(canvas.transform, false);
+        ui.MaskGO.AddComponent<Image>();
+        var notice = Make<NoticePanel>("NoticePanel", canvas.transform);
+        ViewLoader.FillPlaceholders(notice.gameObject);
+        Set(ui, "mNoticePanel", notice);
+        ViewLoader.FillPlaceholders(canvas.gameObject);
+        ui.TextContent.gameObject.SetActive(false);
+    }
+
+    // The town: camera rig, ground, scene manager, garbage mountain and the panels reached through their instance fields.
+    static void MainScene()
+    {
+        Make<EventSystem>("EventSystem");
+        var camera = Make<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        camera.gameObject.AddComponent<Cinemachine.CinemachineBrain>();
+        var controller = Make<CameraController>("CameraController");
+        controller.Target = new GameObject("Target").transform;
+        controller.Target.SetParent(controller.transform, false);
+        controller.Target.position = new Vector3(34, 0, -17);
+        controller.Min = -100;
+        controller.CinemachineFreeLook = Make<Cinemachine.CinemachineFreeLook>("FreeLook", controller.transform);
+        controller.CinemachineFreeLook.Follow = controller.Target;
+        controller.CinemachineFreeLook.LookAt = controller.Target;
+
+        var ground = Make<BoxCollider>("Ground");
+        ground.gameObject.layer = LayerMask.NameToLayer("Ground");
+        ground.size = new Vector3(200, 0.1f, 200);
+        ground.center = new Vector3(50, -0.05f, 50);
+
+        var scene = Make<SceneMgr>("SceneMgr");
+        scene.DumpPrefabList.Add(Resources.Load<GameObject>("Prefabs/Dump/GarbageDump"));
+        ViewLoader.FillPlaceholders(scene.gameObject);
+        scene.BuildingArea.SetActive(false);
+
+        var mountain = Make<GarbageMountain>("GarbageMountain");
+        mountain.transform.position = new Vector3(-5, 0, -5);
+        var box = mountain.gameObject.AddComponent<BoxCollider>();
+        box.size = new Vector3(4, 4, 4);
+
+        var canvas = MakeCanvas("Canvas");
+        foreach (var type in new[] { typeof(Cleanliness), typeof(TIPS_Prefab), typeof(LackGold), typeof(LackingGoldPanel), typeof(LackingGarbage), typeof(BuildingUpGoldLack), typeof(BuildingJieShaoPanel) })
+        {
+            var go = new GameObject(type.Name);
+            go.transform.SetParent(canvas.transform, false);
+            go.AddComponent(type);
+            ViewLoader.FillPlaceholders(go);
+        }
     }
 }

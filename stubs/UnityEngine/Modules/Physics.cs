@@ -51,12 +51,12 @@ namespace UnityEngine
             layerNames[12] = "Tree";
         }
 
-        int mask;
+        int m_Mask;
 
-        public int value { get => mask; set => mask = value; }
+        public int value { get => m_Mask; set => m_Mask = value; }
 
-        public static implicit operator int(LayerMask m) => m.mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
+        public static implicit operator int(LayerMask m) => m.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(layerNames, layerName);
         public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : "";
