@@ -101,10 +101,10 @@ static class SceneBuilders
         var scene = Make<SceneMgr>("SceneMgr");
         scene.DumpPrefabList.Add(Resources.Load<GameObject>("Prefabs/Dump/GarbageDump"));
         ViewLoader.FillPlaceholders(scene.gameObject);
-        scene.BuildingArea.SetActive(false);
+        scene.BuildingArea.transform.position = new Vector3(31, 0, -14);
 
         var mountain = Make<GarbageMountain>("GarbageMountain");
-        mountain.transform.position = new Vector3(-5, 0, -5);
+        mountain.transform.position = new Vector3(34, 0, -22);
         var box = mountain.gameObject.AddComponent<BoxCollider>();
         box.size = new Vector3(4, 4, 4);
 

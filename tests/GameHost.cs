@@ -1,0 +1,45 @@
+// Starts the host example as a child process with a fresh save, feeds it commands and reads what it prints.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.Json;
+
+public static class GameHost
+{
+    static readonly string Root = FindRoot();
+    static string FindRoot()
+    {
+        var d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(d.FullName, "example"))) d = d.Parent;
+        return d.FullName;
+    }
+
+    public static string NewSave() => Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N") + ".json");
+
+    public static string Run(string save, params string[] commands)
+    {
+        var dll = Path.Combine(Root, "example", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name, "net10.0", "example.dll");
+        var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            UseShellExecute = false, WorkingDirectory = Root,
+        };
+        psi.Environment["PLAYERPREFS_PATH"] = save;
+        psi.Environment["UNITY_RANDOM_SEED"] = "7";
+        using var p = Process.Start(psi);
+        var output = p.StandardOutput.ReadToEndAsync();
+        var errors = p.StandardError.ReadToEndAsync();
+        p.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+        p.StandardInput.Close();
+        if (!p.WaitForExit(300_000)) { p.Kill(true); throw new TimeoutException(output.Result); }
+        return output.Result;
+    }
+
+    // A value of the saved PlayerPrefs, as text ("" when absent).
+    public static string Saved(string save, string key)
+    {
+        if (!File.Exists(save)) return "";
+        using var doc = JsonDocument.Parse(File.ReadAllText(save));
+        return doc.RootElement.TryGetProperty(key, out var v) ? (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) : "";
+    }
+}
