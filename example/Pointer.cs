@@ -66,6 +66,14 @@ static class Pointer
     // TARGET is an object's path or world "x,z" on the ground.
     public static void Drag(GameObject go, string target)
     {
+        var start = ScreenPos(go);
+        var ev = Event(go, start);
+        Down(go, ev);
+        Program.Frames(1);
+        ev.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(go);
+        ev.dragging = true;
+        if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.beginDragHandler);
+        // The target is found after the drag began: a drag may be what shows it.
         GameObject targetGo = null;
         Vector2 end;
         if (target.Contains(',') && !target.Contains('/'))
@@ -80,13 +88,6 @@ static class Pointer
             targetGo = Program.Find(target);
             end = ScreenPos(targetGo);
         }
-        var start = ScreenPos(go);
-        var ev = Event(go, start);
-        Down(go, ev);
-        Program.Frames(1);
-        ev.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(go);
-        ev.dragging = true;
-        if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.beginDragHandler);
         const int steps = 10;
         for (int i = 1; i <= steps; i++)
         {

@@ -109,7 +109,7 @@ static class SceneBuilders
         box.size = new Vector3(4, 4, 4);
 
         var canvas = MakeCanvas("Canvas");
-        foreach (var type in new[] { typeof(Cleanliness), typeof(TIPS_Prefab), typeof(LackGold), typeof(LackingGoldPanel), typeof(LackingGarbage), typeof(BuildingUpGoldLack), typeof(BuildingJieShaoPanel) })
+        foreach (var type in new[] { typeof(LackGold), typeof(LackingGoldPanel), typeof(LackingGarbage), typeof(BuildingUpGoldLack), typeof(BuildingJieShaoPanel) })
         {
             var go = new GameObject(type.Name);
             go.transform.SetParent(canvas.transform, false);

@@ -18,7 +18,7 @@ public static class GameHost
 
     public static string Run(string save, params string[] commands)
     {
-        var dll = Path.Combine(Root, "example", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name, "net10.0", "example.dll");
+        var dll = Path.Combine(Root, "example", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "example.dll");
         var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
