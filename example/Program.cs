@@ -55,12 +55,22 @@ static class Program
     // A hierarchy path ("UIMgr/MainUI/BtnShop") or an object name; active objects first.
     internal static GameObject Find(string path)
     {
+        // PATH#N: the Nth (from 1) active object at that path, in hierarchy order, for clones sharing a name.
+        var hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out var nth))
+        {
+            var p = path.Substring(0, hash);
+            var hits = UnityEngine.Object.FindObjectsOfType<Transform>().Where(x => x.gameObject.activeInHierarchy && (PathOf(x).EndsWith("/" + p) || PathOf(x) == p)).OrderBy(Order, StringComparer.Ordinal).ToList();
+            return nth >= 1 && nth <= hits.Count ? hits[nth - 1].gameObject : throw new Exception("no active object " + path);
+        }
         var go = GameObject.Find(path);
         if (go != null) return go;
         var all = UnityEngine.Object.FindObjectsOfType<Transform>();
         var t = all.FirstOrDefault(x => PathOf(x).EndsWith("/" + path) || PathOf(x) == path);
         return t != null ? t.gameObject : throw new Exception("no active object " + path);
     }
+
+    static string Order(Transform t) => t.parent == null ? t.name : Order(t.parent) + "/" + t.GetSiblingIndex().ToString("D5");
 
     internal static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 

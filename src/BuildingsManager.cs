@@ -175,7 +175,6 @@ public class BuildingsManager
                     available = false;
                 }
             }
-            System.Console.WriteLine("DBG5 " + v3 + " coll=" + CurBuilding.isCollision + " " + string.Join(",", CurBuilding.ColliderList.ConvertAll(c => c.name + c.transform.position)));
             EventManager.Broadcast(EventType.DropPanelCanSetBuilding, available);
             // Converted to screen pixels so the drop panel can sit over the building.
             Vector3 pos = UnityEngine.Camera.main.WorldToScreenPoint(v3);
