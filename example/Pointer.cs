@@ -64,9 +64,20 @@ static class Pointer
     }
 
     // TARGET is an object's path or world "x,z" on the ground.
-    public static void Drag(GameObject go, string target)
+    public static void Drag(GameObject go, string target) => Drag(go, ScreenPos(go), target, 0);
+
+    // A finger pressed at world "x,z" on whatever lies there, moved to TARGET, resting 0.2 s at the drop before it lifts.
+    public static void DragFrom(string from, string target)
     {
-        var start = ScreenPos(go);
+        var xz = from.Split(',');
+        Vector2 start = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(xz[0], CultureInfo.InvariantCulture), 0, float.Parse(xz[1], CultureInfo.InvariantCulture)));
+        if (!Physics.Raycast(Camera.main.ScreenPointToRay(start), out var hit, 1000f)) throw new Exception("nothing at " + from);
+        foreach (var g in UnityEngine.Object.FindObjectsOfType<Garbage3D>()) Console.WriteLine("DBG litter " + g.name + " " + g.transform.position + " " + g.GetComponent<Collider>().bounds.min + g.GetComponent<Collider>().bounds.max);
+        Drag(hit.collider.gameObject, start, target, 0.2f);
+    }
+
+    static void Drag(GameObject go, Vector2 start, string target, float rest)
+    {
         var ev = Event(go, start);
         Down(go, ev);
         Program.Frames(1);
@@ -101,6 +112,7 @@ static class Pointer
             if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.dragHandler);
             Program.Frames(1);
         }
+        if (rest > 0) Program.Wait(rest);
         if (targetGo != null)
         {
             var dropHandler = ExecuteEvents.GetEventHandler<IDropHandler>(targetGo);

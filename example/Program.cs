@@ -1,5 +1,5 @@
 // The host example: stands where the Unity player would. It builds the boot scene, runs frames,
-// and reads one command a line from standard input (click, drag, press, wait, key, tree, quit).
+// and reads one command a line from standard input (click, drag, press, wait, key, touch, tree, quit).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -43,9 +43,17 @@ static class Program
                 break;
             case "drag":
                 var d = arg.Split(' ');
-                Pointer.Drag(Find(d[0]), d[1]);
+                if (d[0].Contains(',') && !d[0].Contains('/')) Pointer.DragFrom(d[0], d[1]);
+                else Pointer.Drag(Find(d[0]), d[1]);
                 break;
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(1); break;
+            case "touch":
+                var t = arg.Split(' ');
+                int finger = int.Parse(t[0]);
+                var xy = t[1].Split(',');
+                if (t[1] == "up") Input.HostTouch(finger, Input.touches.First(x => x.fingerId == finger).position, false);
+                else Input.HostTouch(finger, new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)), true);
+                break;
             case "tree": Console.Write(Screen2Text.Tree(arg == "" ? null : Find(arg))); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("unknown command: " + parts[0]); break;

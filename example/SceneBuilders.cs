@@ -54,6 +54,7 @@ static class SceneBuilders
         Make<GameManager>("GameManager");
         var audio = Make<AudioManager>("AudioManager");
         audio.AudioSources.Add(Make<AudioSource>("BGAudio", audio.transform));
+        audio.AudioSources[0].loop = true;
         audio.AudioSources.Add(Make<AudioSource>("EffectAudio", audio.transform));
 
         var canvas = MakeCanvas("UIMgr");
@@ -109,7 +110,10 @@ static class SceneBuilders
         box.size = new Vector3(4, 4, 4);
 
         var canvas = MakeCanvas("Canvas");
-        foreach (var type in new[] { typeof(LackGold), typeof(LackingGoldPanel), typeof(LackingGarbage), typeof(BuildingUpGoldLack), typeof(BuildingJieShaoPanel) })
+        // The shortage popups, hidden until the game shows them.
+        foreach (var popup in new[] { "LackGold", "LackingGoldPanel", "LackingGarbage" })
+            Object.Instantiate(Resources.Load<GameObject>("Prefabs/Popups/" + popup), canvas.transform).name = popup;
+        foreach (var type in new[] { typeof(BuildingUpGoldLack), typeof(BuildingJieShaoPanel) })
         {
             var go = new GameObject(type.Name);
             go.transform.SetParent(canvas.transform, false);

@@ -1,4 +1,4 @@
-// The screen as text: active objects with their texts, sprites and control states.
+// The screen as text: active objects with their texts, sprites, control states and what their audio sources play.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -34,6 +34,7 @@ static class Screen2Text
                 case Slider x: sb.Append(" [slider ").Append(x.value.ToString("0.##")).Append(']'); break;
                 case InputField x: sb.Append(" [input \"").Append(x.text).Append("\"]"); break;
                 case Image x when x.enabled && x.sprite != null: sb.Append(" <").Append(x.sprite.name).Append('>'); break;
+                case AudioSource x when x.clip != null: sb.Append(x.isPlaying ? " (playing " : " (stopped ").Append(x.clip.name).Append(')'); break;
             }
         }
         sb.Append('\n');

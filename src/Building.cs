@@ -228,6 +228,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		}
 		
 		mBuildingPosData.mBuildingState = BuildingState.None;
+		GameManager.Instance.SaveData();
 		UpdateStateIcon();
 	}
 

@@ -36,6 +36,15 @@ public class EverydayPanel : BaseView
     private void Awake()
     {
         instance = this;
+        Btn_Week[0].onClick.AddListener(Monday_Btn);
+        Btn_Week[1].onClick.AddListener(Tuesday_Btn);
+        Btn_Week[2].onClick.AddListener(Wednesday_Btn);
+        Btn_Week[3].onClick.AddListener(Thursday_Btn);
+        Btn_Week[4].onClick.AddListener(Friday_Btn);
+        Btn_Week[5].onClick.AddListener(Saturday_Btn);
+        Btn_Week[6].onClick.AddListener(Sunday_Btn);
+        Btn_Week[7].onClick.AddListener(Addday_Btn);
+        Btn_Close.onClick.AddListener(CloseUI);
     }
 
     public override void ShowUI(OpenUIMsgType msg, object param, Action enterAction)
@@ -73,15 +82,6 @@ public class EverydayPanel : BaseView
 
 
         dayweek = System.DateTime.Now.DayOfWeek.ToString();
-        Btn_Week[0].onClick.AddListener(Monday_Btn);
-        Btn_Week[1].onClick.AddListener(Tuesday_Btn);
-        Btn_Week[2].onClick.AddListener(Wednesday_Btn);
-        Btn_Week[3].onClick.AddListener(Thursday_Btn);
-        Btn_Week[4].onClick.AddListener(Friday_Btn);
-        Btn_Week[5].onClick.AddListener(Saturday_Btn);
-        Btn_Week[6].onClick.AddListener(Sunday_Btn);
-        Btn_Week[7].onClick.AddListener(Addday_Btn);
-        Btn_Close.onClick.AddListener(CloseUI);
 
         LaJiTong = ExcelDataManager.Instance.mGarbagecanlistSerialize.DicGarbagecanlists;//这个是从表格里抓取数据用的
 

@@ -95,6 +95,7 @@ public class GarbageDumpManager
                 if (tempData.dumpState != GarbageDumpState.Finish)
                 {
                     tempData = null;
+                    yield return null;
                 }
             }
             curCount++;

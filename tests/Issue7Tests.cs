@@ -1,0 +1,192 @@
+// Issue 7: the market, levels, the weekly sign-in, daily tasks and settings, played from the example past the tutorial.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using PriroNex;
+using UnityEngine;
+using Xunit;
+
+public class Issue7Tests
+{
+    static readonly string Resources = FindResources();
+    static string FindResources()
+    {
+        var d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) d = d.Parent;
+        return Path.Combine(d.FullName, "Assets", "Resources");
+    }
+
+    static string Today => DateTime.Now.ToString("yyyy/MM/dd");
+
+    // A save past the tutorial: the default town with this garbage, money and experience, plus other keys.
+    static string Save(int[] garbage, int money, int exp, int level, string extra = "")
+    {
+        var data = new JsonObject
+        {
+            ["GarbageList"] = new JsonArray(garbage.Select(x => (JsonNode)x).ToArray()),
+            ["MMoney"] = money, ["Exp"] = exp, ["Level"] = level,
+            ["BuildingPosDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(Resources, "DefaultBuildingPosDataList.json")))["list"].DeepClone(),
+            ["RoadDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(Resources, "DefaultRoadDataList.json")))["list"].DeepClone(),
+        };
+        var save = GameHost.NewSave();
+        File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"GarbageData\":" + JsonSerializer.Serialize(data.ToJsonString()) + extra + "}");
+        return save;
+    }
+
+    static string Play(string save, params string[] commands) =>
+        GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
+
+    static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command));
+
+    static JsonElement Data(string save) => JsonDocument.Parse(GameHost.Saved(save, "GarbageData")).RootElement;
+
+    [Fact]
+    public void MarketSellsWhatIsHeldRefusesWhatIsNotAndRefreshesWithAnAdWhenFreeOnesAreUsed()
+    {
+        var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"F5Num\":1,\"LastLogIn\":\"" + DateTime.Now.ToString("yyyyMMdd") + "\"");
+        var o = Play(save, "click BtnMarket", "wait 1", "tree Deals",
+            "click BtnSell#1", "tree TishiTextLaJi", "wait 0.5", "click BtnSell#2", "tree TishiTextLaJi", "wait 0.5", "tree Deals",
+            "click BtnExplain", "tree Explain", "click Explain/BtnClose", "click BtnF5", "wait 1.5", "tree Deals");
+        // What each of the first two deals asks, and what selling it should do.
+        var deals = Regex.Matches(o.Split("> tree Deals")[1], "Can(\\d) <[^>]*>\\s+TextNum \"(\\d+)\"\\s+TextGold \"(\\d+)\"");
+        Assert.Equal(6, deals.Count);
+        int[] held = { 3, 3, 3, 3 };
+        int money = 500, refused = 0;
+        var clicks = o.Split("> click BtnSell#").Skip(1).ToArray();
+        for (int i = 0; i < 2; i++)
+        {
+            int type = int.Parse(deals[i].Groups[1].Value), num = int.Parse(deals[i].Groups[2].Value);
+            bool sold = held[type] >= num;
+            if (sold) { held[type] -= num; money += int.Parse(deals[i].Groups[3].Value); } else refused++;
+            Assert.Equal(!sold, clicks[i].Contains("TishiTextLaJi \"垃圾不足\""));
+        }
+        Assert.Equal(1, refused);
+        var sold2 = o.Substring(o.IndexOf("> click BtnSell#2")).Split("> tree Deals")[1];
+        Assert.Equal(2 - refused, Regex.Matches(sold2, "已售出").Count);
+        Assert.Contains("市场里有六笔交易", After(o, "tree Explain"));
+        Assert.Contains("PlayRewardAds:YOUR_REWARD_AD_ID", After(o, "click BtnF5"));
+        Assert.Equal(6, Regex.Matches(After(o, "tree Deals"), "Deal\\(Clone\\)").Count);
+        Assert.Equal("0", GameHost.Saved(save, "F5Num"));
+        Assert.Equal(money, Data(save).GetProperty("MMoney").GetInt32());
+        Assert.Equal(held, Data(save).GetProperty("GarbageList").EnumerateArray().Select(x => x.GetInt32()));
+    }
+
+    [Fact]
+    public void BuildingRaisesTheLevelThePopupShowsItsUnlocksAndTheLevelPanelTheNext()
+    {
+        var save = Save(new[] { 3, 3, 3, 3 }, 5000, 20, 1);
+        var o = Play(save, "click BtnFactory", "wait 1", "drag BtnFactory(Clone)#1 31,-14", "wait 1", "click BtnBuildConfirm", "wait 1",
+            "tree GrowImage(Clone)", "click Grow/BtnClose", "tree UIMgr/Level3", "click BtnLevel", "wait 1", "tree LevelPanel(Clone)");
+        var popup = After(o, "tree GrowImage(Clone)");
+        Assert.Contains("TextLevel \"2\"", popup);
+        Assert.Contains("Text \"纸浆板\"", popup);
+        Assert.Contains("Text \"学校\"", popup);
+        Assert.DoesNotContain("GrowImage(Clone)", After(o, "tree UIMgr/Level3"));
+        var panel = After(o, "tree LevelPanel(Clone)");
+        Assert.Contains("TextLevel \"2\"", panel);
+        Assert.Contains("TextExp \"45\"", panel);
+        Assert.Contains("TextScope \"75\"", panel);
+        Assert.Contains("Text \"塑料再生厂\"", panel);
+        Assert.Equal(2, Data(save).GetProperty("Level").GetInt32());
+        Assert.Equal(45, Data(save).GetProperty("Exp").GetInt32());
+    }
+
+    [Fact]
+    public void SignInPaysTodayOnceEvenAfterReopeningThenTheAccumulatedPrizeAndBothStayTaken()
+    {
+        int day = DateTime.Now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)DateTime.Now.DayOfWeek;
+        var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"ADDDAY\":1");
+        var o = Play(save, "click BtnSetUp", "click BtnEveryday", "wait 1", "click EverydayPanel(Clone)/BtnClose", "click BtnEveryday", "wait 1",
+            "click Day" + day, "wait 1.5", "click AddDay", "wait 1.5", "tree EverydayPanel(Clone)");
+        Assert.Contains("Day" + day + " <DayBg> [button disabled]", After(o, "tree EverydayPanel(Clone)"));
+        Assert.Equal("2", GameHost.Saved(save, "ADDDAY"));
+        Assert.Equal("1", GameHost.Saved(save, "TODAY" + day));
+        Assert.Equal("1", GameHost.Saved(save, "BigPrize"));
+        Assert.True(Data(save).GetProperty("MMoney").GetInt32() >= 700);
+
+        var again = After(Play(save, "click BtnSetUp", "click BtnEveryday", "wait 1", "tree EverydayPanel(Clone)"), "tree EverydayPanel(Clone)");
+        Assert.Contains("Day" + day + " <DayBg> [button disabled]", again);
+        Assert.Contains("AddDay <AddDayBg> [button disabled]", again);
+        Assert.Contains("TextDayNum \"2\"", again);
+    }
+
+    [Fact]
+    public void AWatchedAdFinishesTheTasksAndTheirRewardsFlyToMoneyAndWarehouse()
+    {
+        var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"" + Today + "EverydayStrLookCount\":7");
+        var o = Play(save, "click BtnTask", "wait 1", "tree Task(Clone)#4", "click Btn#1", "wait 1", "tree Grid",
+            "click Btn#1", "click Btn#2", "click Btn#2", "wait 1.5", "tree Grid", "tree ImageMoney", "tree BtnWarehouse");
+        Assert.Contains("TextCondition \"7/8\"", After(o, "tree Task(Clone)#4"));
+        var done = o.Substring(o.IndexOf("> tree Grid"));
+        Assert.Equal(4, Regex.Matches(done.Substring(0, done.IndexOf("> click")), "领取").Count);
+        var claimed = After(o, "tree Grid");
+        Assert.Equal(2, Regex.Matches(claimed, "已完成").Count);
+        Assert.Contains("TextMoney \"" + (500 + 100 + 220) + "\"", After(o, "tree ImageMoney"));
+        Assert.Contains("TextGarbageNum \"22\"", After(o, "tree BtnWarehouse"));
+        Assert.Equal("2", GameHost.Saved(save, Today + "EverydayStr2"));
+        Assert.Equal("8", GameHost.Saved(save, Today + "EverydayStrLookCount"));
+    }
+
+    [Fact]
+    public void SettingsMuteShowThePagesOpenTheSignInAndExit()
+    {
+        var o = Play(Save(new[] { 3, 3, 3, 3 }, 0, 0, 1), "click BtnSetUp", "click BtnYinYue", "click BtnYinXiao", "tree SetPanel(Clone)",
+            "click BtnJieShao", "tree JieShao", "click JieShao/BtnClose", "click BtnUser", "tree UserPage", "click UserPage/BtnClose",
+            "click BtnPrivacy", "tree PrivacyPage", "click PrivacyPage/BtnClose", "click BtnYinYue", "tree SetPanel(Clone)",
+            "click BtnEveryday", "wait 1", "tree UIMgr/Level3", "click EverydayPanel(Clone)/BtnClose", "click BtnExit", "tree");
+        var muted = o.Substring(o.IndexOf("> tree SetPanel(Clone)"));
+        Assert.Contains("BtnYinYue <Guan>", muted);
+        Assert.Contains("BtnYinXiao <Guan>", muted);
+        Assert.Contains("小镇的垃圾越堆越多", After(o, "tree JieShao"));
+        Assert.Contains("本协议是由您", After(o, "tree UserPage"));
+        Assert.Contains("尊重并保护所有使用服务用户的个人隐私权", After(o, "tree PrivacyPage"));
+        var back = After(o, "tree SetPanel(Clone)");
+        Assert.Contains("BtnYinYue <Kai>", back);
+        Assert.DoesNotContain("UserPage", back);
+        Assert.Contains("EverydayPanel(Clone)", After(o, "tree UIMgr/Level3"));
+        Assert.Contains("Application.Quit", After(o, "click BtnExit"));
+        Assert.DoesNotContain("> tree\n", o);
+    }
+
+    [Fact]
+    public void AdsCountOnlyForTheTaskIdAndMoveEachTaskWhoseConditionIsMet()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+        var tasks = ScriptableObject.CreateInstance<EverydayTaskDataSerialize>();
+        tasks.mEverydayTaskDatas.Add(new EverydayTaskData { Id = 1, TaskType = 0, Condition = 1 });
+        tasks.mEverydayTaskDatas.Add(new EverydayTaskData { Id = 2, TaskType = 0, Condition = 2 });
+        ExcelDataManager.Instance.mEverydayTaskDataSerialize = tasks;
+        var manager = EverydayTaskManager.Instance;
+        manager.mEverydayTaskDataSerialize = tasks;
+        manager.LookCount = 0;
+
+        manager.OnRewarded("YOUR_REWARD_AD_ID");
+        Assert.Equal(0, manager.LookCount);
+        manager.OnRewarded(AdsManager.AddTask1RewardID);
+        Assert.Equal(TaskState.Receive, manager.GetTaskData(1).mState);
+        Assert.Equal(TaskState.GOTO, manager.GetTaskData(2).mState);
+        Assert.False(manager.CheckFinishAllTask());
+        manager.OnRewarded(AdsManager.AddTask1RewardID);
+        Assert.True(manager.CheckFinishAllTask());
+        Assert.Equal(2, PlayerPrefsManager.GetInt(Today + EverydayTaskManager.EverydayStr + "LookCount", 0));
+        Assert.Equal((int)TaskState.Receive, PlayerPrefsManager.GetInt(Today + EverydayTaskManager.EverydayStr + "2", 0));
+    }
+
+    [Fact]
+    public void CheckLastLogInTellsANewDayFromTheSameDayAndALongerGap()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+        var go = new GameObject("GameManager");
+        go.SetActive(false);
+        var manager = go.AddComponent<GameManager>();
+        Assert.Equal(-1, manager.CheckLastLogIn());
+        foreach (var (daysAgo, expected) in new[] { (0, 0), (1, 1), (3, -1) })
+        {
+            PlayerPrefs.SetString("LastLogIn", DateTime.Now.AddDays(-daysAgo).ToString("yyyyMMdd"));
+            Assert.Equal(expected, manager.CheckLastLogIn());
+        }
+    }
+}
