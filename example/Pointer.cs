@@ -72,7 +72,6 @@ static class Pointer
         var xz = from.Split(',');
         Vector2 start = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(xz[0], CultureInfo.InvariantCulture), 0, float.Parse(xz[1], CultureInfo.InvariantCulture)));
         if (!Physics.Raycast(Camera.main.ScreenPointToRay(start), out var hit, 1000f)) throw new Exception("nothing at " + from);
-        foreach (var g in UnityEngine.Object.FindObjectsOfType<Garbage3D>()) Console.WriteLine("DBG litter " + g.name + " " + g.transform.position + " " + g.GetComponent<Collider>().bounds.min + g.GetComponent<Collider>().bounds.max);
         Drag(hit.collider.gameObject, start, target, 0.2f);
     }
 

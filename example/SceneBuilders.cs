@@ -37,6 +37,7 @@ static class SceneBuilders
     {
         Make<EventSystem>("EventSystem");
         Make<LoadSceneTest>("LoadSceneTest");
+        Make<UmengAndroidLifeCycleCallBack>("UmengAndroidLifeCycleCallBack");
     }
 
     static void Download()

@@ -117,7 +117,8 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		GuideManager.Instance.ShowNextGuide(27);
 		
 		//add new building...
-		SceneMgr.Instance.InstantiateBuilding(mBuildingPosData);
+		SceneMgr.Instance.InstantiateBuilding(mBuildingPosData, BuildingsManager.Instance.Buildings.Add);
+		BuildingsManager.Instance.Buildings.Remove(this);
 		//float-up playing
 		CreateFireworks();
 		//destory icon
@@ -329,6 +330,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		{
 			GuideManager.Instance.FinishCurStep(18);
 			GameManager.Instance.AddBuilding(this.mBuildingPosData);
+			BuildingsManager.Instance.Buildings.Add(this);
 			GameManager.Instance.AddMoney(-mBuildingData.BuildingCost[mBuildingPosData.level]);
 			GameManager.Instance.AddExp(25);
             Umeng.Analytics.Event("AddBuilding",mBuildingData.BuildingName);

@@ -160,6 +160,7 @@ public class HarmfulWaste : MonoBehaviour
             GameManager.Instance.AddGarbageData(data);
             Bnt_FuFei.GetComponent<Button>().interactable = false;
             WanC_Btn4.text = "已处理";
+            return;
         }
        
         // Each shortage shows its own text and starts its own Tishi; both can show at once, and

@@ -280,25 +280,25 @@ public class MarkerGongNeng : MonoBehaviour
             
         }
 
-        if (MarkTonglist.Id == 0 & GameManager.Instance.MData.GarbageList[0] < Ran_ShuLiang)
+        else if (MarkTonglist.Id == 0 & GameManager.Instance.MData.GarbageList[0] < Ran_ShuLiang)
         {
             MarketPanel.instance.TishiText_LaJi.SetActive(true);
             StartCoroutine(Tishi(0.3f));
         }
 
-        if (MarkTonglist.Id == 1 & GameManager.Instance.MData.GarbageList[1] < Ran_ShuLiang)
+        else if (MarkTonglist.Id == 1 & GameManager.Instance.MData.GarbageList[1] < Ran_ShuLiang)
         {
             MarketPanel.instance.TishiText_LaJi.SetActive(true);
             StartCoroutine(Tishi(0.3f));
         }
 
-        if (MarkTonglist.Id == 2 & GameManager.Instance.MData.GarbageList[2] < Ran_ShuLiang)
+        else if (MarkTonglist.Id == 2 & GameManager.Instance.MData.GarbageList[2] < Ran_ShuLiang)
         {
             MarketPanel.instance.TishiText_LaJi.SetActive(true);
             StartCoroutine(Tishi(0.3f));
         }
 
-        if (MarkTonglist.Id == 3 & GameManager.Instance.MData.GarbageList[3] < Ran_ShuLiang)
+        else if (MarkTonglist.Id == 3 & GameManager.Instance.MData.GarbageList[3] < Ran_ShuLiang)
         {
             MarketPanel.instance.TishiText_LaJi.SetActive(true);
             StartCoroutine(Tishi(0.3f));
@@ -349,7 +349,7 @@ public class MarkerGongNeng : MonoBehaviour
             
         }
 
-        if (GameManager.Instance.MData.MMoney < (Ran_ShuLiang * Gold))
+        else if (GameManager.Instance.MData.MMoney < (Ran_ShuLiang * Gold))
         {
             MarketPanel.instance.TishiText.SetActive(true);
             StartCoroutine(Tishi(0.3f));

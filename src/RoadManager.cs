@@ -30,10 +30,10 @@ public class RoadManager
     /// </summary>
     public Dictionary<Vector3,Road> DeleteRoadsDic = new Dictionary<Vector3, Road> ();
     /// <summary>
-    /// The key is the position of a removed tile; the value is the remaining road that must drop
-    /// that position from its neighbours.
+    /// The key is the remaining road that must drop a removed tile's position, the value, from its
+    /// neighbours.
     /// </summary>
-    public Dictionary<Vector3,Road> SubRoadsDic = new Dictionary<Vector3, Road> ();
+    public Dictionary<Road,Vector3> SubRoadsDic = new Dictionary<Road,Vector3> ();
     private RoadManager(){
     }
 
@@ -56,8 +56,8 @@ public class RoadManager
 
         // Links are cut after the marked tiles have left RoadsDic, and the data is saved once,
         // after both steps.
-        foreach(KeyValuePair< Vector3,Road> kv in SubRoadsDic){
-            kv.Value.SubRoad(kv.Key);
+        foreach(KeyValuePair<Road,Vector3> kv in SubRoadsDic){
+            kv.Key.SubRoad(kv.Value);
         }
         SubRoadsDic.Clear();
         GameManager.Instance.SaveData();
@@ -123,7 +123,7 @@ public class RoadManager
     {
         // 虽然实际上是可以删除了，但是先存储起来，走统一流程
         // 删除时才可以连接其余删除的路
-        SubRoadsDic.Add(pos,road);
+        SubRoadsDic.Add(road,pos);
     }
     
     public Road RandomRoad(){

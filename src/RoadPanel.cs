@@ -226,7 +226,7 @@ public class RoadPanel : BaseView
                     {
                         timer = 0f;
                         if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hitInfo, 1000f, _mask))
-                        {Debug.Log("DBG tick " + hitInfo.collider.name + hitInfo.point);
+                        {
                             if (hitInfo.collider.gameObject.layer != LayerMask.NameToLayer("Ground"))
                             {
                                 EventManager.Broadcast(EventType.ShowTextContent, "道路不能建造在建筑物上");
@@ -555,7 +555,7 @@ public class RoadPanel : BaseView
         //可能会拿到 多个对象 
         if (hit.Length != 0)
         {
-           Debug.Log("DBG obstruct " + targetPos + " by " + hit[0].collider.name + " " + hit[0].point);
+           
             return true;
         }
         return false;

@@ -46,14 +46,14 @@ public class Issue7Tests
     [Fact]
     public void MarketSellsWhatIsHeldRefusesWhatIsNotAndRefreshesWithAnAdWhenFreeOnesAreUsed()
     {
-        var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"F5Num\":1,\"LastLogIn\":\"" + DateTime.Now.ToString("yyyyMMdd") + "\"");
+        var save = Save(new[] { 3, 3, 3, 10 }, 500, 0, 1, ",\"F5Num\":1,\"LastLogIn\":\"" + DateTime.Now.ToString("yyyyMMdd") + "\"");
         var o = Play(save, "click BtnMarket", "wait 1", "tree Deals",
             "click BtnSell#1", "tree TishiTextLaJi", "wait 0.5", "click BtnSell#2", "tree TishiTextLaJi", "wait 0.5", "tree Deals",
             "click BtnExplain", "tree Explain", "click Explain/BtnClose", "click BtnF5", "wait 1.5", "tree Deals");
         // What each of the first two deals asks, and what selling it should do.
         var deals = Regex.Matches(o.Split("> tree Deals")[1], "Can(\\d) <[^>]*>\\s+TextNum \"(\\d+)\"\\s+TextGold \"(\\d+)\"");
         Assert.Equal(6, deals.Count);
-        int[] held = { 3, 3, 3, 3 };
+        int[] held = { 3, 3, 3, 10 };
         int money = 500, refused = 0;
         var clicks = o.Split("> click BtnSell#").Skip(1).ToArray();
         for (int i = 0; i < 2; i++)

@@ -18,25 +18,26 @@ public class Issue9HudTests
     static string Play(string save, params string[] commands) =>
         GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
 
+    // Opens a pile, drops its twelve items in one bin and wins back each wrong one by the ad the error panel offers.
+    static readonly string[] SortPile = new[] { "click BtnView", "wait 1", "click GarbageDumpIcon(Clone)", "wait 1" }
+        .Concat(Enumerable.Range(0, 12).SelectMany(i => new[] { $"drag Pos{i}/SortItem(Clone) SortCanKeHui", "click BtnAds" })).ToArray();
+
     [Fact]
-    public void HudTextsFollowTheGarbageTheViewButtonTogglesAndButtonsOpenPanels()
+    public void HudTextsFollowThePickupsTheViewButtonTogglesAndButtonsOpenPanels()
     {
         var save = Save();
-        var o = Play(save, "tree MainUI(Clone)", "drag KeHui(Clone) CanKeHui", "wait 1.5", "click BtnView", "wait 1",
-            "tree MainUI(Clone)", "click BtnView", "wait 1", "tree MainUI(Clone)/BtnView", "click BtnLevel", "wait 0.5", "tree UIMgr/Level2");
-        var first = o.Substring(o.IndexOf("> tree MainUI(Clone)"));
-        Assert.Contains("TextMoney \"0\"", first);
-        Assert.Contains("TextLevel \"1\"", first);
-        Assert.Contains("TextGarbageNum \"12\"", first);
-        Assert.Contains("BtnFactory <Factory> [button]", first);
-        var far = o.Substring(o.IndexOf("> click BtnView"));
-        Assert.Contains("TextGarbageNum \"14\"", far);
-        Assert.Contains("BtnView <ZoomIn", far);
-        Assert.Contains("BuildingIcon0", far);
+        var o = Play(save, SortPile.Concat(new[] { "wait 0.2", "click BtnAddMoneyItem(Clone)", "click BtnAddGarbage(Clone)", "wait 1.5",
+            "tree MainUI(Clone)", "click BtnView", "wait 1", "tree MainUI(Clone)/BtnView", "click BtnLevel", "wait 0.5", "tree UIMgr/Level2" }).ToArray());
+        var landed = o.Substring(o.IndexOf("> tree MainUI(Clone)"));
+        Assert.Contains("TextMoney \"24\"", landed);
+        Assert.Contains("TextLevel \"1\"", landed);
+        Assert.DoesNotContain("TextGarbageNum \"12\"", landed);
+        Assert.Contains("BtnView <ZoomIn", landed);
+        Assert.Contains("BuildingIcon0", landed);
         var near = o.Substring(o.LastIndexOf("> tree MainUI(Clone)/BtnView"));
         Assert.Contains("BtnView <ZoomOut", near);
         Assert.Contains("LevelPanel(Clone)", near);
-        Assert.Contains("\"GarbageList\":[5,3,3,3]", GameHost.Saved(save, "GarbageData"));
+        Assert.Contains("\"MMoney\":24,", GameHost.Saved(save, "GarbageData"));
     }
 
     [Fact]
@@ -54,13 +55,16 @@ public class Issue9HudTests
     }
 
     [Fact]
-    public void BackgroundMusicPlaysAndAButtonPlaysItsEffect()
+    public void BackgroundMusicPlaysAButtonPlaysItsEffectAndAVideoStopsTheMusicTillItEnds()
     {
-        var o = Play(Save(), "wait 1", "tree AudioManager", "click BtnLevel", "tree AudioManager");
-        var before = o.Substring(o.IndexOf("> tree AudioManager"), o.IndexOf("> click BtnLevel") - o.IndexOf("> tree AudioManager"));
-        Assert.Matches("BGAudio \\(playing BGM[1-4]\\)", before);
-        Assert.Contains("EffectAudio (stopped Button)", before);
-        Assert.Contains("EffectAudio (playing Button)", o.Substring(o.IndexOf("> click BtnLevel")));
+        var o = Play(Save(), "wait 1", "tree AudioManager", "click BtnLevel", "tree AudioManager",
+            "click BtnView", "wait 1", "click BuildingIcon4", "wait 1", "tree AudioManager", "wait 2", "tree AudioManager");
+        var trees = o.Split("> tree AudioManager").Skip(1).ToArray();
+        Assert.Matches("BGAudio \\(playing BGM[1-4]\\)", trees[0]);
+        Assert.Contains("EffectAudio (stopped Button)", trees[0]);
+        Assert.Contains("EffectAudio (playing Button)", trees[1]);
+        Assert.Contains("BGAudio (stopped BGM", trees[2]);
+        Assert.Contains("BGAudio (playing BGM", trees[3]);
     }
 
     [Fact]
@@ -73,13 +77,41 @@ public class Issue9HudTests
     }
 
     [Fact]
-    public void CleanlinessShowsTheSavedValueAndItsExplanationToggles()
+    public void SortingTheMountainRaisesCleanlinessAndItsExplanationToggles()
     {
-        var o = Play(Save(",\"Clean_Num\":57"), "click BtnClean", "tree BtnClean", "click BtnClean", "tree BtnClean");
+        var save = Save(",\"Clean_Num\":57");
+        var o = Play(save, new[] { "click GarbageMountain", "wait 1" }
+            .Concat(Enumerable.Range(0, 12).SelectMany(i => new[] { $"drag Pos{i}/SortItem(Clone) SortCanKeHui", "click BtnDeduct" }))
+            .Concat(new[] { "click BtnClean", "tree BtnClean", "click BtnClean", "tree BtnClean" }).ToArray());
         var open = o.Substring(o.IndexOf("> tree BtnClean"), o.LastIndexOf("> click BtnClean") - o.IndexOf("> tree BtnClean"));
-        Assert.Contains("TextCleanNum \"57\"", open);
+        Assert.Contains("TextCleanNum \"58\"", open);
         Assert.Contains("ImageExplain", open);
         Assert.DoesNotContain("ImageExplain", o.Substring(o.LastIndexOf("> tree BtnClean")));
+        Assert.Equal("58", GameHost.Saved(save, "Clean_Num"));
+    }
+
+    [Fact]
+    public void UIMgrOpensTheNoticeOnlyForNoticeDataAndShowsOnlyTextToasts()
+    {
+        var root = new GameObject("UIMgr");
+        root.SetActive(false);
+        var ui = root.AddComponent<UIMgr>();
+        var notice = new GameObject("NoticePanel").AddComponent<NoticePanel>();
+        notice.transform.SetParent(root.transform, false);
+        typeof(UIMgr).GetField("mNoticePanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(ui, notice);
+        UnityEngine.ViewLoader.FillPlaceholders(root);
+        ui.TextContent.gameObject.SetActive(false);
+        root.SetActive(true);
+
+        EventManager.Broadcast(EventType.OpenNoticePanel, "未成年人在22时至次日8时禁止进入游戏");
+        Assert.False(notice.gameObject.activeSelf);
+        EventManager.Broadcast(EventType.OpenNoticePanel, new NoticePanelData("今日游戏时间不足30分钟！", 0, null));
+        Assert.True(notice.gameObject.activeSelf);
+        Assert.Equal("今日游戏时间不足30分钟！", notice.TextContent.text);
+
+        EventManager.Broadcast(EventType.ShowTextContent, 3);
+        Assert.False(ui.TextContent.gameObject.activeSelf);
+        Object.DestroyImmediate(root);
     }
 
     [Fact]

@@ -40,6 +40,7 @@ namespace UnityEngine
             }
             Engine.invokes.RemoveAll(i => i.cancelled);
             foreach (var mb in Engine.live.ToList()) if (mb.started && mb.isActiveAndEnabled) Engine.Call(mb, "LateUpdate");
+            foreach (var mb in Engine.live.ToList()) if (mb.started && mb.isActiveAndEnabled) Engine.Call(mb, "OnGUI");
             AfterLateUpdate?.Invoke();
             foreach (var co in Engine.coroutines.ToList()) co.Step(true);
             Engine.FlushDestroys();

@@ -59,6 +59,11 @@ namespace UnityEngine
             foreach (var mb in Engine.live.ToList()) Engine.Call(mb, "OnApplicationQuit");
             quitting?.Invoke();
         }
+        // The host sends the app to the background (true) or brings it back (false), as the device would.
+        public static void HostPause(bool paused)
+        {
+            foreach (var mb in Engine.live.ToList()) Engine.CallMethod(mb, "OnApplicationPause", paused);
+        }
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
         [Obsolete] public static void LoadLevel(string name) => SceneManager.LoadScene(name);
     }

@@ -1,0 +1,203 @@
+// Issue 4: litter, garbage dumps, sorting, the garbage mountain, the warehouse and the ads behind them, played from the example past the tutorial.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using PriroNex;
+using UnityEngine;
+using Xunit;
+
+public class Issue4Tests
+{
+    static string Root()
+    {
+        var d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) d = d.Parent;
+        return Path.Combine(d.FullName, "Assets", "Resources");
+    }
+
+    static readonly string[] Cans = { "SortCanKeHui", "SortCanChuYu", "SortCanYouHai", "SortCanQiTa" };
+
+    // A save past the tutorial: the default town with this garbage and these piles, plus other keys.
+    static string Save(int[] garbage, string dumps = "[]", string extra = "")
+    {
+        var data = new JsonObject
+        {
+            ["GarbageList"] = new JsonArray(garbage.Select(x => (JsonNode)x).ToArray()),
+            ["Level"] = 1,
+            ["GarbageDumpState"] = JsonNode.Parse(dumps),
+            ["BuildingPosDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "DefaultBuildingPosDataList.json")))["list"].DeepClone(),
+            ["RoadDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "DefaultRoadDataList.json")))["list"].DeepClone(),
+        };
+        var save = GameHost.NewSave();
+        File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"GarbageData\":" + JsonSerializer.Serialize(data.ToJsonString()) + extra + "}");
+        return save;
+    }
+
+    static string Play(string save, params string[] commands) =>
+        GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
+
+    // What the last run of a command printed.
+    static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command)).Split("\n> ")[0];
+
+    static JsonElement Data(string save) => JsonDocument.Parse(GameHost.Saved(save, "GarbageData")).RootElement;
+
+    static int[] Ints(JsonElement e) => e.EnumerateArray().Select(x => x.GetInt32()).ToArray();
+
+    // Drops item i of the open sorting panel on bin i % 4 (or on bin 0), then taps the error panel's button (no-op after a right drop).
+    static string[] Sort(string button, bool allOnFirstBin = false) =>
+        new[] { "tree GarbageSortPanel(Clone)/Items" }.Concat(Enumerable.Range(0, 12).SelectMany(i => new[]
+        {
+            $"drag GarbageSortPanel(Clone)/Items/Pos{i}/SortItem(Clone) GarbageSortPanel(Clone)/Cans/{Cans[allOnFirstBin ? 0 : i % 4]}",
+            "click FenLeiCuoWu/" + button,
+        })).ToArray();
+
+    // The type (0-3) of each item the panel showed, from its picture (14 rows a type in the table).
+    static int[] Types(string output) =>
+        Regex.Matches(After(output, "tree GarbageSortPanel(Clone)/Items"), @"SortItem\(Clone\) <Garbage(\d+)").Select(m => (int.Parse(m.Groups[1].Value) - 1) / 14).ToArray();
+
+    [Fact]
+    public void LitterOnTheRightBinGivesTwoAWrongBinShowsTheDescriptionAndTheTimerRefills()
+    {
+        var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"garbageCount\":9,\"GameOneLastTime\":\"" + DateTime.Now.AddSeconds(-200) + "\"");
+        var o = Play(save, "tree 3dgarbageparent", "drag 3dgarbageparent/KeHui(Clone) CanKeHui", "wait 1.5", "tree BtnWarehouse",
+            "drag 3dgarbageparent/ChuYu(Clone) CanKeHui", "tree TextContent");
+        Assert.Equal(10, Regex.Matches(After(o, "tree 3dgarbageparent"), @"\(Clone\)").Count);
+        Assert.Contains("TextGarbageNum \"14\"", After(o, "tree BtnWarehouse"));
+        Assert.Matches("TextContent \".+属于厨余垃圾", After(o, "tree TextContent"));
+        Assert.Equal(new[] { 5, 3, 3, 3 }, Ints(Data(save).GetProperty("GarbageList")));
+        Assert.Equal("8", GameHost.Saved(save, "garbageCount"));
+    }
+
+    [Fact]
+    public void SortedPilesPickupsSurviveARestartCreditMoneyAndGarbageAndAFinishedPileComesBack()
+    {
+        var dumps = "[" + string.Join(",", Enumerable.Range(0, 5).Select(i => "{\"ID\":" + i + ",\"Money\":24,\"GarbageData\":{\"GarbageList\":[5,2,5,0]},\"dumpState\":1}")) + "]";
+        var save = Save(new[] { 3, 3, 3, 3 }, dumps);
+        var o = Play(save, "tree BtnGarbageParent", "tree ParentMoney", "wait 31",
+            "click BtnAddMoneyItem(Clone)#1", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3",
+            "wait 1.5", "tree ImageMoney", "tree BtnWarehouse");
+        Assert.Equal(5, Regex.Matches(After(o, "tree ParentMoney"), "BtnAddMoneyItem").Count);
+        Assert.Equal(15, Regex.Matches(After(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
+        Assert.Contains("TextMoney \"24\"", After(o, "tree ImageMoney"));
+        Assert.Contains("TextGarbageNum \"24\"", After(o, "tree BtnWarehouse"));
+        Assert.Contains("genrate garabgedump", o);
+        var data = Data(save);
+        Assert.Equal(24, data.GetProperty("MMoney").GetInt32());
+        Assert.Equal(new[] { 1, 2, 3, 4 }, data.GetProperty("GarbageDumpState").EnumerateArray().Select(x => x.GetProperty("ID").GetInt32()).ToArray());
+        Assert.Equal(0, data.GetProperty("GarbageDumpPosDatas")[0].GetProperty("ID").GetInt32());
+        Assert.Equal("1", GameHost.Saved(save, DateTime.Now.ToShortDateString() + "GarbageDumpSortCountStr"));
+    }
+
+    [Fact]
+    public void SortingCountsRightBinsDeductsWrongOnesAndClosingGivesNothing()
+    {
+        var save = Save(new[] { 3, 3, 3, 3 });
+        var o = Play(save, new[] { "click GarbageDump(Clone)#1", "wait 2" }.Concat(Sort("BtnDeduct"))
+            .Concat(new[] { "wait 0.5", "click GarbageDump(Clone)#2", "wait 2", "tree GarbageSortPanel(Clone)/Cans", "click GarbageSortPanel(Clone)/BtnClose", "tree UIMgr/Level2" }).ToArray());
+        var types = Types(o);
+        Assert.Equal(12, types.Length);
+        var expected = new int[4];
+        for (int i = 0; i < 12; i++) if (types[i] == i % 4) expected[i % 4]++;
+        Assert.Equal(12 - expected.Sum(), Regex.Matches(o, "> click FenLeiCuoWu/BtnDeduct\n(?!error)").Count);
+        Assert.Contains("SortCanQiTa", After(o, "tree GarbageSortPanel(Clone)/Cans"));
+        Assert.DoesNotContain("GarbageSortPanel", After(o, "tree UIMgr/Level2"));
+        var dumps = Data(save).GetProperty("GarbageDumpState");
+        Assert.Equal(1, dumps.GetArrayLength());
+        Assert.Equal(expected, Ints(dumps[0].GetProperty("GarbageData").GetProperty("GarbageList")));
+        Assert.Equal(expected.Sum() * 2, dumps[0].GetProperty("Money").GetInt32());
+    }
+
+    [Fact]
+    public void TheMountainSortsGivesGarbagePickupsAndRefusesAfterTenADay()
+    {
+        var key = DateTime.Now.ToShortDateString() + "MountainSortCountStr";
+        var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"" + key + "\":9");
+        var o = Play(save, new[] { "click GarbageMountain", "wait 2" }.Concat(Sort("BtnDeduct"))
+            .Concat(new[] { "wait 0.5", "tree ParentMoney", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3",
+                "click BtnAddGarbage(Clone)#4", "wait 1.5", "tree BtnWarehouse", "click GarbageMountain", "wait 2", "tree UIMgr/Level2" }).ToArray());
+        var types = Types(o);
+        int right = Enumerable.Range(0, 12).Count(i => types[i] == i % 4);
+        Assert.DoesNotContain("BtnAddMoneyItem", After(o, "tree ParentMoney"));
+        Assert.Contains("TextGarbageNum \"" + (12 + right) + "\"", After(o, "tree BtnWarehouse"));
+        Assert.DoesNotContain("GarbageSortPanel", After(o, "tree UIMgr/Level2"));
+        Assert.Equal("10", GameHost.Saved(save, key));
+        Assert.Equal(12 + right, Ints(Data(save).GetProperty("GarbageList")).Sum());
+        Assert.Equal(0, Data(save).GetProperty("GarbagesMountain").GetArrayLength());
+    }
+
+    [Fact]
+    public void TheWarehouseShowsCountsRefusesPickupsWhenFullAndGrowsAfterARewardAd()
+    {
+        var save = Save(new[] { 30, 30, 30, 0 });
+        var o = Play(save, "drag 3dgarbageparent/KeHui(Clone) CanKeHui", "tree TextContent", "click BtnWarehouse", "wait 1", "tree WarehousePanel(Clone)",
+            "click BtnZengMax", "wait 1", "tree WarehousePanel(Clone)", "tree BtnWarehouse");
+        Assert.Contains("垃圾桶快满了", After(o, "tree TextContent"));
+        var first = o.Split("> tree WarehousePanel(Clone)")[1].Split("\n> ")[0];
+        Assert.Matches("NumKeHui \"30\"[\\s\\S]*NumQiTa \"0\"[\\s\\S]*AllNum \"90\"\\s+TextMax \"100\"", first);
+        Assert.Contains("[GDT] RewardVideoAd(YOUR_REWARD_AD_ID) OnRewarded", o);
+        Assert.Contains("TextMax \"150\"", After(o, "tree WarehousePanel(Clone)"));
+        Assert.Contains("TextMax \"/150\"", After(o, "tree BtnWarehouse"));
+        Assert.Equal(1, Data(save).GetProperty("backpackLevel").GetInt32());
+        Assert.Equal(new[] { 30, 30, 30, 0 }, Ints(Data(save).GetProperty("GarbageList")));
+    }
+
+    [Fact]
+    public void TheSortingAdRunsTheFullScreenVideoAndItsRewardRecoversAWrongItem()
+    {
+        var save = Save(new[] { 3, 3, 3, 3 });
+        var o = Play(save, new[] { "click GarbageDump(Clone)#1", "wait 2" }.Concat(Sort("BtnAds", allOnFirstBin: true)).Concat(new[] { "wait 0.5", "tree UIMgr" }).ToArray());
+        var types = Types(o);
+        Assert.Matches(@"OnAdLoaded[\s\S]*OnAdShown[\s\S]*OnVideoCompleted[\s\S]*OnAdClosed", o.Substring(o.IndexOf("event PlayAds label=YOUR_SORT_REWARD_AD_ID")));
+        Assert.DoesNotContain("TextLoading", After(o, "tree UIMgr"));
+        var counts = Enumerable.Range(0, 4).Select(t => types.Count(x => x == t)).ToArray();
+        var dump = Data(save).GetProperty("GarbageDumpState")[0];
+        Assert.Equal(counts, Ints(dump.GetProperty("GarbageData").GetProperty("GarbageList")));
+        Assert.Equal(24, dump.GetProperty("Money").GetInt32());
+    }
+
+    static T Table<T>(string name) where T : ScriptableObject, ISerializationCallbackReceiver
+    {
+        var table = ScriptableObject.CreateInstance<T>();
+        JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(Root(), "DataObject", name + ".json")), table);
+        table.OnAfterDeserialize();
+        return table;
+    }
+
+    [Fact]
+    public void RulesCapacityDrawsAndTheMountainsDailyLimit()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", GameHost.NewSave());
+        ExcelDataManager.Instance.mConstNumberSerialize = Table<ConstNumberSerialize>("ConstNumberSerialize");
+        ExcelDataManager.Instance.mGarbagelistSerialize = Table<GarbagelistSerialize>("GarbagelistSerialize");
+        var go = new GameObject("GameManager");
+        go.SetActive(false);
+        GameManager.Instance = go.AddComponent<GameManager>();
+        var data = GameManager.Instance.MData = new GarbageData();
+
+        // Capacity: 100, then 50 more a reward, saved.
+        Assert.Equal(100, data.GetBackpackMax());
+        data.AddBackpackLevel();
+        data.AddBackpackLevel();
+        Assert.Equal(200, data.GetBackpackMax());
+        Assert.Equal(2, PlayerPrefsManager.GetGarbageData().backpackLevel);
+
+        // Sorting draws 12 distinct items while 80 piles or fewer are saved, then four of each type.
+        var easy = GarbageSortManager.Instance.RadmonChooseGarbageData();
+        Assert.Equal(12, easy.Distinct().Count());
+        data.GarbageDumpState.AddRange(Enumerable.Range(0, 81).Select(i => new GarbageStateData()));
+        var hard = GarbageSortManager.Instance.RadmonChooseGarbageData();
+        Assert.Equal(16, hard.Distinct().Count());
+        Assert.All(hard.GroupBy(g => g.GarbageType), g => Assert.Equal(4, g.Count()));
+
+        // The mountain allows ten sorts a day.
+        data.GarbageDumpState.Clear();
+        for (int i = 0; i < 9; i++) GarbageMountainManager.Instance.AddCount();
+        Assert.True(GarbageMountainManager.Instance.IsCanSort());
+        GarbageMountainManager.Instance.AddCount();
+        Assert.False(GarbageMountainManager.Instance.IsCanSort());
+        Assert.Equal(10, PlayerPrefsManager.GetInt(DateTime.Now.ToShortDateString() + "MountainSortCountStr"));
+    }
+}
