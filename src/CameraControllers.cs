@@ -219,7 +219,7 @@ public class CameraController : MonoBehaviour
             {
                 setYaxisTween.onComplete = ()=> 
                 {
-                    action();
+                    action?.Invoke();
                 };
             }else
               action?.Invoke();

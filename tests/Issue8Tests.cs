@@ -32,10 +32,15 @@ sealed class Issue8Scene : IDisposable
     public Issue8Scene(bool managers = true)
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+        SceneManager.RegisterSceneBuilder("Issue8Fresh", () => { });
+        SceneManager.LoadNow("Issue8Fresh", LoadSceneMode.Single);
         Console.SetOut(output);
         EventManager.AddListener(EventType.OnRewarded, rewarded = o => Rewarded.Add((string)o));
         typeof(UserIdentityMgr).GetField("instacne", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         if (!managers) return;
+        // Tables and resource caches of earlier tests in this process are not this scene's.
+        typeof(ExcelDataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(ResourceMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         new GameObject("GameManager").AddComponent<GameManager>();
         View("""{"name":"AudioManager","components":[{"type":"AudioManager","fields":{"AudioSources":["@BG","@Effect"]}}],"children":[{"name":"BG","components":[{"type":"AudioSource"}]},{"name":"Effect","components":[{"type":"AudioSource"}]}]}""");
         UI = View("""{"name":"UIMgr","components":[{"type":"UIMgr","fields":{"mNoticePanel":"@NoticePanel"}}],"children":[{"name":"NoticePanel","components":[{"type":"NoticePanel"}]}]}""").GetComponent<UIMgr>();

@@ -183,7 +183,8 @@ namespace UnityEngine.SceneManagement
             var data = new SceneData(sceneName, nextIndex++);
             Engine.ActiveSceneData = data;
             Time.levelLoadTime = Time.time;
-            build();
+            try { build(); }
+            catch (Exception e) { Debug.LogException(e); }
             data.isLoaded = true;
             foreach (var root in Engine.allObjects.Where(g => g.sceneOf == data && g.transform.parent == null).ToList())
                 Engine.RefreshActivation(root);
