@@ -43,22 +43,10 @@ namespace Tencent.GDT
         }
     }
 
-    // Runs actions at the start of the next frame; an action queued while the queue runs waits
-    // for the frame after.
+    // Runs actions at the start of the next frame.
     internal static class AdFrames
     {
-        static List<Action> pending = new List<Action>();
-        static bool hooked;
-
-        public static void Later(Action action)
-        {
-            if (!hooked)
-            {
-                EngineLoop.BeforeUpdate += Run;
-                hooked = true;
-            }
-            pending.Add(action);
-        }
+        public static void Later(Action action) => EngineLoop.NextFrame(action);
 
         // Runs the steps one a frame, in order.
         public static void Sequence(params Action[] steps)
@@ -74,18 +62,6 @@ namespace Tencent.GDT
                 Chain(steps, index + 1); // queued first so a throwing callback does not stop the ad
                 steps[index]();
             });
-        }
-
-        static void Run()
-        {
-            if (pending.Count == 0) return;
-            List<Action> now = pending;
-            pending = new List<Action>();
-            foreach (Action action in now)
-            {
-                try { action(); }
-                catch (Exception e) { Debug.LogError(e.ToString()); }
-            }
         }
 
         public static void Log(string ad, string posId, string callback)

@@ -27,8 +27,6 @@ namespace UnityEngine.Advertisements
         static readonly List<IUnityAdsListener> listeners = new List<IUnityAdsListener>();
         static readonly HashSet<string> ready = new HashSet<string>();
         static readonly HashSet<string> loading = new HashSet<string>();
-        static List<Action> pending = new List<Action>();
-        static bool hooked;
         static bool initializing;
         static bool showing;
 
@@ -119,26 +117,6 @@ namespace UnityEngine.Advertisements
         }
 
         // Runs the action at the start of the next frame.
-        static void Later(Action action)
-        {
-            if (!hooked)
-            {
-                EngineLoop.BeforeUpdate += Run;
-                hooked = true;
-            }
-            pending.Add(action);
-        }
-
-        static void Run()
-        {
-            if (pending.Count == 0) return;
-            List<Action> now = pending;
-            pending = new List<Action>();
-            foreach (Action action in now)
-            {
-                try { action(); }
-                catch (Exception e) { Debug.LogError(e.ToString()); }
-            }
-        }
+        static void Later(Action action) => EngineLoop.NextFrame(action);
     }
 }

@@ -15,6 +15,22 @@ namespace UnityEngine
         public static int frameCount;
         // Seconds of game time per frame.
         public static float FixedStep = 1f / 30f;
+        static List<Action> nextFrame = new List<Action>();
+
+        // Runs the action at the start of the next frame; one queued while the queue runs waits for
+        // the frame after, and an exception is logged without stopping the others.
+        public static void NextFrame(Action action) => nextFrame.Add(action);
+
+        static void RunNextFrame()
+        {
+            var now = nextFrame;
+            nextFrame = new List<Action>();
+            foreach (var action in now)
+            {
+                try { action(); }
+                catch (Exception e) { Debug.LogError(e.ToString()); }
+            }
+        }
 
         // Runs one frame: Start, Update, coroutines, Invoke, LateUpdate, then end-of-frame destroys.
         public static void Step()
@@ -23,6 +39,7 @@ namespace UnityEngine
             Time.AdvanceFrame(FixedStep);
             SceneManager.ProcessPendingLoads();
             BeforeUpdate?.Invoke();
+            RunNextFrame();
             var behaviours = Engine.live.ToList();
             foreach (var mb in behaviours)
                 if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Engine.Call(mb, "Start"); }
