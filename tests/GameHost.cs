@@ -35,6 +35,17 @@ public static class GameHost
         return output.Result;
     }
 
+    public static string ResourcesRoot() => Path.Combine(Root, "Assets", "Resources");
+
+    // What the game printed from the last time it was given this command on.
+    public static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command));
+
+    // What the game printed for the last time it was given this command, up to the next command.
+    public static string Between(string output, string command) { var s = After(output, command); var e = s.IndexOf("\n> ", 1); return e < 0 ? s : s.Substring(0, e); }
+
+    // The saved game.
+    public static JsonElement Data(string save) => JsonDocument.Parse(Saved(save, "GarbageData")).RootElement;
+
     // A value of the saved PlayerPrefs, as text ("" when absent).
     public static string Saved(string save, string key)
     {

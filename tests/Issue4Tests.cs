@@ -11,13 +11,6 @@ using Xunit;
 
 public class Issue4Tests
 {
-    static string Root()
-    {
-        var d = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) d = d.Parent;
-        return Path.Combine(d.FullName, "Assets", "Resources");
-    }
-
     static readonly string[] Cans = { "SortCanKeHui", "SortCanChuYu", "SortCanYouHai", "SortCanQiTa" };
 
     // A save past the tutorial: the default town with this garbage and these piles, plus other keys.
@@ -28,8 +21,8 @@ public class Issue4Tests
             ["GarbageList"] = new JsonArray(garbage.Select(x => (JsonNode)x).ToArray()),
             ["Level"] = 1,
             ["GarbageDumpState"] = JsonNode.Parse(dumps),
-            ["BuildingPosDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "DefaultBuildingPosDataList.json")))["list"].DeepClone(),
-            ["RoadDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "DefaultRoadDataList.json")))["list"].DeepClone(),
+            ["BuildingPosDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), "DefaultBuildingPosDataList.json")))["list"].DeepClone(),
+            ["RoadDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), "DefaultRoadDataList.json")))["list"].DeepClone(),
         };
         var save = GameHost.NewSave();
         File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"GarbageData\":" + JsonSerializer.Serialize(data.ToJsonString()) + extra + "}");
@@ -40,10 +33,6 @@ public class Issue4Tests
         GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
 
     // What the last run of a command printed.
-    static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command)).Split("\n> ")[0];
-
-    static JsonElement Data(string save) => JsonDocument.Parse(GameHost.Saved(save, "GarbageData")).RootElement;
-
     static int[] Ints(JsonElement e) => e.EnumerateArray().Select(x => x.GetInt32()).ToArray();
 
     // Drops item i of the open sorting panel on bin i % 4 (or on bin 0), then taps the error panel's button (no-op after a right drop).
@@ -56,7 +45,7 @@ public class Issue4Tests
 
     // The type (0-3) of each item the panel showed, from its picture (14 rows a type in the table).
     static int[] Types(string output) =>
-        Regex.Matches(After(output, "tree GarbageSortPanel(Clone)/Items"), @"SortItem\(Clone\) <Garbage(\d+)").Select(m => (int.Parse(m.Groups[1].Value) - 1) / 14).ToArray();
+        Regex.Matches(GameHost.Between(output, "tree GarbageSortPanel(Clone)/Items"), @"SortItem\(Clone\) <Garbage(\d+)").Select(m => (int.Parse(m.Groups[1].Value) - 1) / 14).ToArray();
 
     [Fact]
     public void LitterOnTheRightBinGivesTwoAWrongBinShowsTheDescriptionAndTheTimerRefills()
@@ -64,10 +53,10 @@ public class Issue4Tests
         var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"garbageCount\":9,\"GameOneLastTime\":\"" + DateTime.Now.AddSeconds(-200) + "\"");
         var o = Play(save, "tree 3dgarbageparent", "drag 3dgarbageparent/KeHui(Clone) CanKeHui", "wait 1.5", "tree BtnWarehouse",
             "drag 3dgarbageparent/ChuYu(Clone) CanKeHui", "tree TextContent");
-        Assert.Equal(10, Regex.Matches(After(o, "tree 3dgarbageparent"), @"\(Clone\)").Count);
-        Assert.Contains("TextGarbageNum \"14\"", After(o, "tree BtnWarehouse"));
-        Assert.Matches("TextContent \".+属于厨余垃圾", After(o, "tree TextContent"));
-        Assert.Equal(new[] { 5, 3, 3, 3 }, Ints(Data(save).GetProperty("GarbageList")));
+        Assert.Equal(10, Regex.Matches(GameHost.Between(o, "tree 3dgarbageparent"), @"\(Clone\)").Count);
+        Assert.Contains("TextGarbageNum \"14\"", GameHost.Between(o, "tree BtnWarehouse"));
+        Assert.Matches("TextContent \".+属于厨余垃圾", GameHost.Between(o, "tree TextContent"));
+        Assert.Equal(new[] { 5, 3, 3, 3 }, Ints(GameHost.Data(save).GetProperty("GarbageList")));
         Assert.Equal("8", GameHost.Saved(save, "garbageCount"));
     }
 
@@ -79,12 +68,12 @@ public class Issue4Tests
         var o = Play(save, "tree BtnGarbageParent", "tree ParentMoney", "wait 31",
             "click BtnAddMoneyItem(Clone)#1", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3",
             "wait 1.5", "tree ImageMoney", "tree BtnWarehouse");
-        Assert.Equal(5, Regex.Matches(After(o, "tree ParentMoney"), "BtnAddMoneyItem").Count);
-        Assert.Equal(15, Regex.Matches(After(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
-        Assert.Contains("TextMoney \"24\"", After(o, "tree ImageMoney"));
-        Assert.Contains("TextGarbageNum \"24\"", After(o, "tree BtnWarehouse"));
+        Assert.Equal(5, Regex.Matches(GameHost.Between(o, "tree ParentMoney"), "BtnAddMoneyItem").Count);
+        Assert.Equal(15, Regex.Matches(GameHost.Between(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
+        Assert.Contains("TextMoney \"24\"", GameHost.Between(o, "tree ImageMoney"));
+        Assert.Contains("TextGarbageNum \"24\"", GameHost.Between(o, "tree BtnWarehouse"));
         Assert.Contains("genrate garabgedump", o);
-        var data = Data(save);
+        var data = GameHost.Data(save);
         Assert.Equal(24, data.GetProperty("MMoney").GetInt32());
         Assert.Equal(new[] { 1, 2, 3, 4 }, data.GetProperty("GarbageDumpState").EnumerateArray().Select(x => x.GetProperty("ID").GetInt32()).ToArray());
         Assert.Equal(0, data.GetProperty("GarbageDumpPosDatas")[0].GetProperty("ID").GetInt32());
@@ -102,9 +91,9 @@ public class Issue4Tests
         var expected = new int[4];
         for (int i = 0; i < 12; i++) if (types[i] == i % 4) expected[i % 4]++;
         Assert.Equal(12 - expected.Sum(), Regex.Matches(o, "> click FenLeiCuoWu/BtnDeduct\n(?!error)").Count);
-        Assert.Contains("SortCanQiTa", After(o, "tree GarbageSortPanel(Clone)/Cans"));
-        Assert.DoesNotContain("GarbageSortPanel", After(o, "tree UIMgr/Level2"));
-        var dumps = Data(save).GetProperty("GarbageDumpState");
+        Assert.Contains("SortCanQiTa", GameHost.Between(o, "tree GarbageSortPanel(Clone)/Cans"));
+        Assert.DoesNotContain("GarbageSortPanel", GameHost.Between(o, "tree UIMgr/Level2"));
+        var dumps = GameHost.Data(save).GetProperty("GarbageDumpState");
         Assert.Equal(1, dumps.GetArrayLength());
         Assert.Equal(expected, Ints(dumps[0].GetProperty("GarbageData").GetProperty("GarbageList")));
         Assert.Equal(expected.Sum() * 2, dumps[0].GetProperty("Money").GetInt32());
@@ -120,12 +109,12 @@ public class Issue4Tests
                 "click BtnAddGarbage(Clone)#4", "wait 1.5", "tree BtnWarehouse", "click GarbageMountain", "wait 2", "tree UIMgr/Level2" }).ToArray());
         var types = Types(o);
         int right = Enumerable.Range(0, 12).Count(i => types[i] == i % 4);
-        Assert.DoesNotContain("BtnAddMoneyItem", After(o, "tree ParentMoney"));
-        Assert.Contains("TextGarbageNum \"" + (12 + right) + "\"", After(o, "tree BtnWarehouse"));
-        Assert.DoesNotContain("GarbageSortPanel", After(o, "tree UIMgr/Level2"));
+        Assert.DoesNotContain("BtnAddMoneyItem", GameHost.Between(o, "tree ParentMoney"));
+        Assert.Contains("TextGarbageNum \"" + (12 + right) + "\"", GameHost.Between(o, "tree BtnWarehouse"));
+        Assert.DoesNotContain("GarbageSortPanel", GameHost.Between(o, "tree UIMgr/Level2"));
         Assert.Equal("10", GameHost.Saved(save, key));
-        Assert.Equal(12 + right, Ints(Data(save).GetProperty("GarbageList")).Sum());
-        Assert.Equal(0, Data(save).GetProperty("GarbagesMountain").GetArrayLength());
+        Assert.Equal(12 + right, Ints(GameHost.Data(save).GetProperty("GarbageList")).Sum());
+        Assert.Equal(0, GameHost.Data(save).GetProperty("GarbagesMountain").GetArrayLength());
     }
 
     [Fact]
@@ -134,14 +123,14 @@ public class Issue4Tests
         var save = Save(new[] { 30, 30, 30, 0 });
         var o = Play(save, "drag 3dgarbageparent/KeHui(Clone) CanKeHui", "tree TextContent", "click BtnWarehouse", "wait 1", "tree WarehousePanel(Clone)",
             "click BtnZengMax", "wait 1", "tree WarehousePanel(Clone)", "tree BtnWarehouse");
-        Assert.Contains("垃圾桶快满了", After(o, "tree TextContent"));
+        Assert.Contains("垃圾桶快满了", GameHost.Between(o, "tree TextContent"));
         var first = o.Split("> tree WarehousePanel(Clone)")[1].Split("\n> ")[0];
         Assert.Matches("NumKeHui \"30\"[\\s\\S]*NumQiTa \"0\"[\\s\\S]*AllNum \"90\"\\s+TextMax \"100\"", first);
         Assert.Contains("[GDT] RewardVideoAd(YOUR_REWARD_AD_ID) OnRewarded", o);
-        Assert.Contains("TextMax \"150\"", After(o, "tree WarehousePanel(Clone)"));
-        Assert.Contains("TextMax \"/150\"", After(o, "tree BtnWarehouse"));
-        Assert.Equal(1, Data(save).GetProperty("backpackLevel").GetInt32());
-        Assert.Equal(new[] { 30, 30, 30, 0 }, Ints(Data(save).GetProperty("GarbageList")));
+        Assert.Contains("TextMax \"150\"", GameHost.Between(o, "tree WarehousePanel(Clone)"));
+        Assert.Contains("TextMax \"/150\"", GameHost.Between(o, "tree BtnWarehouse"));
+        Assert.Equal(1, GameHost.Data(save).GetProperty("backpackLevel").GetInt32());
+        Assert.Equal(new[] { 30, 30, 30, 0 }, Ints(GameHost.Data(save).GetProperty("GarbageList")));
     }
 
     [Fact]
@@ -151,27 +140,19 @@ public class Issue4Tests
         var o = Play(save, new[] { "click GarbageDump(Clone)#1", "wait 2" }.Concat(Sort("BtnAds", allOnFirstBin: true)).Concat(new[] { "wait 0.5", "tree UIMgr" }).ToArray());
         var types = Types(o);
         Assert.Matches(@"OnAdLoaded[\s\S]*OnAdShown[\s\S]*OnVideoCompleted[\s\S]*OnAdClosed", o.Substring(o.IndexOf("event PlayAds label=YOUR_SORT_REWARD_AD_ID")));
-        Assert.DoesNotContain("TextLoading", After(o, "tree UIMgr"));
+        Assert.DoesNotContain("TextLoading", GameHost.Between(o, "tree UIMgr"));
         var counts = Enumerable.Range(0, 4).Select(t => types.Count(x => x == t)).ToArray();
-        var dump = Data(save).GetProperty("GarbageDumpState")[0];
+        var dump = GameHost.Data(save).GetProperty("GarbageDumpState")[0];
         Assert.Equal(counts, Ints(dump.GetProperty("GarbageData").GetProperty("GarbageList")));
         Assert.Equal(24, dump.GetProperty("Money").GetInt32());
-    }
-
-    static T Table<T>(string name) where T : ScriptableObject, ISerializationCallbackReceiver
-    {
-        var table = ScriptableObject.CreateInstance<T>();
-        JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(Root(), "DataObject", name + ".json")), table);
-        table.OnAfterDeserialize();
-        return table;
     }
 
     [Fact]
     public void RulesCapacityDrawsAndTheMountainsDailyLimit()
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", GameHost.NewSave());
-        ExcelDataManager.Instance.mConstNumberSerialize = Table<ConstNumberSerialize>("ConstNumberSerialize");
-        ExcelDataManager.Instance.mGarbagelistSerialize = Table<GarbagelistSerialize>("GarbagelistSerialize");
+        ExcelDataManager.Instance.mConstNumberSerialize = Resources.Load<ConstNumberSerialize>("DataObject/ConstNumberSerialize");
+        ExcelDataManager.Instance.mGarbagelistSerialize = Resources.Load<GarbagelistSerialize>("DataObject/GarbagelistSerialize");
         var go = new GameObject("GameManager");
         go.SetActive(false);
         GameManager.Instance = go.AddComponent<GameManager>();

@@ -10,14 +10,7 @@ using Xunit;
 
 public class Issue5Tests
 {
-    static string Root()
-    {
-        var d = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) d = d.Parent;
-        return Path.Combine(d.FullName, "Assets", "Resources");
-    }
-
-    static JsonNode Default(string name) => JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), name + ".json")))["list"].DeepClone();
+    static JsonNode Default(string name) => JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), name + ".json")))["list"].DeepClone();
 
     // A save past the tutorial: the default town with this money, level and garbage; the compost plant (buildingId 2)
     // has watched its video when watched is set; extra is more PlayerPrefs keys.
@@ -46,13 +39,7 @@ public class Issue5Tests
     static string Play(string save, params string[] commands) =>
         GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
 
-    static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command));
-
-    static string Between(string output, string command) { var s = After(output, command); var e = s.IndexOf("\n> ", 1); return e < 0 ? s : s.Substring(0, e); }
-
-    static JsonElement Data(string save) => JsonDocument.Parse(GameHost.Saved(save, "GarbageData")).RootElement;
-
-    static JsonElement Placed(string save, int id) => Data(save).GetProperty("BuildingPosDatas").EnumerateArray().First(b => b.GetProperty("id").GetInt32() == id);
+    static JsonElement Placed(string save, int id) => GameHost.Data(save).GetProperty("BuildingPosDatas").EnumerateArray().First(b => b.GetProperty("id").GetInt32() == id);
 
     static (float x, float z) Pos(JsonElement b) => (b.GetProperty("pos").GetProperty("x").GetSingle(), b.GetProperty("pos").GetProperty("z").GetSingle());
 
@@ -72,21 +59,21 @@ public class Issue5Tests
                 "click BuildingPanel(Clone)/BtnClose", "click BtnPublicBuilding", "wait 1" })
             .Concat(Place("BtnFactory(Clone)#1", "Building09_0(Clone)#4", "29,-13")).Concat(new[] { "click BtnBuildCancel", "wait 0.5", "tree BuildingParent" }).ToArray());
 
-        var cards = Between(o, "tree Cards");
+        var cards = GameHost.Between(o, "tree Cards");
         Assert.Contains("TextName \"纸品回收厂\"\n    CountBG\n      TextCount \"3\"", cards);
         Assert.Contains("TextName \"发电厂\"\n    Lock <Lock>", cards);
-        Assert.Contains("JiaGe_Text \"500\"", Between(o, "tree JieShaoGongChang"));
-        Assert.Contains("此建筑物还没有解锁，请继续努力!解锁等级：2", Between(o, "tree TextContent"));
-        Assert.Contains("BtnBuildConfirm <Confirm> [button disabled]", Between(o, "tree DropPanel"));
-        Assert.Contains("Tixing_Drag \"建筑与其他建筑重叠\"", Between(o, "tree DragInfo"));
-        Assert.Contains("BtnBuildConfirm <Confirm> [button]", Between(o, "tree MainUI(Clone)/DropPanel"));
-        Assert.Contains("TextMoney \"100\"", After(o, "tree ImageMoney"));
-        Assert.Contains("TextLevel \"2\"", After(o, "tree BtnLevel"));
-        Assert.Contains("TextName \"纸品回收厂\"\n    CountBG\n      TextCount \"2\"", Between(o, "tree BuildingPanel(Clone)/Cards"));
-        Assert.Contains("Lacking_Gold <PopupBg>", After(o, "tree Canvas/LackingGoldPanel"));
-        Assert.Equal(4, After(o, "tree BuildingParent").Split("Building09_0(Clone)").Length);
+        Assert.Contains("JiaGe_Text \"500\"", GameHost.Between(o, "tree JieShaoGongChang"));
+        Assert.Contains("此建筑物还没有解锁，请继续努力!解锁等级：2", GameHost.Between(o, "tree TextContent"));
+        Assert.Contains("BtnBuildConfirm <Confirm> [button disabled]", GameHost.Between(o, "tree DropPanel"));
+        Assert.Contains("Tixing_Drag \"建筑与其他建筑重叠\"", GameHost.Between(o, "tree DragInfo"));
+        Assert.Contains("BtnBuildConfirm <Confirm> [button]", GameHost.Between(o, "tree MainUI(Clone)/DropPanel"));
+        Assert.Contains("TextMoney \"100\"", GameHost.After(o, "tree ImageMoney"));
+        Assert.Contains("TextLevel \"2\"", GameHost.After(o, "tree BtnLevel"));
+        Assert.Contains("TextName \"纸品回收厂\"\n    CountBG\n      TextCount \"2\"", GameHost.Between(o, "tree BuildingPanel(Clone)/Cards"));
+        Assert.Contains("Lacking_Gold <PopupBg>", GameHost.After(o, "tree Canvas/LackingGoldPanel"));
+        Assert.Equal(4, GameHost.After(o, "tree BuildingParent").Split("Building09_0(Clone)").Length);
 
-        var data = Data(save);
+        var data = GameHost.Data(save);
         Assert.Equal(100, data.GetProperty("MMoney").GetInt32());
         Assert.Equal(25, data.GetProperty("Exp").GetInt32());
         var built = Placed(save, 12);
@@ -105,8 +92,8 @@ public class Issue5Tests
             "click BtnBuildConfirm", "wait 0.5", "press Building09_0(Clone)#2 1.2", "drag Building09_0(Clone)#2 31,-13", "drag Building09_0(Clone)#2 31,-13",
             "click BtnBuildCancel", "wait 0.5", "tree MainUI(Clone)/DropPanel");
 
-        Assert.Contains("BtnBuildCancel <Cancel> [button]", Between(o, "tree DropPanel"));
-        Assert.Contains("no active object", Between(o, "tree MainUI(Clone)/DropPanel"));
+        Assert.Contains("BtnBuildCancel <Cancel> [button]", GameHost.Between(o, "tree DropPanel"));
+        Assert.Contains("no active object", GameHost.Between(o, "tree MainUI(Clone)/DropPanel"));
         Assert.Equal((29f, -13f), Pos(Placed(save, 0)));
         Assert.Equal((28f, -19f), Pos(Placed(save, 6)));
     }
@@ -119,14 +106,14 @@ public class Issue5Tests
             "drag CostMoneyItem Building09_0(Clone)#1", "wait 5.5", "tree BuildingParent", "tree ImageMoney",
             "click BuildingIcon4", "wait 2", "drag CostMoneyItem Building02_0(Clone)", "tree Canvas/LackGold");
 
-        Assert.Contains("BuildingIcon0 <jingyanzhi(Clone)> [button]", Between(o, "tree ParentBuildingIcon"));
-        Assert.Contains("TextMoney \"300\"", Between(o, "tree BuildingUpgradePanel(Clone)"));
-        Assert.Contains("Building09_1(Clone)", Between(o, "tree BuildingParent"));
-        Assert.Contains("TextMoney \"400\"", Between(o, "tree ImageMoney"));
-        Assert.Contains("Lack_Gold <PopupBg>", After(o, "tree Canvas/LackGold"));
+        Assert.Contains("BuildingIcon0 <jingyanzhi(Clone)> [button]", GameHost.Between(o, "tree ParentBuildingIcon"));
+        Assert.Contains("TextMoney \"300\"", GameHost.Between(o, "tree BuildingUpgradePanel(Clone)"));
+        Assert.Contains("Building09_1(Clone)", GameHost.Between(o, "tree BuildingParent"));
+        Assert.Contains("TextMoney \"400\"", GameHost.Between(o, "tree ImageMoney"));
+        Assert.Contains("Lack_Gold <PopupBg>", GameHost.After(o, "tree Canvas/LackGold"));
         Assert.Equal(1, Placed(save, 0).GetProperty("level").GetInt32());
         Assert.Equal(0, Placed(save, 4).GetProperty("level").GetInt32());
-        Assert.Equal(400, Data(save).GetProperty("MMoney").GetInt32());
+        Assert.Equal(400, GameHost.Data(save).GetProperty("MMoney").GetInt32());
     }
 
     [Fact]
@@ -139,16 +126,16 @@ public class Issue5Tests
             "click GeneraSeat(Clone)/BtnAdd", "wait 1", "tree Seats", "wait 9", "click GeneratingPanel(Clone)/BtnClose", "wait 0.5",
             "tree ParentBtnAddProductItem", "click BtnAddProductItem(Clone)", "wait 1.5", "tree ImageMoney");
 
-        Assert.Contains("Lock <Lock>", Between(o, "tree GeneratingPanel(Clone)/Products"));
-        Assert.Contains("ImageItem <Product04(Clone)>", Between(o, "tree GeneratingPanel(Clone)/Seats"));
-        Assert.Contains("TextCost \"20\"", Between(o, "tree GeneratingPanel(Clone)/Seats"));
-        Assert.Contains("TextGarbageNum \"10\"", Between(o, "tree BtnWarehouse"));
-        Assert.Contains("LaJiTong <LaJiTong-03(Clone)>", Between(o, "tree Canvas/LackingGarbage"));
-        Assert.DoesNotContain("BtnAdd", Between(o, "tree Seats"));
-        Assert.Contains("BtnAddProductItem(Clone) <Product04(Clone)>", Between(o, "tree ParentBtnAddProductItem"));
-        Assert.Contains("TextMoney \"1020\"", After(o, "tree ImageMoney"));
+        Assert.Contains("Lock <Lock>", GameHost.Between(o, "tree GeneratingPanel(Clone)/Products"));
+        Assert.Contains("ImageItem <Product04(Clone)>", GameHost.Between(o, "tree GeneratingPanel(Clone)/Seats"));
+        Assert.Contains("TextCost \"20\"", GameHost.Between(o, "tree GeneratingPanel(Clone)/Seats"));
+        Assert.Contains("TextGarbageNum \"10\"", GameHost.Between(o, "tree BtnWarehouse"));
+        Assert.Contains("LaJiTong <LaJiTong-03(Clone)>", GameHost.Between(o, "tree Canvas/LackingGarbage"));
+        Assert.DoesNotContain("BtnAdd", GameHost.Between(o, "tree Seats"));
+        Assert.Contains("BtnAddProductItem(Clone) <Product04(Clone)>", GameHost.Between(o, "tree ParentBtnAddProductItem"));
+        Assert.Contains("TextMoney \"1020\"", GameHost.After(o, "tree ImageMoney"));
 
-        var data = Data(save);
+        var data = GameHost.Data(save);
         Assert.Equal(1020, data.GetProperty("MMoney").GetInt32());
         Assert.Equal(1, data.GetProperty("GarbageList")[1].GetInt32());
         Assert.Equal(1, Placed(save, 4).GetProperty("SeatCount").GetInt32());
@@ -162,30 +149,22 @@ public class Issue5Tests
         var o = Play(save, "click BtnView", "wait 1", "tree BuildingIcon4", "click BuildingIcon4", "wait 1.5", "tree VideoPlayerPanel(Clone)", "wait 1.5",
             "tree UIMgr/Level2", "tree ParentBuildingIcon/BuildingIcon4");
 
-        Assert.Contains("BuildingIcon4 <xuexiliuchengdonghua(Clone)>", Between(o, "tree BuildingIcon4"));
-        Assert.Contains("VideoPlayerPanel(Clone)\n  Video", Between(o, "tree VideoPlayerPanel(Clone)"));
-        Assert.DoesNotContain("VideoPlayerPanel(Clone)", After(o, "tree UIMgr/Level2"));
-        Assert.Contains("BuildingIcon4 [button]", After(o, "tree ParentBuildingIcon/BuildingIcon4"));
+        Assert.Contains("BuildingIcon4 <xuexiliuchengdonghua(Clone)>", GameHost.Between(o, "tree BuildingIcon4"));
+        Assert.Contains("VideoPlayerPanel(Clone)\n  Video", GameHost.Between(o, "tree VideoPlayerPanel(Clone)"));
+        Assert.DoesNotContain("VideoPlayerPanel(Clone)", GameHost.After(o, "tree UIMgr/Level2"));
+        Assert.Contains("BuildingIcon4 [button]", GameHost.After(o, "tree ParentBuildingIcon/BuildingIcon4"));
         Assert.Equal("1", GameHost.Saved(save, "GuideBuilding2"));
         Assert.Equal((int)BuildingState.UnGenrating, Placed(save, 4).GetProperty("mBuildingState").GetInt32());
-    }
-
-    static T Table<T>(string name) where T : ScriptableObject, ISerializationCallbackReceiver
-    {
-        var table = ScriptableObject.CreateInstance<T>();
-        JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(Root(), "DataObject", name + ".json")), table);
-        table.OnAfterDeserialize();
-        return table;
     }
 
     static GarbageData NewGame()
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", GameHost.NewSave());
-        ExcelDataManager.Instance.mBuildingDataSerialize = Table<BuildingDataSerialize>("BuildingDataSerialize");
-        ExcelDataManager.Instance.mProductDataSerialize = Table<ProductDataSerialize>("ProductDataSerialize");
-        ExcelDataManager.Instance.mTIPSlistSerialize = Table<TIPSlistSerialize>("TIPSlistSerialize");
-        ExcelDataManager.Instance.mGarbagecanlistSerialize = Table<GarbagecanlistSerialize>("GarbagecanlistSerialize");
-        ExcelDataManager.Instance.mConstNumberSerialize = Table<ConstNumberSerialize>("ConstNumberSerialize");
+        ExcelDataManager.Instance.mBuildingDataSerialize = Resources.Load<BuildingDataSerialize>("DataObject/BuildingDataSerialize");
+        ExcelDataManager.Instance.mProductDataSerialize = Resources.Load<ProductDataSerialize>("DataObject/ProductDataSerialize");
+        ExcelDataManager.Instance.mTIPSlistSerialize = Resources.Load<TIPSlistSerialize>("DataObject/TIPSlistSerialize");
+        ExcelDataManager.Instance.mGarbagecanlistSerialize = Resources.Load<GarbagecanlistSerialize>("DataObject/GarbagecanlistSerialize");
+        ExcelDataManager.Instance.mConstNumberSerialize = Resources.Load<ConstNumberSerialize>("DataObject/ConstNumberSerialize");
         var go = new GameObject("GameManager");
         go.SetActive(false);
         GameManager.Instance = go.AddComponent<GameManager>();

@@ -20,8 +20,6 @@ public class Issue6Tests
     static string Play(string save, params string[] commands) =>
         GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
 
-    static string After(string output, string command) { var s = output.Substring(output.LastIndexOf("> " + command)); var e = s.IndexOf("\n> ", 1); return e < 0 ? s : s.Substring(0, e); }
-
     [Fact]
     public void RoadsAreDrawnRefusedOverABuildingDeletedAndKept()
     {
@@ -31,20 +29,20 @@ public class Issue6Tests
             "drag 44,-14 40,-14", "click BtnConfig", "wait 1", "tree BuildingIcon5",
             "drag 42,-14 42,-16", "click BtnConfig",
             "click ToggleDelete", "click road:(43.00, 0.00, -14.00)", "tree road:(43.00, 0.00, -14.00)", "click BtnConfig", "wait 1");
-        Assert.Contains("TextContent \"道路不能建造在建筑物上\"", After(o, "tree TextContent"));
-        Assert.Equal("BuildingIcon5 [button]", After(o, "tree BuildingIcon5").Split('\n')[1]);
-        Assert.Contains("BuildingBox(Clone)", After(o, "tree road:(43.00"));
+        Assert.Contains("TextContent \"道路不能建造在建筑物上\"", GameHost.Between(o, "tree TextContent"));
+        Assert.Equal("BuildingIcon5 [button]", GameHost.Between(o, "tree BuildingIcon5").Split('\n')[1]);
+        Assert.Contains("BuildingBox(Clone)", GameHost.Between(o, "tree road:(43.00"));
         Assert.DoesNotContain("Exception", o);
 
         var again = Play(save, "tree RoadPrefab", "click BtnView", "wait 1", "tree BuildingIcon5");
-        var roads = After(again, "tree RoadPrefab");
+        var roads = GameHost.Between(again, "tree RoadPrefab");
         Assert.Contains("road:(40.00, 0.00, -14.00)\n    zhixiandao(Clone)", roads);
         Assert.Contains("road:(42.00, 0.00, -14.00)\n    zhuanwan(Clone)", roads);
         Assert.Contains("road:(42.00, 0.00, -16.00)", roads);
         Assert.Contains("road:(44.00, 0.00, -14.00)\n    zhixiandao(Clone)", roads);
         Assert.DoesNotContain("road:(43.00, 0.00, -14.00)", roads);
         Assert.DoesNotContain("road:(41.00, 0.00, -16.00)", roads);
-        Assert.Equal("BuildingIcon5 [button]", After(again, "tree BuildingIcon5").Split('\n')[1]);
+        Assert.Equal("BuildingIcon5 [button]", GameHost.Between(again, "tree BuildingIcon5").Split('\n')[1]);
         Assert.Contains("\"id\":5,\"pos\":{\"x\":39.0,\"y\":0.0,\"z\":-14.0},\"eulerAngles\":{\"x\":0.0,\"y\":90.0,\"z\":0.0},\"level\":0,\"mBuildingState\":0", GameHost.Saved(save, "GarbageData"));
     }
 
@@ -53,8 +51,8 @@ public class Issue6Tests
     {
         var o = Play(Save(), "wait 5", "tree HumanParent", "tree CarParent");
         // Two people and one car a building: twelve buildings in the default town.
-        Assert.Equal(24, Regex.Matches(After(o, "tree HumanParent"), @"\n  (Man|Man2|Woman|Woman2)\(Clone\)").Count);
-        Assert.Equal(12, Regex.Matches(After(o, "tree CarParent"), @"\n  (ChuZuChe|HuoChe|KaChe|QiChe)\(Clone\)").Count);
+        Assert.Equal(24, Regex.Matches(GameHost.Between(o, "tree HumanParent"), @"\n  (Man|Man2|Woman|Woman2)\(Clone\)").Count);
+        Assert.Equal(12, Regex.Matches(GameHost.Between(o, "tree CarParent"), @"\n  (ChuZuChe|HuoChe|KaChe|QiChe)\(Clone\)").Count);
         Assert.DoesNotContain("Exception", o);
         Assert.DoesNotContain("FindNextRoad", o);
     }

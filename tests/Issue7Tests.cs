@@ -39,10 +39,6 @@ public class Issue7Tests
     static string Play(string save, params string[] commands) =>
         GameHost.Run(save, new[] { "wait 2", "click BtnStart", "wait 3" }.Concat(commands).ToArray());
 
-    static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command));
-
-    static JsonElement Data(string save) => JsonDocument.Parse(GameHost.Saved(save, "GarbageData")).RootElement;
-
     [Fact]
     public void MarketSellsWhatIsHeldRefusesWhatIsNotAndRefreshesWithAnAdWhenFreeOnesAreUsed()
     {
@@ -66,12 +62,12 @@ public class Issue7Tests
         Assert.Equal(1, refused);
         var sold2 = o.Substring(o.IndexOf("> click BtnSell#2")).Split("> tree Deals")[1];
         Assert.Equal(2 - refused, Regex.Matches(sold2, "已售出").Count);
-        Assert.Contains("市场里有六笔交易", After(o, "tree Explain"));
-        Assert.Contains("PlayRewardAds:YOUR_REWARD_AD_ID", After(o, "click BtnF5"));
-        Assert.Equal(6, Regex.Matches(After(o, "tree Deals"), "Deal\\(Clone\\)").Count);
+        Assert.Contains("市场里有六笔交易", GameHost.After(o, "tree Explain"));
+        Assert.Contains("PlayRewardAds:YOUR_REWARD_AD_ID", GameHost.After(o, "click BtnF5"));
+        Assert.Equal(6, Regex.Matches(GameHost.After(o, "tree Deals"), "Deal\\(Clone\\)").Count);
         Assert.Equal("0", GameHost.Saved(save, "F5Num"));
-        Assert.Equal(money, Data(save).GetProperty("MMoney").GetInt32());
-        Assert.Equal(held, Data(save).GetProperty("GarbageList").EnumerateArray().Select(x => x.GetInt32()));
+        Assert.Equal(money, GameHost.Data(save).GetProperty("MMoney").GetInt32());
+        Assert.Equal(held, GameHost.Data(save).GetProperty("GarbageList").EnumerateArray().Select(x => x.GetInt32()));
     }
 
     [Fact]
@@ -80,18 +76,18 @@ public class Issue7Tests
         var save = Save(new[] { 3, 3, 3, 3 }, 5000, 20, 1);
         var o = Play(save, "click BtnFactory", "wait 1", "drag BtnFactory(Clone)#1 31,-14", "wait 1", "click BtnBuildConfirm", "wait 1",
             "tree GrowImage(Clone)", "click Grow/BtnClose", "tree UIMgr/Level3", "click BtnLevel", "wait 1", "tree LevelPanel(Clone)");
-        var popup = After(o, "tree GrowImage(Clone)");
+        var popup = GameHost.After(o, "tree GrowImage(Clone)");
         Assert.Contains("TextLevel \"2\"", popup);
         Assert.Contains("Text \"纸浆板\"", popup);
         Assert.Contains("Text \"学校\"", popup);
-        Assert.DoesNotContain("GrowImage(Clone)", After(o, "tree UIMgr/Level3"));
-        var panel = After(o, "tree LevelPanel(Clone)");
+        Assert.DoesNotContain("GrowImage(Clone)", GameHost.After(o, "tree UIMgr/Level3"));
+        var panel = GameHost.After(o, "tree LevelPanel(Clone)");
         Assert.Contains("TextLevel \"2\"", panel);
         Assert.Contains("TextExp \"45\"", panel);
         Assert.Contains("TextScope \"75\"", panel);
         Assert.Contains("Text \"塑料再生厂\"", panel);
-        Assert.Equal(2, Data(save).GetProperty("Level").GetInt32());
-        Assert.Equal(45, Data(save).GetProperty("Exp").GetInt32());
+        Assert.Equal(2, GameHost.Data(save).GetProperty("Level").GetInt32());
+        Assert.Equal(45, GameHost.Data(save).GetProperty("Exp").GetInt32());
     }
 
     [Fact]
@@ -101,13 +97,13 @@ public class Issue7Tests
         var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"ADDDAY\":1");
         var o = Play(save, "click BtnSetUp", "click BtnEveryday", "wait 1", "click EverydayPanel(Clone)/BtnClose", "click BtnEveryday", "wait 1",
             "click Day" + day, "wait 1.5", "click AddDay", "wait 1.5", "tree EverydayPanel(Clone)");
-        Assert.Contains("Day" + day + " <DayBg> [button disabled]", After(o, "tree EverydayPanel(Clone)"));
+        Assert.Contains("Day" + day + " <DayBg> [button disabled]", GameHost.After(o, "tree EverydayPanel(Clone)"));
         Assert.Equal("2", GameHost.Saved(save, "ADDDAY"));
         Assert.Equal("1", GameHost.Saved(save, "TODAY" + day));
         Assert.Equal("1", GameHost.Saved(save, "BigPrize"));
-        Assert.True(Data(save).GetProperty("MMoney").GetInt32() >= 700);
+        Assert.True(GameHost.Data(save).GetProperty("MMoney").GetInt32() >= 700);
 
-        var again = After(Play(save, "click BtnSetUp", "click BtnEveryday", "wait 1", "tree EverydayPanel(Clone)"), "tree EverydayPanel(Clone)");
+        var again = GameHost.After(Play(save, "click BtnSetUp", "click BtnEveryday", "wait 1", "tree EverydayPanel(Clone)"), "tree EverydayPanel(Clone)");
         Assert.Contains("Day" + day + " <DayBg> [button disabled]", again);
         Assert.Contains("AddDay <AddDayBg> [button disabled]", again);
         Assert.Contains("TextDayNum \"2\"", again);
@@ -119,13 +115,13 @@ public class Issue7Tests
         var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"" + Today + "EverydayStrLookCount\":7");
         var o = Play(save, "click BtnTask", "wait 1", "tree Task(Clone)#4", "click Btn#1", "wait 1", "tree Grid",
             "click Btn#1", "click Btn#2", "click Btn#2", "wait 1.5", "tree Grid", "tree ImageMoney", "tree BtnWarehouse");
-        Assert.Contains("TextCondition \"7/8\"", After(o, "tree Task(Clone)#4"));
+        Assert.Contains("TextCondition \"7/8\"", GameHost.After(o, "tree Task(Clone)#4"));
         var done = o.Substring(o.IndexOf("> tree Grid"));
         Assert.Equal(4, Regex.Matches(done.Substring(0, done.IndexOf("> click")), "领取").Count);
-        var claimed = After(o, "tree Grid");
+        var claimed = GameHost.After(o, "tree Grid");
         Assert.Equal(2, Regex.Matches(claimed, "已完成").Count);
-        Assert.Contains("TextMoney \"" + (500 + 100 + 220) + "\"", After(o, "tree ImageMoney"));
-        Assert.Contains("TextGarbageNum \"22\"", After(o, "tree BtnWarehouse"));
+        Assert.Contains("TextMoney \"" + (500 + 100 + 220) + "\"", GameHost.After(o, "tree ImageMoney"));
+        Assert.Contains("TextGarbageNum \"22\"", GameHost.After(o, "tree BtnWarehouse"));
         Assert.Equal("2", GameHost.Saved(save, Today + "EverydayStr2"));
         Assert.Equal("8", GameHost.Saved(save, Today + "EverydayStrLookCount"));
     }
@@ -140,14 +136,14 @@ public class Issue7Tests
         var muted = o.Substring(o.IndexOf("> tree SetPanel(Clone)"));
         Assert.Contains("BtnYinYue <Guan>", muted);
         Assert.Contains("BtnYinXiao <Guan>", muted);
-        Assert.Contains("小镇的垃圾越堆越多", After(o, "tree JieShao"));
-        Assert.Contains("本协议是由您", After(o, "tree UserPage"));
-        Assert.Contains("尊重并保护所有使用服务用户的个人隐私权", After(o, "tree PrivacyPage"));
-        var back = After(o, "tree SetPanel(Clone)");
+        Assert.Contains("小镇的垃圾越堆越多", GameHost.After(o, "tree JieShao"));
+        Assert.Contains("本协议是由您", GameHost.After(o, "tree UserPage"));
+        Assert.Contains("尊重并保护所有使用服务用户的个人隐私权", GameHost.After(o, "tree PrivacyPage"));
+        var back = GameHost.After(o, "tree SetPanel(Clone)");
         Assert.Contains("BtnYinYue <Kai>", back);
         Assert.DoesNotContain("UserPage", back);
-        Assert.Contains("EverydayPanel(Clone)", After(o, "tree UIMgr/Level3"));
-        Assert.Contains("Application.Quit", After(o, "click BtnExit"));
+        Assert.Contains("EverydayPanel(Clone)", GameHost.After(o, "tree UIMgr/Level3"));
+        Assert.Contains("Application.Quit", GameHost.After(o, "click BtnExit"));
         Assert.DoesNotContain("> tree\n", o);
     }
 
