@@ -43,6 +43,84 @@ namespace Tencent.GDT
         }
     }
 
+    // What the video ads share: the listener, the mute flag, and one show for each load, with their
+    // callbacks logged and run on later frames.
+    public abstract class VideoAd<TListener> where TListener : class
+    {
+        private readonly string kind;
+        protected readonly string posId;
+        private TListener listener;
+        private bool muted;
+        private bool loading;
+        private bool loaded;
+
+        protected VideoAd(string kind, string posId)
+        {
+            this.kind = kind;
+            this.posId = posId;
+        }
+
+        public void SetListener(TListener listener)
+        {
+            this.listener = listener;
+        }
+
+        public void SetVideoMuted(bool muted)
+        {
+            this.muted = muted;
+        }
+
+        // Nothing is paid for, so the ad reports the lowest level.
+        public string GetECPMLevel()
+        {
+            return "0";
+        }
+
+        protected abstract void OnError(TListener listener, AdError error);
+
+        // A load succeeds on the next frame and runs the loaded callbacks then.
+        protected void Load(System.Action onLoaded)
+        {
+            if (loading) return;
+            if (!GDTSDKManager.Initialized)
+            {
+                AdFrames.Later(() => Error(4001, "SDK not initialized"));
+                return;
+            }
+            loading = true;
+            AdFrames.Later(() =>
+            {
+                loading = false;
+                loaded = true;
+                onLoaded();
+            });
+        }
+
+        // A show needs a load of its own; the steps run one a frame.
+        protected void Show(params System.Action[] steps)
+        {
+            if (!loaded)
+            {
+                AdFrames.Later(() => Error(5002, "ad not loaded"));
+                return;
+            }
+            loaded = false;
+            AdFrames.Log(kind, posId, "show" + (muted ? " (muted)" : ""));
+            AdFrames.Sequence(steps);
+        }
+
+        private void Error(int code, string msg)
+        {
+            Call("OnError " + code + " " + msg, l => OnError(l, new AdError(code, msg)));
+        }
+
+        protected void Call(string name, System.Action<TListener> callback)
+        {
+            AdFrames.Log(kind, posId, name);
+            if (listener != null) callback(listener);
+        }
+    }
+
     // Runs actions at the start of the next frame.
     internal static class AdFrames
     {

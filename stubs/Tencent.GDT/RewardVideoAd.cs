@@ -14,42 +14,16 @@ namespace Tencent.GDT
         void OnError(AdError error);
     }
 
-    public class RewardVideoAd
+    public class RewardVideoAd : VideoAd<IRewardVideoAdListener>
     {
-        private readonly string posId;
-        private IRewardVideoAdListener listener;
-        private bool muted;
-        private bool loading;
-        private bool loaded;
-
-        public RewardVideoAd(string posId)
+        public RewardVideoAd(string posId) : base("RewardVideoAd", posId)
         {
-            this.posId = posId;
-        }
-
-        public void SetListener(IRewardVideoAdListener listener)
-        {
-            this.listener = listener;
-        }
-
-        public void SetVideoMuted(bool muted)
-        {
-            this.muted = muted;
         }
 
         public void LoadAd()
         {
-            if (loading) return;
-            if (!GDTSDKManager.Initialized)
+            Load(() =>
             {
-                AdFrames.Later(() => Error(4001, "SDK not initialized"));
-                return;
-            }
-            loading = true;
-            AdFrames.Later(() =>
-            {
-                loading = false;
-                loaded = true;
                 AdFrames.Later(() => Call("OnVideoCached", l => l.OnVideoCached()));
                 Call("OnAdLoaded", l => l.OnAdLoaded());
             });
@@ -57,14 +31,7 @@ namespace Tencent.GDT
 
         public void ShowAD()
         {
-            if (!loaded)
-            {
-                AdFrames.Later(() => Error(5002, "ad not loaded"));
-                return;
-            }
-            loaded = false; // one load, one show
-            AdFrames.Log("RewardVideoAd", posId, "show" + (muted ? " (muted)" : ""));
-            AdFrames.Sequence(
+            Show(
                 () => Call("OnAdShown", l => l.OnAdShown()),
                 () => Call("OnAdExposured", l => l.OnAdExposured()),
                 () => Call("OnVideoCompleted", l => l.OnVideoCompleted()),
@@ -72,21 +39,6 @@ namespace Tencent.GDT
                 () => Call("OnAdClosed", l => l.OnAdClosed()));
         }
 
-        // Nothing is paid for, so the ad reports the lowest level.
-        public string GetECPMLevel()
-        {
-            return "0";
-        }
-
-        private void Error(int code, string msg)
-        {
-            Call("OnError " + code + " " + msg, l => l.OnError(new AdError(code, msg)));
-        }
-
-        private void Call(string name, System.Action<IRewardVideoAdListener> callback)
-        {
-            AdFrames.Log("RewardVideoAd", posId, name);
-            if (listener != null) callback(listener);
-        }
+        protected override void OnError(IRewardVideoAdListener listener, AdError error) => listener.OnError(error);
     }
 }

@@ -20,44 +20,26 @@ namespace Tencent.GDT
         void OnVideoDetailPageClosed();
     }
 
-    public class UnifiedInterstitialAd
+    public class UnifiedInterstitialAd : VideoAd<IUnifiedInterstitialAdListener>
     {
-        private readonly string posId;
-        private IUnifiedInterstitialAdListener listener;
-        private bool muted;
-        private bool loading;
-        private bool loaded;
-
-        public UnifiedInterstitialAd(string posId)
+        public UnifiedInterstitialAd(string posId) : base("UnifiedInterstitialAd", posId)
         {
-            this.posId = posId;
-        }
-
-        public void SetListener(IUnifiedInterstitialAdListener listener)
-        {
-            this.listener = listener;
-        }
-
-        public void SetVideoMuted(bool muted)
-        {
-            this.muted = muted;
         }
 
         public void LoadAd()
         {
-            Load();
+            Load(() => Call("OnAdLoaded", l => l.OnAdLoaded()));
         }
 
         public void LoadFullScreenAd()
         {
-            Load();
+            LoadAd();
         }
 
         // Plain interstitial: shown, exposed, closed.
         public void Show()
         {
-            if (!CanShow()) return;
-            AdFrames.Sequence(
+            Show(
                 () => Call("OnAdShown", l => l.OnAdShown()),
                 () => Call("OnAdExposured", l => l.OnAdExposured()),
                 () => Call("OnAdClosed", l => l.OnAdClosed()));
@@ -66,8 +48,7 @@ namespace Tencent.GDT
         // Full-screen video: shown, exposed, the video plays to its end, closed.
         public void ShowFullScreenAd()
         {
-            if (!CanShow()) return;
-            AdFrames.Sequence(
+            Show(
                 () => Call("OnAdShown", l => l.OnAdShown()),
                 () => Call("OnAdExposured", l => l.OnAdExposured()),
                 () => Call("OnVideoInit", l => l.OnVideoInit()),
@@ -76,50 +57,6 @@ namespace Tencent.GDT
                 () => Call("OnAdClosed", l => l.OnAdClosed()));
         }
 
-        // Nothing is paid for, so the ad reports the lowest level.
-        public string GetECPMLevel()
-        {
-            return "0";
-        }
-
-        private void Load()
-        {
-            if (loading) return;
-            if (!GDTSDKManager.Initialized)
-            {
-                AdFrames.Later(() => Error(4001, "SDK not initialized"));
-                return;
-            }
-            loading = true;
-            AdFrames.Later(() =>
-            {
-                loading = false;
-                loaded = true;
-                Call("OnAdLoaded", l => l.OnAdLoaded());
-            });
-        }
-
-        private bool CanShow()
-        {
-            if (!loaded)
-            {
-                AdFrames.Later(() => Error(5002, "ad not loaded"));
-                return false;
-            }
-            loaded = false; // one load, one show
-            AdFrames.Log("UnifiedInterstitialAd", posId, "show" + (muted ? " (muted)" : ""));
-            return true;
-        }
-
-        private void Error(int code, string msg)
-        {
-            Call("OnError " + code + " " + msg, l => l.OnError(new AdError(code, msg)));
-        }
-
-        private void Call(string name, System.Action<IUnifiedInterstitialAdListener> callback)
-        {
-            AdFrames.Log("UnifiedInterstitialAd", posId, name);
-            if (listener != null) callback(listener);
-        }
+        protected override void OnError(IUnifiedInterstitialAdListener listener, AdError error) => listener.OnError(error);
     }
 }
