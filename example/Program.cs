@@ -1,5 +1,6 @@
 // The host example: stands where the Unity player would. It builds the boot scene, runs frames,
-// and reads one command a line from standard input (click, drag, press, wait, key, touch, tree, quit).
+// and reads one command a line from standard input (click, drag, press, wait, key, touch, tree, quit), and does the
+// editor's and the system's part for scripts that only a scene attaches (add, call, type, pause, resume, where).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -36,7 +37,11 @@ static class Program
         switch (parts[0])
         {
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-            case "click": Pointer.Click(Find(arg)); break;
+            case "click":
+                // An immediate-mode (OnGUI) button is pressed by its label.
+                if (TryFind(arg) == null && GUI.HostDrawn(arg)) GUI.HostPress(arg);
+                else Pointer.Click(Find(arg));
+                break;
             case "press":
                 var p = arg.Split(' ');
                 Pointer.Press(Find(string.Join(" ", p.Take(p.Length - 1))), float.Parse(p.Last(), CultureInfo.InvariantCulture));
@@ -55,6 +60,27 @@ static class Program
                 else Input.HostTouch(finger, new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)), true);
                 break;
             case "tree": Console.Write(Screen2Text.Tree(arg == "" ? null : Find(arg))); break;
+            case "add":
+                // add PATH TYPE [FIELD=VALUE...]: the editor's Add Component, on a new empty object where none has that path.
+                var words = arg.Split(' ');
+                var names = words.Where(w => !w.Contains('=')).ToArray();
+                var type = ViewLoader.FindType(names.Last()) ?? throw new Exception("no type " + names.Last());
+                ViewLoader.AddInEditor(FindOrCreate(string.Join(" ", names.SkipLast(1))), type, words.Where(w => w.Contains('=')));
+                break;
+            case "call":
+                // call PATH TYPE.METHOD: a button's persistent On Click.
+                var target = arg.Substring(arg.LastIndexOf(' ') + 1);
+                var component = Find(arg.Substring(0, arg.LastIndexOf(' '))).GetComponent(target.Substring(0, target.LastIndexOf('.'))) ?? throw new Exception("no component " + target);
+                component.GetType().GetMethod(target.Substring(target.LastIndexOf('.') + 1), Type.EmptyTypes)
+                    .Invoke(component, System.Reflection.BindingFlags.DoNotWrapExceptions, null, null, null);
+                break;
+            case "type":
+                var field = arg.Split(' ', 2);
+                Find(field[0]).GetComponent<UnityEngine.UI.InputField>().text = field.Length > 1 ? field[1] : "";
+                break;
+            case "pause": Application.HostPause(true); break;
+            case "resume": Application.HostPause(false); break;
+            case "where": Console.WriteLine(Screen2Text.Where(Find(arg))); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("unknown command: " + parts[0]); break;
         }
@@ -71,11 +97,26 @@ static class Program
             var hits = UnityEngine.Object.FindObjectsOfType<Transform>().Where(x => x.gameObject.activeInHierarchy && (PathOf(x).EndsWith("/" + p) || PathOf(x) == p)).OrderBy(Order, StringComparer.Ordinal).ToList();
             return nth >= 1 && nth <= hits.Count ? hits[nth - 1].gameObject : throw new Exception("no active object " + path);
         }
+        return TryFind(path) ?? throw new Exception("no active object " + path);
+    }
+
+    static GameObject TryFind(string path)
+    {
         var go = GameObject.Find(path);
         if (go != null) return go;
         var all = UnityEngine.Object.FindObjectsOfType<Transform>();
-        var t = all.FirstOrDefault(x => PathOf(x).EndsWith("/" + path) || PathOf(x) == path);
-        return t != null ? t.gameObject : throw new Exception("no active object " + path);
+        return all.FirstOrDefault(x => PathOf(x).EndsWith("/" + path) || PathOf(x) == path)?.gameObject;
+    }
+
+    // GameObject > Create Empty (Child): the missing objects of the path are made, in the active scene.
+    static GameObject FindOrCreate(string path)
+    {
+        var go = TryFind(path);
+        if (go != null) return go;
+        var slash = path.LastIndexOf('/');
+        go = new GameObject(path.Substring(slash + 1));
+        if (slash > 0) go.transform.SetParent(FindOrCreate(path.Substring(0, slash)).transform, false);
+        return go;
     }
 
     static string Order(Transform t) => t.parent == null ? t.name : Order(t.parent) + "/" + t.GetSiblingIndex().ToString("D5");

@@ -114,12 +114,5 @@ static class SceneBuilders
         // The shortage popups, hidden until the game shows them.
         foreach (var popup in new[] { "LackGold", "LackingGoldPanel", "LackingGarbage" })
             Object.Instantiate(Resources.Load<GameObject>("Prefabs/Popups/" + popup), canvas.transform).name = popup;
-        foreach (var type in new[] { typeof(BuildingUpGoldLack), typeof(BuildingJieShaoPanel) })
-        {
-            var go = new GameObject(type.Name);
-            go.transform.SetParent(canvas.transform, false);
-            go.AddComponent(type);
-            ViewLoader.FillPlaceholders(go);
-        }
     }
 }

@@ -1,4 +1,5 @@
-// The screen as text: active objects with their texts, sprites, control states and what their audio sources play.
+// The screen as text: active objects with their texts, sprites, control states and what their audio sources play;
+// and where one object stands.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -39,5 +40,18 @@ static class Screen2Text
         }
         sb.Append('\n');
         foreach (Transform child in t) Node(child, depth + 1, sb);
+    }
+
+    // World position, rotation and scale, the colour of its Graphic (or its renderer's material), its AudioSource's volume.
+    public static string Where(GameObject go)
+    {
+        var t = go.transform;
+        var sb = new StringBuilder(go.name).Append(" position ").Append(t.position.ToString("0.##")).Append(" rotation ").Append(t.eulerAngles.ToString("0.##"))
+            .Append(" scale ").Append(t.lossyScale.ToString("0.##"));
+        var colour = go.GetComponent<Graphic>()?.color ?? go.GetComponent<Renderer>()?.material.color;
+        if (colour != null) sb.Append(" colour ").Append(colour.Value.ToString("0.##"));
+        var audio = go.GetComponent<AudioSource>();
+        if (audio != null) sb.Append(" volume ").Append(audio.volume.ToString("0.##"));
+        return sb.ToString();
     }
 }

@@ -37,6 +37,6 @@ public class BuildingJieShaoPanel : MonoBehaviour
         bData = Builddata[iid];
         Name_Text.text = bData.BuildingName;
         Leve_Text.text = bData.UnLockLevel.ToString();
-        JiaGe_Text.text = bData.BuildingCost.ToString();
+        JiaGe_Text.text = bData.BuildingCost[0].ToString();
     }
 }
