@@ -68,9 +68,10 @@ static class Program
                 ViewLoader.AddInEditor(FindOrCreate(string.Join(" ", names.SkipLast(1))), type, words.Where(w => w.Contains('=')));
                 break;
             case "call":
-                // call PATH TYPE.METHOD: a button's persistent On Click.
+                // call PATH TYPE.METHOD: a button's persistent On Click, or the inspector's context menu (on an inactive object too).
                 var target = arg.Substring(arg.LastIndexOf(' ') + 1);
-                var component = Find(arg.Substring(0, arg.LastIndexOf(' '))).GetComponent(target.Substring(0, target.LastIndexOf('.'))) ?? throw new Exception("no component " + target);
+                var path = arg.Substring(0, arg.LastIndexOf(' '));
+                var component = (TryFind(path) ?? ViewLoader.FindInScene(path)?.gameObject ?? Find(path)).GetComponent(target.Substring(0, target.LastIndexOf('.'))) ?? throw new Exception("no component " + target);
                 component.GetType().GetMethod(target.Substring(target.LastIndexOf('.') + 1), Type.EmptyTypes)
                     .Invoke(component, System.Reflection.BindingFlags.DoNotWrapExceptions, null, null, null);
                 break;

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class SceneBuilders
+public static class SceneBuilders
 {
     public static void RegisterAll()
     {

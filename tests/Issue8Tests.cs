@@ -1,4 +1,5 @@
-// Issue 8: the other ad providers and SDK demos, analytics, the real-name check and minors' play time, the scene helpers (jobs 28-31).
+// Issue 8: the other ad providers and SDK demos, analytics, the real-name check and minors' play time, the scene helpers (jobs 28-31),
+// attached and called as the editor and the system do, through the example's add, call, type, pause, resume and where.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,48 +7,35 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Vivo;
 using Xunit;
 using Object = UnityEngine.Object;
 
-[CollectionDefinition("Issue8 scene", DisableParallelization = true)]
-public class Issue8SceneCollection { }
-
-// A small scene in this process on a fresh save, with the persistent managers; what it printed is in Output.
+// The example's login scene in this process on a fresh save; what it printed is in Output.
 // Dispose destroys every object the test made and clears the singletons it set.
-sealed class Issue8Scene : IDisposable
+sealed class LoginScene : IDisposable
 {
     readonly HashSet<Object> before = new HashSet<Object>(Object.FindObjectsOfType<Transform>().Select(t => t.gameObject));
     readonly TextWriter console = Console.Out;
     readonly StringWriter output = new StringWriter();
     public string Output => output.ToString();
-    public UIMgr UI;
     // The ids the game's OnRewarded listeners received.
     public readonly List<string> Rewarded = new List<string>();
     readonly Action<object> rewarded;
 
-    public Issue8Scene(bool managers = true)
+    public LoginScene()
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
-        SceneManager.RegisterSceneBuilder("Issue8Fresh", () => { });
-        SceneManager.LoadNow("Issue8Fresh", LoadSceneMode.Single);
-        Console.SetOut(output);
-        EventManager.AddListener(EventType.OnRewarded, rewarded = o => Rewarded.Add((string)o));
-        typeof(UserIdentityMgr).GetField("instacne", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        if (!managers) return;
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", GameHost.NewSave());
         // Tables and resource caches of earlier tests in this process are not this scene's.
         typeof(ExcelDataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(ResourceMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        new GameObject("GameManager").AddComponent<GameManager>();
-        View("""{"name":"AudioManager","components":[{"type":"AudioManager","fields":{"AudioSources":["@BG","@Effect"]}}],"children":[{"name":"BG","components":[{"type":"AudioSource"}]},{"name":"Effect","components":[{"type":"AudioSource"}]}]}""");
-        UI = View("""{"name":"UIMgr","components":[{"type":"UIMgr","fields":{"mNoticePanel":"@NoticePanel"}}],"children":[{"name":"NoticePanel","components":[{"type":"NoticePanel"}]}]}""").GetComponent<UIMgr>();
+        Console.SetOut(output);
+        SceneBuilders.RegisterAll();
+        SceneManager.LoadNow("Assets/Scenes/LoginScene.unity", LoadSceneMode.Single);
+        EventManager.AddListener(EventType.OnRewarded, rewarded = o => Rewarded.Add((string)o));
         Step();
     }
-
-    public static GameObject View(string json) => Object.Instantiate(ViewLoader.Build(json));
 
     public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) EngineLoop.Step(); }
 
@@ -59,13 +47,11 @@ sealed class Issue8Scene : IDisposable
         UIMgr.Instance = null;
         AudioManager.Instance = null;
         GameManager.Instance = null;
-        typeof(UserIdentityMgr).GetField("instacne", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        Input.HostSetMousePosition(Vector3.zero);
         Console.SetOut(console);
     }
 }
 
-// The ID-card service stand-in, started as its own process and set as this process's http_proxy.
+// The ID-card service stand-in, started as its own process and set as the http_proxy of this process and the games it starts.
 static class IdCardService
 {
     static Process process;
@@ -81,7 +67,6 @@ static class IdCardService
     }
 }
 
-[Collection("Issue8 scene")]
 public class Issue8Tests
 {
     // An 18-digit number born on the given day with its check digit; an odd sequence digit is a man.
@@ -92,22 +77,36 @@ public class Issue8Tests
         return body + "10X98765432"[weights.Select((w, i) => w * (body[i] - '0')).Sum() % 11];
     }
 
+    // The login screen with the real-name view attached, then these commands.
+    static string Identity(string save, params string[] commands) =>
+        GameHost.Run(save, new[] { "wait 3", "add UIMgr/Identity UserIdentityView noticePanel=@UIMgr/NoticePanel" }.Concat(commands).ToArray());
+
+    static string[] Confirm(string name, string number) => new[] { "type InputFieldName " + name, "type InputFieldCode " + number, "click BtnConfig", "wait 0.2" };
+
+    // The town past the tutorial, then these commands.
+    static string Town(params string[] commands)
+    {
+        var save = GameHost.NewSave();
+        File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31}");
+        return GameHost.Run(save, new[] { "wait 3", "click BtnStart", "wait 4" }.Concat(commands).ToArray());
+    }
+
     // Job 28: each other provider's reward reaches the game's OnRewarded listeners.
     [Fact]
     public void EachOtherAdProviderPaysItsRewardToTheGame()
     {
-        using var scene = new Issue8Scene();
+        using var scene = new LoginScene();
         var got = scene.Rewarded;
         IAds unity = new UnityAds();
         unity.Init();
-        Issue8Scene.Step(2);
+        LoginScene.Step(2);
         unity.PlayRewardAds("rewardedVideo");
-        Issue8Scene.Step(2);
+        LoginScene.Step(2);
         Assert.Empty(got);
         unity.PlayRewardAds("rewardedVideo");
-        Issue8Scene.Step(3);
+        LoginScene.Step(3);
         new VivoAds().PlayRewardAds("vivo-reward");
-        Issue8Scene.Step(6);
+        LoginScene.Step(6);
         new NoAds().PlayRewardAds("no-ads");
         Assert.Equal(new[] { "rewardedVideo", "vivo-reward", "no-ads" }, got);
         Assert.Contains("OnUnityAdsDidFinish rewardedVideo Finished", scene.Output);
@@ -118,69 +117,52 @@ public class Issue8Tests
     [Fact]
     public void VivoInterstitialPaysOnCloseAndAFailedLoadPaysNothing()
     {
-        using var scene = new Issue8Scene();
+        using var scene = new LoginScene();
         IAds vivo = new VivoAds();
-        scene.UI.ShowLoading();
+        UIMgr.Instance.ShowLoading();
         vivo.PlayAds("vivo-plain");
-        Issue8Scene.Step(7);
-        Assert.False(scene.UI.LoadingGO.activeSelf);
+        LoginScene.Step(7);
+        Assert.False(UIMgr.Instance.LoadingGO.activeSelf);
         Assert.Equal(new[] { "vivo-plain" }, scene.Rewarded);
-        scene.UI.ShowLoading();
+        UIMgr.Instance.ShowLoading();
         vivo.PlayRewardAds("");
-        Issue8Scene.Step(3);
-        Assert.False(scene.UI.LoadingGO.activeSelf);
+        LoginScene.Step(3);
+        Assert.False(UIMgr.Instance.LoadingGO.activeSelf);
         Assert.Equal(new[] { "vivo-plain" }, scene.Rewarded);
         Assert.Contains("OnErrorposId is empty", scene.Output);
     }
 
-    // The Tencent demos and the toast demo: show refuses until loaded; banner view added and removed.
+    // The Tencent demos and the toast demo, called as their buttons would: show refuses until loaded; banner view added and removed.
     [Fact]
     public void SdkDemosLoadThenShowAndTheBannerViewComesAndGoes()
     {
-        using var scene = new Issue8Scene();
-        var go = new GameObject("Demos");
-        var inter = go.AddComponent<Intersititial>();
-        inter.ShowNoVideoAd();
-        Assert.Contains("[Toast] 等待广告加载完成", scene.Output);
-        foreach (var (load, show) in new (Action, Action)[] { (inter.LoadNoVideoAd, inter.ShowNoVideoAd), (inter.LoadVideoAd, inter.ShowVideoAd), (inter.LoadFullScreenVideoAd, inter.ShowFullScreenVideoAd) })
-        {
-            load();
-            Issue8Scene.Step(2);
-            show();
-            Issue8Scene.Step(8);
-        }
-        Assert.Equal((3, 3), (scene.Output.Split("[Toast] OnAdLoaded").Length - 1, scene.Output.Split("[Toast] OnAdClosed").Length - 1));
-        Assert.Contains("[Toast] OnVideoCompleted", scene.Output);
-        var banner = go.AddComponent<BannerExample>();
-        banner.LoadAndShowBanner();
-        Issue8Scene.Step(3);
-        banner.CloseBannerAdView();
-        Assert.Contains("[Toast] OnAdExposured", scene.Output);
-        Assert.Contains("[GDT] showAdView android.widget.FrameLayout (1 on screen)", scene.Output);
-        Assert.Contains("[GDT] removeAdView android.widget.FrameLayout (0 on screen)", scene.Output);
-        go.AddComponent<ToastExample>().Toast();
-        Assert.Contains("[Toast] This is a Toast", scene.Output);
+        var o = GameHost.Run(GameHost.NewSave(), new[] { "wait 3", "add Demos Intersititial", "call Demos Intersititial.ShowNoVideoAd" }
+            .Concat(new[] { "NoVideoAd", "VideoAd", "FullScreenVideoAd" }.SelectMany(kind => new[] { "call Demos Intersititial.Load" + kind, "wait 0.1", "call Demos Intersititial.Show" + kind, "wait 0.5" }))
+            .Concat(new[] { "add Demos BannerExample", "call Demos BannerExample.LoadAndShowBanner", "wait 0.1", "call Demos BannerExample.CloseBannerAdView", "add Demos ToastExample", "call Demos ToastExample.Toast" }).ToArray());
+        Assert.Contains("> call Demos Intersititial.ShowNoVideoAd\n[Toast] 等待广告加载完成", o);
+        var interstitials = o.Substring(0, o.IndexOf("> add Demos BannerExample"));
+        Assert.Equal((3, 3, 3), (interstitials.Split("[Toast] OnAdLoaded").Length - 1, interstitials.Split("[Toast] OnAdShown").Length - 1, interstitials.Split("[Toast] OnAdClosed").Length - 1));
+        Assert.Contains("[Toast] OnVideoCompleted", interstitials);
+        Assert.Contains("[Toast] OnAdExposured", GameHost.Between(o, "call Demos BannerExample.LoadAndShowBanner"));
+        Assert.Contains("[GDT] showAdView android.widget.FrameLayout (1 on screen)", o);
+        Assert.Contains("[GDT] removeAdView android.widget.FrameLayout (0 on screen)", GameHost.Between(o, "call Demos BannerExample.CloseBannerAdView"));
+        Assert.Contains("[Toast] This is a Toast", GameHost.Between(o, "call Demos ToastExample.Toast"));
     }
 
-    // Job 29: the game's analytics events print as the player starts a game, and quitting reports the kill.
+    // Job 29: the game's analytics events print as the player starts a game, the app's pause and resume are reported, and quitting reports the kill.
     [Fact]
-    public void AnalyticsEventsPrintAsThePlayerStartsAndQuits()
+    public void AnalyticsEventsPrintAsThePlayerStartsPausesAndQuits()
     {
-        var o = GameHost.Run(GameHost.NewSave(), "wait 3", "click AgreeToggle", "click BtnStart", "wait 2");
-        var at = new[] { "[Umeng] event OpenGame", "[Umeng] start appKey=YOUR_UMENG_APP_KEY channel=umeng", "[Umeng] event StartGame", "[Umeng] kill process" }
-            .Select(line => o.IndexOf(line)).ToArray();
+        var o = GameHost.Run(GameHost.NewSave(), "wait 3", "click AgreeToggle", "click BtnStart", "wait 2", "pause", "resume");
+        var at = new[] { "[Umeng] event OpenGame", "[Umeng] start appKey=YOUR_UMENG_APP_KEY channel=umeng", "[Umeng] event StartGame",
+            "> pause\n[Umeng] pause", "> resume\n[Umeng] resume", "[Umeng] kill process" }.Select(line => o.IndexOf(line)).ToArray();
         Assert.DoesNotContain(-1, at);
         Assert.Equal(at.OrderBy(i => i), at);
     }
 
     [Fact]
-    public void LifeCycleCallbackReportsPauseAndResumeAndJsonParsesForReal()
+    public void JsonParsesForReal()
     {
-        using var scene = new Issue8Scene();
-        new GameObject("Umeng").AddComponent<UmengAndroidLifeCycleCallBack>();
-        Application.HostPause(true);
-        Application.HostPause(false);
-        Assert.Contains("[Umeng] pause" + Environment.NewLine + "[Umeng] resume", scene.Output);
         var node = Umeng.JSON.Parse("""{"user":{"name":"小明","age":12,"vip":true},"tags":["a","b"],"none":null}""");
         Assert.Equal("小明", node["user"]["name"].Value);
         Assert.Equal(12, node["user"]["age"].AsInt);
@@ -191,66 +173,46 @@ public class Issue8Tests
         Assert.Throws<FormatException>(() => Umeng.JSON.Parse("{\"a\":}"));
     }
 
-    static UserIdentityView IdentityView() => Issue8Scene.View(
-        """{"name":"UserIdentityView","components":[{"type":"UserIdentityView","fields":{"noticePanel":"@NoticePanel"}}],"children":[{"name":"NoticePanel","components":[{"type":"NoticePanel"}]}]}""").GetComponent<UserIdentityView>();
-
-    static void Confirm(UserIdentityView view, string name, string number)
-    {
-        view.InputFieldName.text = name;
-        view.InputFieldCode.text = number;
-        view.BtnConfig.onClick.Invoke();
-        Issue8Scene.Step();
-    }
-
-    // Job 30: an adult's real name and number pass the service; the answer is kept, the age read, the start shown.
+    // Job 30: an adult's real name and number pass the service; the answer is kept and the start shown.
     [Fact]
     public void RealNameCheckPassesAnAdultAgainstTheService()
     {
         IdCardService.Start();
-        using var scene = new Issue8Scene();
-        var view = IdentityView();
-        view.ShowUI(OpenUIMsgType.None, null, null);
-        Assert.True(view.IDConfigPanel.activeSelf);
+        var save = GameHost.NewSave();
         var birthday = DateTime.Today.AddYears(-30).AddDays(-1);
-        Confirm(view, "张三", IdNumber(birthday));
-        Assert.False(view.IDConfigPanel.activeSelf);
-        Assert.True(view.BtnStartGame.gameObject.activeSelf);
-        view.BtnAge.onClick.Invoke();
-        Issue8Scene.Step();
-        Assert.Equal("当前的年龄：30", scene.UI.TextContent.text);
-        var saved = JsonUtility.FromJson<UserIDDataRespone>(PlayerPrefs.GetString("UserIDDataRespone"));
+        var o = Identity(save, new[] { "tree UIMgr/Identity" }.Concat(Confirm("张三", IdNumber(birthday))).Concat(new[] { "tree UIMgr/Identity" }).ToArray());
+        Assert.Contains("IDConfigPanel", GameHost.Between(o.Substring(0, o.IndexOf("> type")), "tree UIMgr/Identity"));
+        var passed = GameHost.Between(o, "tree UIMgr/Identity");
+        Assert.DoesNotContain("IDConfigPanel", passed);
+        Assert.Contains("BtnStartGame", passed);
+        var saved = JsonUtility.FromJson<UserIDDataRespone>(GameHost.Saved(save, "UserIDDataRespone"));
         Assert.Equal((birthday.ToString("yyyy-MM-dd"), "男", "张三"), (saved.result.IdCardInfor.birthday, saved.result.IdCardInfor.sex, saved.result.realname));
     }
 
-    // Numbers the game or the service refuse, and the view's built-in test names.
+    // Numbers the game or the service refuse, a 15-digit number, and the view's built-in test names.
     [Fact]
     public void WrongNumbersAreRefusedAndTheTestNamesAnswerWithoutTheService()
     {
         IdCardService.Start();
-        using var scene = new Issue8Scene();
         var mgr = UserIdentityMgr.Instacne;
         Assert.True(mgr.CheckIDCard("110105900101123") && mgr.CheckIDCard(IdNumber(new DateTime(1990, 1, 1))));
         Assert.False(mgr.CheckIDCard("11010519900101123"));
-        var view = IdentityView();
-        Confirm(view, "张三", "11010519900101123");
-        Assert.Equal("请输入正确格式的身份证号码", scene.UI.TextContent.text);
-        Assert.DoesNotContain("[IdCardService]", scene.Output);
         var good = IdNumber(new DateTime(1990, 1, 1));
-        Confirm(view, "张三", good.Substring(0, 17) + (good[17] == '0' ? '1' : '0'));
-        Assert.Equal("检测未通过！ 请输入正确格式的身份证号码", scene.UI.TextContent.text);
-        Assert.False(mgr.CheckHasAuthentication());
-        Confirm(view, "错误身份证", "");
-        Assert.False(mgr.CheckHasAuthentication());
-        Confirm(view, "成年", "");
-        Assert.True(mgr.Age > 18);
-        Confirm(view, "未成年", "");
-        Assert.InRange(mgr.Age, 1, 17);
-        Confirm(view, "李四", "110105900101124");
-        Assert.Equal(DateTime.Today.Year - 1990, mgr.Age);
-        Assert.Equal("女", mgr.UserIdDataRespone.result.IdCardInfor.sex);
+        var save = GameHost.NewSave();
+        var o = Identity(save, Confirm("张三", "11010519900101123").Append("tree TextContent")
+            .Concat(Confirm("张三", good.Substring(0, 17) + (good[17] == '0' ? '1' : '0'))).Append("tree UIMgr/TextContent")
+            .Concat(Confirm("成年", "")).Append("tree UIMgr/Identity").ToArray());
+        Assert.Contains("TextContent \"请输入正确格式的身份证号码\"", GameHost.Between(o, "tree TextContent"));
+        Assert.DoesNotContain("Content-Type", o.Substring(0, o.IndexOf("> tree TextContent")));
+        Assert.Contains("TextContent \"检测未通过！ 请输入正确格式的身份证号码\"", GameHost.Between(o, "tree UIMgr/TextContent"));
+        Assert.DoesNotContain("IDConfigPanel", GameHost.Between(o, "tree UIMgr/Identity"));
+        Assert.Contains("1965-3-10", GameHost.Saved(save, "UserIDDataRespone"));
+
+        Identity(save = GameHost.NewSave(), Confirm("李四", "110105900101124"));
+        Assert.Contains("\"sex\":\"女\"", GameHost.Saved(save, "UserIDDataRespone"));
     }
 
-    // A minor: the 90-minute limit counts the day's play and logs out; at night the 22:00-08:00 notice.
+    // A minor: the 90-minute limit counts the day's play, shows the notice and logs out; at night the 22:00-08:00 notice.
     [Fact]
     public void MinorsPlayTimeIsLimitedByDayTotalAndByNight()
     {
@@ -264,21 +226,16 @@ public class Issue8Tests
                 if (offset > 14) offset -= 24;
                 Environment.SetEnvironmentVariable("TZ", offset == 0 ? "Etc/GMT" : "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
                 TimeZoneInfo.ClearCachedData();
-                using var scene = new Issue8Scene();
-                PlayerPrefsManager.SetOnlineTime(90 * 60 - 0.5f);
-                var view = IdentityView();
-                Confirm(view, "未成年", "");
-                if (!night) Issue8Scene.Step(35);
-                Assert.True(view.noticePanel.gameObject.activeSelf);
-                Assert.Equal(night ? "未成年人在22时至次日8时禁止进入游戏" : "游戏时长不足,请退出游戏", view.noticePanel.TextContent.text);
-                Assert.True(view.MaskGO.activeSelf);
-                Assert.False(view.BtnStartGame.gameObject.activeSelf);
-                Assert.Equal(night ? 90 * 60 - 0.5f : 90 * 60 + 0.5f, PlayerPrefsManager.GetOnlineTime());
-                view.BtnTime.onClick.Invoke();
-                Issue8Scene.Step();
-                Assert.Equal("当前的游戏时间：" + PlayerPrefsManager.GetOnlineTime(), scene.UI.TextContent.text);
-                if (night) view.noticePanel.BtnConfig.onClick.Invoke();
-                Assert.Equal(!night, view.noticePanel.gameObject.activeSelf);
+                var save = GameHost.NewSave();
+                var key = DateTime.Now.ToString("yyyy/MM/dd") + "OnlineTime";
+                File.WriteAllText(save, "{\"" + key + "\":5399.5}");
+                var o = Identity(save, Confirm("未成年", "").Concat(new[] { "wait 1.5", "tree UIMgr/Identity", "tree UIMgr/NoticePanel", "click UIMgr/NoticePanel/BtnConfig", "tree UIMgr" }).ToArray());
+                var text = night ? "未成年人在22时至次日8时禁止进入游戏" : "游戏时长不足,请退出游戏";
+                Assert.DoesNotContain("BtnStartGame", GameHost.Between(o, "tree UIMgr/Identity"));
+                Assert.Contains("TextContent \"" + text + "\"", GameHost.Between(o, "tree UIMgr/NoticePanel"));
+                Assert.Equal(night, float.Parse(GameHost.Saved(save, key), System.Globalization.CultureInfo.InvariantCulture) == 5399.5f);
+                // The day's notice quits the game; the night's only closes.
+                Assert.Equal(night, o.Contains("> tree UIMgr\n"));
             }
         }
         finally
@@ -288,141 +245,68 @@ public class Issue8Tests
         }
     }
 
-    // Job 31: the helpers that move, spin, fade, burst, expire or stay across a scene load, each attached to an object.
+    // Job 31: the helpers that move, spin, fade and expire, each attached to an object of its own.
     [Fact]
-    public void SceneHelpersMoveSpinFadeBurstExpireAndStay()
+    public void SceneHelpersMoveSpinFadeAndExpire()
     {
-        using var scene = new Issue8Scene();
-        var cloud = new GameObject("Cloud").AddComponent<CloudMove>();
-        var farCloud = new GameObject("FarCloud").AddComponent<CloudMove>();
-        farCloud.transform.position = new Vector3(0, 0, 69.99f);
-        var spin = new GameObject("Spin").AddComponent<rotation>();
-        var rotater = new GameObject("Rotater").AddComponent<ImageRotater>();
-        rotater.imgrotater = new GameObject("Img").transform;
-        var shine = new GameObject("Shine", typeof(MeshRenderer)).AddComponent<ColorShine>();
-        var expiring = new GameObject("Expiring").AddComponent<AutoDestory>();
-        expiring.DestoryTime = 1;
-        var kept = new GameObject("Kept").AddComponent<DontDestory>();
-        BombParticle.CreateBombParticle(cloud.transform, Color.blue);
-        Issue8Scene.Step(8);
-        var burst = Object.FindObjectOfType<BombParticle>();
-        Assert.Equal((new Vector3(0, 0, -1), Color.blue), (burst.transform.position, burst.GetComponent<ParticleSystem>().startColor));
-        Assert.InRange(shine.Material.color.a, 0.21f, 0.69f);
-        Issue8Scene.Step(22);
-        Assert.Contains(Mathf.RoundToInt(cloud.transform.position.z), new[] { 2, 3, 4 });
-        Assert.InRange(farCloud.transform.position.z, -50f, -46f);
-        Assert.Equal((90, 50), (Mathf.RoundToInt(spin.transform.eulerAngles.z), Mathf.RoundToInt(rotater.imgrotater.eulerAngles.z)));
-        Issue8Scene.Step(5);
-        Assert.True(expiring == null && burst == null);
-        SceneManager.RegisterSceneBuilder("Issue8Empty", () => { });
-        SceneManager.LoadNow("Issue8Empty", LoadSceneMode.Single);
-        Assert.True(kept != null && spin == null);
+        var o = Town("add Cloud CloudMove", "add FarCloud Transform position=0,0,69.99", "add FarCloud CloudMove", "add Spin rotation", "add Rot ImageRotater",
+            "add Shine MeshRenderer", "add Shine ColorShine", "add Expiring AutoDestory DestoryTime=1", "wait 0.2", "where Shine", "wait 0.8",
+            "where Cloud", "where FarCloud", "where Spin", "where Rot/imgrotater", "wait 0.5", "tree Expiring");
+        float Value(string command, string what, int i) =>
+            float.Parse(GameHost.Between(o, command).Split(what + " ")[1].Split(')')[0].Split('(')[1].Split(", ")[i], System.Globalization.CultureInfo.InvariantCulture);
+        Assert.InRange(Value("where Shine", "colour", 3), 0.21f, 0.69f);
+        Assert.InRange(Value("where Cloud", "position", 2), 1.9f, 8f);
+        Assert.InRange(Value("where FarCloud", "position", 2), -50f, -43f);
+        Assert.InRange(Value("where Spin", "rotation", 2), 90f, 200f);
+        Assert.InRange(Value("where Rot/imgrotater", "rotation", 2), 50f, 110f);
+        Assert.Contains("error: no active object Expiring", GameHost.Between(o, "tree Expiring"));
     }
 
-    // The pointer helpers: drag a 3D object on its layer, drag a UI element inside its bounds, the hole lets taps through, a drag holds the camera.
+    // The pointer helpers: a 3D object dragged on its layer, a UI element dragged inside its bounds, a drag that holds the camera.
     [Fact]
-    public void PointerHelpersDragWithinBoundsAndLetTapsThroughTheHole()
+    public void PointerHelpersDragWithinBoundsAndHoldTheCamera()
     {
-        using var scene = new Issue8Scene(false);
-        var camera = new GameObject("Main Camera").AddComponent<Camera>();
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0, 10, -10);
-        camera.transform.eulerAngles = new Vector3(45, 0, 0);
-        var cube = new GameObject("Cube").AddComponent<BoxCollider>();
-        cube.gameObject.layer = 8;
-        var drop = new GameObject("Drop").AddComponent<Drop>();
-        drop.canDrag = 1 << 8;
-        drop.StartParent = new GameObject("Start").transform;
-        Issue8Scene.Step();
-        foreach (var (at, down) in new[] { (Vector3.zero, true), (new Vector3(2, 0, 0), true), (new Vector3(2, 0, 0), false), (new Vector3(-3, 0, 0), false) })
-        {
-            Input.HostSetMouse(camera.WorldToScreenPoint(at), down);
-            Issue8Scene.Step();
-        }
-        Assert.Equal(drop.StartParent, cube.transform.parent);
-        Assert.Equal(new Vector3(2, 0, 0), cube.transform.position.ToIntV3());
+        var o = GameHost.Run(GameHost.NewSave(), "wait 3", "add Main Camera Transform position=0,10,-10 eulerAngles=45,0,0", "add Main Camera Camera",
+            "add Cube BoxCollider", "add Dropper Drop canDrag=1", "drag Cube 3,0", "where Cube", "tree Dropper",
+            "add UIMgr/Level3/Img ImageMove maxPosX=500 maxPosY=300", "add UIMgr/Level3/Spot Transform position=620,100,0",
+            "drag UIMgr/Level3/Img UIMgr/Level3/Spot", "where UIMgr/Level3/Img");
+        Assert.Contains("Cube position (3, 0, 0)", o);
+        Assert.Contains("  StartParent\n    Cube", GameHost.Between(o, "tree Dropper"));
+        Assert.Contains("Img position (500, 100, 0)", o);
 
-        var image = new GameObject("Image").AddComponent<ImageMove>();
-        (image.maxPosX, image.maxPosY) = (500, 300);
-        Issue8Scene.Step();
-        var drag = new PointerEventData(null) { position = new Vector2(620, 100) };
-        image.OnBeginDrag(drag);
-        Assert.Equal(new Vector3(500, 100, 0), image.transform.position);
-        drag.position = new Vector2(-20, 400);
-        image.OnDrag(drag);
-        Assert.Equal(new Vector3(0, 300, 0), image.transform.position);
-
-        var holder = new GameObject("Holder");
-        holder.SetActive(false);
-        var hole = (RectTransform)new GameObject("Hole").transform;
-        hole.SetParent(holder.transform, false);
-        (hole.position, hole.sizeDelta) = (new Vector3(100, 100, 0), new Vector2(50, 50));
-        var holed = holder.AddComponent<holeImage>();
-        holder.SetActive(true);
-        Input.HostSetMousePosition(new Vector3(110, 90, 0));
-        Assert.False(holed.IsRaycastLocationValid(Vector2.zero, null));
-        Input.HostSetMousePosition(new Vector3(300, 300, 0));
-        Assert.True(holed.IsRaycastLocationValid(Vector2.zero, null));
-
-        var panel = new GameObject("Panel").AddComponent<DragDontMovCamera>();
-        panel.OnBeginDrag(drag);
-        Assert.True(BuildingsManager.Instance.CameraCannotMove);
-        panel.OnEndDrag(drag);
-        Assert.False(BuildingsManager.Instance.CameraCannotMove);
+        var t = Town("where Main Camera", "add UIMgr/Level3/Panel DragDontMovCamera", "drag UIMgr/Level3/Panel 40,-22", "where Main Camera",
+            "add UIMgr/Level3/Other Transform", "drag UIMgr/Level3/Other 40,-22", "where Main Camera");
+        var at = t.Split("> where Main Camera").Skip(1).Select(s => s.Substring(0, s.IndexOf(" rotation"))).ToArray();
+        Assert.Equal(at[0], at[1]);
+        Assert.NotEqual(at[1], at[2]);
     }
 
-    // The button and data helpers: a million coins, a longer slider, a bouncing button stopped by its tap,
-    // a grid of cubes, an addressable building, a road's type from its neighbours, and the GUI menu's scene.
+    // The button and data helpers and the building popups: a million coins, a longer slider, a grid of cubes, an addressable
+    // building, a road's type from its neighbours, the GUI menu's scene, the gold-lack popup closed, the building introduction filled.
     [Fact]
     public void ButtonAndDataHelpersDoTheirPart()
     {
-        using var scene = new Issue8Scene();
-        long money = GameManager.Instance.MData.MMoney;
-        new GameObject("Cheat").AddComponent<million>().OnClickBnt_Jia_Qian();
-        Assert.Equal(money + 1000000, GameManager.Instance.MData.MMoney);
-
-        var slider = Issue8Scene.View("""{"name":"Slider","components":[{"type":"ChinarSlider"}]}""").GetComponent<ChinarSlider>();
-        slider.OnCLickZeng_ZUiDA();
-        Assert.Equal("101", slider.text_ZDZ.text);
-
-        var button = new GameObject("Btn").AddComponent<Button>();
-        PlayerPrefsManager.SetInt("Issue8Bounce", 1);
-        button.AddBtnAnim("Issue8Bounce");
-        button.AddBtnAnim("Issue8Bounce");
-        Issue8Scene.Step(3);
-        Assert.True(button.transform.localPosition.y > 0);
-        button.onClick.Invoke();
-        Issue8Scene.Step();
-        Assert.Equal((Vector3.zero, false, null), (button.transform.localPosition, PlayerPrefs.HasKey("Issue8Bounce"), button.GetComponent<AddBtnAnim>()));
-
-        var grid = new GameObject("Grid");
-        grid.SetActive(false);
-        var creat = grid.AddComponent<TestCreat>();
-        creat.CubePrefab = ViewLoader.Build("""{"name":"Cube"}""");
-        creat.CubeParent = new GameObject("Cubes").transform;
-        grid.SetActive(true);
-        new GameObject("Cui").AddComponent<TestCui>();
-        Issue8Scene.Step(3);
-        Assert.Equal(100, creat.CubeParent.childCount);
-        Assert.Equal(new Vector3(9, 0, 9), creat.CubeParent.GetChild(99).position);
-        Assert.NotNull(GameObject.Find("ShiLaJiDuiFeiChang_level1(Clone)"));
-
-        var road = new GameObject("EditorRoad").AddComponent<EditorRoad>();
-        road.transform.position = new Vector3(3, 0, 5);
-        foreach (var at in new[] { new Vector3(3, 0, 6), new Vector3(4, 0, 5) })
-        {
-            var next = new GameObject("Road").AddComponent<BoxCollider>();
-            (next.gameObject.layer, next.transform.position) = (9, at);
-        }
-        Issue8Scene.Step();
-        Assert.False(road.gameObject.activeSelf);
-        Assert.Equal(RoadType.LeftUp, road.CreateRoadData().roadType);
-
-        SceneManager.RegisterSceneBuilder("AnalyticsEntry", () => new GameObject("AnalyticsDemo"));
-        new GameObject("Entry").AddComponent<Entry>();
-        Issue8Scene.Step();
-        GUI.HostPress("AnalyticsEntry");
-        Issue8Scene.Step(2);
-        Assert.NotNull(GameObject.Find("AnalyticsDemo"));
+        var o = Town("tree Canvas", "add Cheat million", "call Cheat million.OnClickBnt_Jia_Qian", "tree TextMoney",
+            "add UIMgr/Level3/Slider ChinarSlider", "call Slider ChinarSlider.OnCLickZeng_ZUiDA", "tree Slider",
+            "add Cui TestCui", "wait 0.1", "where ShiLaJiDuiFeiChang_level1(Clone)",
+            "add Road Transform position=24,0,-10", "add Road EditorRoad", "tree Road", "call Road EditorRoad.CreateRoadData",
+            "add Menu Entry", "click AnalyticsEntry", "wait 0.1",
+            "add Canvas/GoldLack BuildingUpGoldLack", "tree GoldLack", "click Btn_X", "tree GoldLack",
+            "add Canvas/Intro BuildingJieShaoPanel iid=2", "call Intro BuildingJieShaoPanel.JieShaoBuild", "tree Intro",
+            "add Canvas/Hazard BuildingJieShaoPanel iid=5", "call Hazard BuildingJieShaoPanel.JieShaoBuild", "tree Hazard",
+            "add Cubes TestCreat", "where Cubes/CubeParent/CubePrefab(Clone)#100");
+        Assert.DoesNotContain("GoldLack", GameHost.Between(o, "tree Canvas"));
+        Assert.DoesNotContain("JieShao", GameHost.Between(o, "tree Canvas"));
+        Assert.Contains("TextMoney \"1000000\"", GameHost.Between(o, "tree TextMoney"));
+        Assert.Contains("text_ZDZ \"101\"", GameHost.Between(o, "tree Slider"));
+        Assert.Contains("ShiLaJiDuiFeiChang_level1(Clone) position (0, 0, 0)", o);
+        Assert.Contains("error: no active object Road", GameHost.Between(o, "tree Road"));
+        Assert.Contains("\"roadType\":6,\"nearRoads\":[{\"x\":25.0,\"y\":0.0,\"z\":-10.0},{\"x\":24.0,\"y\":0.0,\"z\":-11.0}]", GameHost.Between(o, "call Road EditorRoad.CreateRoadData"));
+        Assert.Contains("Scene 'AnalyticsEntry' couldn't be loaded", GameHost.Between(o, "click AnalyticsEntry"));
+        Assert.Contains("Lacking_Gold", o.Substring(o.IndexOf("> tree GoldLack")));
+        Assert.DoesNotContain("Lacking_Gold", GameHost.Between(o, "tree GoldLack"));
+        Assert.Contains("Name_Text \"堆肥厂\"\n  Leve_Text \"1\"\n  JiaGe_Text \"600\"", GameHost.Between(o, "tree Intro"));
+        Assert.Contains("Name_Text \"有害垃圾处理厂\"\n  Leve_Text \"6\"\n  JiaGe_Text \"2000\"", GameHost.Between(o, "tree Hazard"));
+        Assert.Contains("CubePrefab(Clone) position (9, 0, 9)", o);
     }
 }

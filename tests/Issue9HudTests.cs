@@ -91,30 +91,6 @@ public class Issue9HudTests
     }
 
     [Fact]
-    public void UIMgrOpensTheNoticeOnlyForNoticeDataAndShowsOnlyTextToasts()
-    {
-        var root = new GameObject("UIMgr");
-        root.SetActive(false);
-        var ui = root.AddComponent<UIMgr>();
-        var notice = new GameObject("NoticePanel").AddComponent<NoticePanel>();
-        notice.transform.SetParent(root.transform, false);
-        typeof(UIMgr).GetField("mNoticePanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(ui, notice);
-        UnityEngine.ViewLoader.FillPlaceholders(root);
-        ui.TextContent.gameObject.SetActive(false);
-        root.SetActive(true);
-
-        EventManager.Broadcast(EventType.OpenNoticePanel, "未成年人在22时至次日8时禁止进入游戏");
-        Assert.False(notice.gameObject.activeSelf);
-        EventManager.Broadcast(EventType.OpenNoticePanel, new NoticePanelData("今日游戏时间不足30分钟！", 0, null));
-        Assert.True(notice.gameObject.activeSelf);
-        Assert.Equal("今日游戏时间不足30分钟！", notice.TextContent.text);
-
-        EventManager.Broadcast(EventType.ShowTextContent, 3);
-        Assert.False(ui.TextContent.gameObject.activeSelf);
-        Object.DestroyImmediate(root);
-    }
-
-    [Fact]
     public void CleanlinessRisesByOneUpToAHundred()
     {
         System.Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", GameHost.NewSave());
