@@ -71,6 +71,16 @@ public class Issue7Tests
     }
 
     [Fact]
+    public void ANotForSaleDealLaysItsGrayButtonOverTheSellButton()
+    {
+        // From level 2 the code switches on a deal's own button; a tap reaches the later sibling, so it must follow BtnSell.
+        var o = Play(Save(new[] { 10, 10, 10, 10 }, 500, 0, 2), "click BtnMarket", "wait 1", "tree Deals");
+        var notForSale = GameHost.After(o, "tree Deals").Split("Deal(Clone)").Where(d => d.Contains("BtnNotForSale")).ToArray();
+        Assert.NotEmpty(notForSale);
+        Assert.All(notForSale, d => Assert.True(d.IndexOf("BtnNotForSale") > d.IndexOf("BtnSell")));
+    }
+
+    [Fact]
     public void BuildingRaisesTheLevelThePopupShowsItsUnlocksAndTheLevelPanelTheNext()
     {
         var save = Save(new[] { 3, 3, 3, 3 }, 5000, 20, 1);
@@ -114,7 +124,7 @@ public class Issue7Tests
     {
         var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"" + Today + "EverydayStrLookCount\":7");
         var o = Play(save, "click BtnTask", "wait 1", "tree Task(Clone)#4", "click Btn#1", "wait 1", "tree Grid",
-            "click Btn#1", "click Btn#2", "click Btn#2", "wait 1.5", "tree Grid", "tree ImageMoney", "tree BtnWarehouse");
+            "click Btn#1", "click Btn#2", "click Btn#2", "wait 1.5", "tree Grid", "tree ImageMoney", "tree BtnWarehouse", "tree TaskHolder");
         Assert.Contains("TextCondition \"7/8\"", GameHost.After(o, "tree Task(Clone)#4"));
         var done = o.Substring(o.IndexOf("> tree Grid"));
         Assert.Equal(4, Regex.Matches(done.Substring(0, done.IndexOf("> click")), "领取").Count);
@@ -124,6 +134,8 @@ public class Issue7Tests
         Assert.Contains("TextGarbageNum \"22\"", GameHost.After(o, "tree BtnWarehouse"));
         Assert.Equal("2", GameHost.Saved(save, Today + "EverydayStr2"));
         Assert.Equal("8", GameHost.Saved(save, Today + "EverydayStrLookCount"));
+        // All done, the bounce stops with the button at local zero: its holder's origin, where it shows.
+        Assert.Contains("TaskHolder\n  BtnTask <Task> [button]", GameHost.After(o, "tree TaskHolder"));
     }
 
     [Fact]

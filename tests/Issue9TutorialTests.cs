@@ -87,6 +87,7 @@ public class Issue9TutorialTests
             Assert.Equal(12, items.Count);
             g.Do(items.Select((m, i) => $"drag Pos{i}/SortItem(Clone) {Cans[(int.Parse(m.Groups[1].Value) - 1) / 14]}").ToArray());
             Step(save, 10, g.Do("wait 2", "tree Level3"), "分拣完成！点击收集垃圾和金币。");
+            Assert.Equal("21", GameHost.Saved(save, "Clean_Num")); // the meter's default 20, plus this pile
 
             // 10 to 13: the pickups, the warehouse, the market and its first deal.
             int pickups = Regex.Matches(g.Do("tree BtnGarbageParent"), @"BtnAddGarbage\(Clone\)").Count;
@@ -144,7 +145,7 @@ public class Issue9TutorialTests
 
             // 29 shows the cleanliness button, 30 opens the daily tasks, and the last tap ends the tutorial.
             Step(save, 29, g.Do("click TalkMask", "tree Level3"), "这是小镇的清洁度，保持整洁居民会更开心。");
-            Assert.Contains("BtnClean <Cleanliness>", g.Do("tree MainUI(Clone)"));
+            Assert.Contains("BtnClean <Cleanliness> [button]\n    TextCleanNum \"21\"", g.Do("tree MainUI(Clone)"));
             Step(save, 30, g.Do("click TalkMask", "wait 1", "tree Level3"), "每天完成任务还能领取奖励哦！");
             Assert.Contains("EverydayTask(Clone)", g.Do("tree Level2"));
             var end = g.Do("click TalkMask", "wait 1", "tree Level3");
