@@ -124,7 +124,7 @@ public class Issue7Tests
     {
         var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"" + Today + "EverydayStrLookCount\":7");
         var o = Play(save, "click BtnTask", "wait 1", "tree Task(Clone)#4", "click Btn#1", "wait 1", "tree Grid",
-            "click Btn#1", "click Btn#2", "click Btn#2", "wait 1.5", "tree Grid", "tree ImageMoney", "tree BtnWarehouse", "tree TaskHolder");
+            "click Btn#1", "click Btn#2", "click Btn#2", "wait 1.5", "tree Grid", "tree ImageMoney", "tree BtnWarehouse", "where BtnTask");
         Assert.Contains("TextCondition \"7/8\"", GameHost.After(o, "tree Task(Clone)#4"));
         var done = o.Substring(o.IndexOf("> tree Grid"));
         Assert.Equal(4, Regex.Matches(done.Substring(0, done.IndexOf("> click")), "领取").Count);
@@ -135,7 +135,7 @@ public class Issue7Tests
         Assert.Equal("2", GameHost.Saved(save, Today + "EverydayStr2"));
         Assert.Equal("8", GameHost.Saved(save, Today + "EverydayStrLookCount"));
         // All done, the bounce stops with the button at local zero: its holder's origin, where it shows.
-        Assert.Contains("TaskHolder\n  BtnTask <Task> [button]", GameHost.After(o, "tree TaskHolder"));
+        Assert.Contains("BtnTask position (1000, 1580, 0)", GameHost.After(o, "where BtnTask"));
     }
 
     [Fact]
