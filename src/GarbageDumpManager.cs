@@ -70,7 +70,7 @@ public class GarbageDumpManager
     public void ShowDump()
     {
         // The null check keeps at most one loop running. The coroutine resets the field when it
-        // exits, so a later FinishGarbageDump event can start it again.
+        // exits, after its first pause, so a later FinishGarbageDump event can start it again.
         if (showDumpCoroutine == null)
         {
             showDumpCoroutine = SceneMgr.Instance.StartCoroutine(ShowDumpIE());
@@ -80,6 +80,8 @@ public class GarbageDumpManager
     IEnumerator ShowDumpIE()
     {
         bool isEditor = false;
+        // A frame's pause first, so ShowDump has stored this coroutine before the reset below.
+        yield return null;
         // && binds tighter than ||. The loop continues while the saved state list has at least
         // DumpList.Count − 1 entries and today's count is below countMax. For example, with 10
         // piles it needs 9 or more entries.
