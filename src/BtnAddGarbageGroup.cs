@@ -121,7 +121,10 @@ public class BtnAddGarbageGroup : MonoBehaviour
         {
             curGarbageStateData.GarbageData.GarbageList[(int) go.curGarbageType] = 0;
             GameManager.Instance.MData.UpdateGarbageByMountain();
-            GameManager.Instance.MData.RemoveGarbageByMountain(curGarbageStateData);
+            if (curGarbageStateData.GarbageData.AllGarbage == 0)
+            {
+                GameManager.Instance.MData.RemoveGarbageByMountain(curGarbageStateData);
+            }
         }
 
         if (list.Count==1)
