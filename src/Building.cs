@@ -359,7 +359,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		else
 		{
 			mBuildingPosData.mBuildingState = BuildingState.None;
-
+			GameManager.Instance.SaveData();
 		}
 	}
 	
