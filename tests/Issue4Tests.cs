@@ -61,15 +61,16 @@ public class Issue4Tests
     }
 
     [Fact]
-    public void SortedPilesPickupsSurviveARestartCreditMoneyAndGarbageAndAFinishedPileComesBack()
+    public void SortedPilesPickupsSurviveARestartCreditMoneyAndGarbageAndAPileClearedInPlayComesBack()
     {
-        var dumps = "[" + string.Join(",", Enumerable.Range(0, 5).Select(i => "{\"ID\":" + i + ",\"Money\":24,\"GarbageData\":{\"GarbageList\":[5,2,5,0]},\"dumpState\":1}")) + "]";
+        // Four saved piles are too few for the return loop at start; the fifth, sorted in play, makes it run once one is cleared.
+        var dumps = "[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "{\"ID\":" + i + ",\"Money\":24,\"GarbageData\":{\"GarbageList\":[5,2,5,0]},\"dumpState\":1}")) + "]";
         var save = Save(new[] { 3, 3, 3, 3 }, dumps);
-        var o = Play(save, "tree BtnGarbageParent", "tree ParentMoney", "wait 31",
+        var o = Play(save, new[] { "tree BtnGarbageParent", "tree ParentMoney", "click GarbageDump(Clone)#5", "wait 2" }.Concat(Sort("BtnDeduct")).Concat(new[] { "wait 0.5",
             "click BtnAddMoneyItem(Clone)#1", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3",
-            "wait 1.5", "tree ImageMoney", "tree BtnWarehouse");
-        Assert.Equal(5, Regex.Matches(GameHost.Between(o, "tree ParentMoney"), "BtnAddMoneyItem").Count);
-        Assert.Equal(15, Regex.Matches(GameHost.Between(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
+            "wait 31", "tree ImageMoney", "tree BtnWarehouse" }).ToArray());
+        Assert.Equal(4, Regex.Matches(GameHost.Between(o, "tree ParentMoney"), "BtnAddMoneyItem").Count);
+        Assert.Equal(12, Regex.Matches(GameHost.Between(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
         Assert.Contains("TextMoney \"24\"", GameHost.Between(o, "tree ImageMoney"));
         Assert.Contains("TextGarbageNum \"24\"", GameHost.Between(o, "tree BtnWarehouse"));
         Assert.Contains("genrate garabgedump", o);
@@ -100,20 +101,23 @@ public class Issue4Tests
     }
 
     [Fact]
-    public void TheMountainSortsGivesGarbagePickupsAndRefusesAfterTenADay()
+    public void TheMountainSortsGivesGarbagePickupsThatOutlastARestartAndRefusesAfterTenADay()
     {
         var key = DateTime.Now.ToShortDateString() + "MountainSortCountStr";
         var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"" + key + "\":9");
-        var o = Play(save, new[] { "click GarbageMountain", "wait 2" }.Concat(Sort("BtnDeduct"))
-            .Concat(new[] { "wait 0.5", "tree ParentMoney", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3",
-                "click BtnAddGarbage(Clone)#4", "wait 1.5", "tree BtnWarehouse", "click GarbageMountain", "wait 2", "tree UIMgr/Level2" }).ToArray());
-        var types = Types(o);
-        int right = Enumerable.Range(0, 12).Count(i => types[i] == i % 4);
+        // Every item lands in its type (the ad recovers the wrong drops): one pickup a type shown.
+        var o = Play(save, new[] { "click GarbageMountain", "wait 2" }.Concat(Sort("BtnAds", allOnFirstBin: true))
+            .Concat(new[] { "wait 0.5", "tree ParentMoney", "tree BtnGarbageParent", "click BtnAddGarbage(Clone)#1", "wait 1.5", "click GarbageMountain", "wait 2", "tree UIMgr/Level2" }).ToArray());
+        int kinds = Types(o).Distinct().Count();
         Assert.DoesNotContain("BtnAddMoneyItem", GameHost.Between(o, "tree ParentMoney"));
-        Assert.Contains("TextGarbageNum \"" + (12 + right) + "\"", GameHost.Between(o, "tree BtnWarehouse"));
+        Assert.Equal(kinds, Regex.Matches(GameHost.Between(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
         Assert.DoesNotContain("GarbageSortPanel", GameHost.Between(o, "tree UIMgr/Level2"));
         Assert.Equal("10", GameHost.Saved(save, key));
-        Assert.Equal(12 + right, Ints(GameHost.Data(save).GetProperty("GarbageList")).Sum());
+        // One pickup collected, a restart: the others are still there, and collecting them empties the mountain's entry.
+        var r = Play(save, "tree BtnGarbageParent", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3", "wait 1.5", "tree BtnWarehouse");
+        Assert.Equal(kinds - 1, Regex.Matches(GameHost.Between(r, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
+        Assert.Contains("TextGarbageNum \"24\"", GameHost.Between(r, "tree BtnWarehouse"));
+        Assert.Equal(24, Ints(GameHost.Data(save).GetProperty("GarbageList")).Sum());
         Assert.Equal(0, GameHost.Data(save).GetProperty("GarbagesMountain").GetArrayLength());
     }
 

@@ -50,14 +50,15 @@ public class Issue5Tests
     [Fact]
     public void Job12BuildPaysGivesExpAndSavesOverlapLockAndGoldAreRefused()
     {
-        var save = Save(money: 600);
+        var save = Save(money: 900);
         var o = Play(save, new[] { "click BtnFactory", "wait 1", "tree Cards", "click BtnFactory(Clone)#1", "tree JieShaoGongChang",
                 "drag BtnFactory(Clone)#3 31,-13", "tree TextContent" }
             .Concat(Place("BtnFactory(Clone)#1", "Building01_0(Clone)", "27,-11")).Concat(new[] { "tree DropPanel", "tree DragInfo" })
             .Concat(Place("Building01_0(Clone)", "Building01_0(Clone)", "31,-13")).Concat(new[] { "tree MainUI(Clone)/DropPanel", "click BtnBuildConfirm", "wait 0.5",
                 "tree ImageMoney", "tree BtnLevel", "tree BuildingPanel(Clone)/Cards", "drag BtnFactory(Clone)#2 29,-13", "tree Canvas/LackingGoldPanel", "click Lacking_Gold/Btn_X",
                 "click BuildingPanel(Clone)/BtnClose", "click BtnPublicBuilding", "wait 1" })
-            .Concat(Place("BtnFactory(Clone)#1", "Building09_0(Clone)#4", "29,-13")).Concat(new[] { "click BtnBuildCancel", "wait 0.5", "tree BuildingParent" }).ToArray());
+            .Concat(Place("BtnFactory(Clone)#1", "Building09_0(Clone)#4", "29,-13")).Concat(new[] { "click BtnBuildCancel", "wait 0.5", "tree BuildingParent" })
+            .Concat(Place("BtnFactory(Clone)#1", "Building09_0(Clone)#4", "29,-13")).Concat(new[] { "click BtnBuildConfirm", "wait 0.5" }).ToArray());
 
         var cards = GameHost.Between(o, "tree Cards");
         Assert.Contains("TextName \"纸品回收厂\"\n    CountBG\n      TextCount \"3\"", cards);
@@ -67,21 +68,23 @@ public class Issue5Tests
         Assert.Contains("BtnBuildConfirm <Confirm> [button disabled]", GameHost.Between(o, "tree DropPanel"));
         Assert.Contains("Tixing_Drag \"建筑与其他建筑重叠\"", GameHost.Between(o, "tree DragInfo"));
         Assert.Contains("BtnBuildConfirm <Confirm> [button]", GameHost.Between(o, "tree MainUI(Clone)/DropPanel"));
-        Assert.Contains("TextMoney \"100\"", GameHost.After(o, "tree ImageMoney"));
+        Assert.Contains("TextMoney \"400\"", GameHost.After(o, "tree ImageMoney"));
         Assert.Contains("TextLevel \"2\"", GameHost.After(o, "tree BtnLevel"));
         Assert.Contains("TextName \"纸品回收厂\"\n    CountBG\n      TextCount \"2\"", GameHost.Between(o, "tree BuildingPanel(Clone)/Cards"));
         Assert.Contains("Lacking_Gold <PopupBg>", GameHost.After(o, "tree Canvas/LackingGoldPanel"));
-        Assert.Equal(4, GameHost.After(o, "tree BuildingParent").Split("Building09_0(Clone)").Length);
+        Assert.Equal(4, GameHost.Between(o, "tree BuildingParent").Split("Building09_0(Clone)").Length);
 
         var data = GameHost.Data(save);
         Assert.Equal(100, data.GetProperty("MMoney").GetInt32());
-        Assert.Equal(25, data.GetProperty("Exp").GetInt32());
+        Assert.Equal(50, data.GetProperty("Exp").GetInt32());
         var built = Placed(save, 12);
         Assert.Equal(1, built.GetProperty("buildingId").GetInt32());
         Assert.Equal((31f, -13f), Pos(built));
-        Assert.Equal(13, data.GetProperty("BuildingPosDatas").GetArrayLength());
+        Assert.Equal(14, data.GetProperty("BuildingPosDatas").GetArrayLength());
 
         Assert.Contains("Building01_0(Clone)", Play(save, "tree BuildingParent"));
+        // The park, built below its upgrade level, comes back as None (not Creating), so its state is worked out again.
+        Assert.Equal((int)BuildingState.None, Placed(save, 13).GetProperty("mBuildingState").GetInt32());
     }
 
     [Fact]
