@@ -3,10 +3,11 @@ using System;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 static class Pointer
 {
-    static bool IsUI(GameObject go) => go.GetComponentInParent<Canvas>() != null;
+    static bool IsUI(GameObject go) => go != null && go.GetComponentInParent<Canvas>() != null;
 
     // UI objects stand in screen space; 3D objects go through the main camera.
     internal static Vector2 ScreenPos(GameObject go)
@@ -14,6 +15,20 @@ static class Pointer
         if (IsUI(go)) return go.transform.position;
         var cam = Camera.main;
         return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+    }
+
+    // What the EventSystem's raycast finds at the object, null if nothing: the object, if it or a child can be hit (UI: an
+    // enabled Graphic with raycastTarget on; 3D: an enabled collider, for the physics raycast), else the nearest parent
+    // that can be, as a tap lands on what lies behind. Overlaps and the view's edges are not weighed.
+    static GameObject Raycast(GameObject go)
+    {
+        if (!go.activeInHierarchy) return null;
+        bool ui = IsUI(go);
+        bool CanHit(Component c) => ui ? c is Graphic g && g.raycastTarget && g.isActiveAndEnabled : c is Collider k && k.enabled;
+        if (Array.Exists(go.GetComponentsInChildren<Component>(), CanHit)) return go;
+        for (var t = go.transform.parent; t != null; t = t.parent)
+            if (Array.Exists(t.GetComponents<Component>(), CanHit)) return t.gameObject;
+        return null;
     }
 
     static PointerEventData Event(GameObject go, Vector2 pos)
@@ -56,15 +71,16 @@ static class Pointer
 
     public static void Press(GameObject go, float seconds)
     {
-        var ev = Event(go, ScreenPos(go));
-        Down(go, ev);
+        var hit = Raycast(go);
+        var ev = Event(hit, ScreenPos(go));
+        Down(hit, ev);
         Program.Frames(1);
         if (seconds > 0) Program.Wait(seconds);
-        Up(go, ev, true);
+        Up(hit, ev, true);
     }
 
-    // TARGET is an object's path or world "x,z" on the ground.
-    public static void Drag(GameObject go, string target) => Drag(go, ScreenPos(go), target, 0);
+    // TARGET is an object's path or world "x,z" on the ground; the finger rests 0.1 s at the drop before it lifts.
+    public static void Drag(GameObject go, string target) => Drag(Raycast(go), ScreenPos(go), target, 0.1f);
 
     // A finger pressed at world "x,z" on whatever lies there, moved to TARGET, resting 0.2 s at the drop before it lifts.
     public static void DragFrom(string from, string target)
@@ -111,7 +127,13 @@ static class Pointer
             if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.dragHandler);
             Program.Frames(1);
         }
-        if (rest > 0) Program.Wait(rest);
+        // A resting finger still sends drag events each frame.
+        for (int i = 0; i < Math.Round(rest / EngineLoop.FixedStep); i++)
+        {
+            ev.delta = Vector2.zero;
+            if (ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.dragHandler);
+            Program.Wait(EngineLoop.FixedStep);
+        }
         if (targetGo != null)
         {
             var dropHandler = ExecuteEvents.GetEventHandler<IDropHandler>(targetGo);
