@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Text.Json;
 
 public static class GameHost
@@ -14,12 +15,13 @@ public static class GameHost
         return d.FullName;
     }
 
+    static readonly string Dll = Path.Combine(Root, "example", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "example.dll");
+
     public static string NewSave() => Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N") + ".json");
 
     public static string Run(string save, params string[] commands)
     {
-        var dll = Path.Combine(Root, "example", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "example.dll");
-        var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
+        var psi = new ProcessStartInfo("dotnet", "\"" + Dll + "\"")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             UseShellExecute = false, WorkingDirectory = Root,
@@ -33,6 +35,35 @@ public static class GameHost
         p.StandardInput.Close();
         if (!p.WaitForExit(300_000)) { p.Kill(true); throw new TimeoutException(output.Result); }
         return output.Result;
+    }
+
+    // The example run one command at a time, so a step can look at the screen before the next command.
+    public sealed class Game : IDisposable
+    {
+        readonly Process p;
+        public Game(string save)
+        {
+            var psi = new ProcessStartInfo("dotnet", "\"" + Dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = Root };
+            psi.Environment["PLAYERPREFS_PATH"] = save;
+            p = Process.Start(psi);
+        }
+
+        // Runs the commands and returns what they printed; "wait 0.0" marks the end.
+        public string Do(params string[] commands)
+        {
+            p.StandardInput.Write(string.Join("\n", commands) + "\nwait 0.0\n");
+            p.StandardInput.Flush();
+            var o = new StringBuilder();
+            for (string l; (l = p.StandardOutput.ReadLine()) != null && l != "> wait 0.0";) o.AppendLine(l);
+            return o.ToString();
+        }
+
+        public void Dispose()
+        {
+            p.StandardInput.Write("quit\n");
+            p.StandardInput.Close();
+            if (!p.WaitForExit(30_000)) p.Kill(true);
+        }
     }
 
     public static string ResourcesRoot() => Path.Combine(Root, "Assets", "Resources");

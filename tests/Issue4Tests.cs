@@ -47,16 +47,28 @@ public class Issue4Tests
     static int[] Types(string output) =>
         Regex.Matches(GameHost.Between(output, "tree GarbageSortPanel(Clone)/Items"), @"SortItem\(Clone\) <Garbage(\d+)").Select(m => (int.Parse(m.Groups[1].Value) - 1) / 14).ToArray();
 
+    // The litter's kinds as the screen names them, in type order, and the bins' names for them.
+    internal static readonly string[] Kinds = { "KeHui", "ChuYu", "YouHai", "QiTa" }, KindNames = { "可回收物", "厨余垃圾", "有害垃圾", "其他垃圾" };
+
+    // The game started one command at a time, and the kinds of the litter it shows.
+    internal static string[] Litter(GameHost.Game g) =>
+        Regex.Matches(g.Do("wait 2", "click BtnStart", "wait 3", "tree 3dgarbageparent"), @"(\w+)\(Clone\)").Select(m => m.Groups[1].Value).ToArray();
+
     [Fact]
     public void LitterOnTheRightBinGivesTwoAWrongBinShowsTheDescriptionAndTheTimerRefills()
     {
         var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"garbageCount\":9,\"GameOneLastTime\":\"" + DateTime.Now.AddSeconds(-200) + "\"");
-        var o = Play(save, "tree 3dgarbageparent", "drag 3dgarbageparent/KeHui(Clone) CanKeHui", "wait 1.5", "tree BtnWarehouse",
-            "drag 3dgarbageparent/ChuYu(Clone) CanKeHui", "tree TextContent");
-        Assert.Equal(10, Regex.Matches(GameHost.Between(o, "tree 3dgarbageparent"), @"\(Clone\)").Count);
-        Assert.Contains("TextGarbageNum \"14\"", GameHost.Between(o, "tree BtnWarehouse"));
-        Assert.Matches("TextContent \".+属于厨余垃圾", GameHost.Between(o, "tree TextContent"));
-        Assert.Equal(new[] { 5, 3, 3, 3 }, Ints(GameHost.Data(save).GetProperty("GarbageList")));
+        string a, b;
+        using (var g = new GameHost.Game(save))
+        {
+            // The first item on its own bin, then an item of another kind on that bin.
+            var litter = Litter(g);
+            Assert.Equal(10, litter.Length);
+            (a, b) = (litter[0], litter.First(x => x != litter[0]));
+            Assert.Contains("TextGarbageNum \"14\"", g.Do($"drag 3dgarbageparent/{a}(Clone) Can{a}", "wait 1.5", "tree BtnWarehouse"));
+            Assert.Matches("TextContent \".+属于" + KindNames[Array.IndexOf(Kinds, b)], g.Do($"drag 3dgarbageparent/{b}(Clone) Can{a}", "tree TextContent"));
+        }
+        Assert.Equal(new[] { 3, 3, 3, 3 }.Select((x, i) => Kinds[i] == a ? 5 : x), Ints(GameHost.Data(save).GetProperty("GarbageList")));
         Assert.Equal("8", GameHost.Saved(save, "garbageCount"));
     }
 
@@ -121,8 +133,13 @@ public class Issue4Tests
     public void TheWarehouseShowsCountsRefusesPickupsWhenFullAndGrowsAfterARewardAd()
     {
         var save = Save(new[] { 30, 30, 30, 0 });
-        var o = Play(save, "drag 3dgarbageparent/KeHui(Clone) CanKeHui", "tree TextContent", "click BtnWarehouse", "wait 1", "tree WarehousePanel(Clone)",
-            "click BtnZengMax", "wait 1", "tree WarehousePanel(Clone)", "tree BtnWarehouse");
+        string o;
+        using (var g = new GameHost.Game(save))
+        {
+            var a = Litter(g)[0];
+            o = g.Do($"drag 3dgarbageparent/{a}(Clone) Can{a}", "tree TextContent", "click BtnWarehouse", "wait 1", "tree WarehousePanel(Clone)",
+                "click BtnZengMax", "wait 1", "tree WarehousePanel(Clone)", "tree BtnWarehouse");
+        }
         Assert.Contains("垃圾桶快满了", GameHost.Between(o, "tree TextContent"));
         var first = o.Split("> tree WarehousePanel(Clone)")[1].Split("\n> ")[0];
         Assert.Matches("NumKeHui \"30\"[\\s\\S]*NumQiTa \"0\"[\\s\\S]*AllNum \"90\"\\s+TextMax \"100\"", first);

@@ -43,21 +43,17 @@ public class Issue5Tests
 
     static (float x, float z) Pos(JsonElement b) => (b.GetProperty("pos").GetProperty("x").GetSingle(), b.GetProperty("pos").GetProperty("z").GetSingle());
 
-    // A drag from a card places the new building where the finger stops; dragging the building on the same spot
-    // settles what it overlaps there.
-    static string[] Place(string card, string building, string spot) => new[] { $"drag {card} {spot}", $"drag {building} {spot}" };
-
     [Fact]
     public void Job12BuildPaysGivesExpAndSavesOverlapLockAndGoldAreRefused()
     {
         var save = Save(money: 600);
         var o = Play(save, new[] { "click BtnFactory", "wait 1", "tree Cards", "click BtnFactory(Clone)#1", "tree JieShaoGongChang",
-                "drag BtnFactory(Clone)#3 31,-13", "tree TextContent" }
-            .Concat(Place("BtnFactory(Clone)#1", "Building01_0(Clone)", "27,-11")).Concat(new[] { "tree DropPanel", "tree DragInfo" })
-            .Concat(Place("Building01_0(Clone)", "Building01_0(Clone)", "31,-13")).Concat(new[] { "tree MainUI(Clone)/DropPanel", "click BtnBuildConfirm", "wait 0.5",
+                "drag BtnFactory(Clone)#3 31,-13", "tree TextContent",
+                "drag BtnFactory(Clone)#1 27,-11", "tree DropPanel", "tree DragInfo", "click BtnBuildConfirm", "tree TextMoney",
+                "drag Building01_0(Clone) 31,-13", "tree MainUI(Clone)/DropPanel", "click BtnBuildConfirm", "wait 0.5",
                 "tree ImageMoney", "tree BtnLevel", "tree BuildingPanel(Clone)/Cards", "drag BtnFactory(Clone)#2 29,-13", "tree Canvas/LackingGoldPanel", "click Lacking_Gold/Btn_X",
-                "click BuildingPanel(Clone)/BtnClose", "click BtnPublicBuilding", "wait 1" })
-            .Concat(Place("BtnFactory(Clone)#1", "Building09_0(Clone)#4", "29,-13")).Concat(new[] { "click BtnBuildCancel", "wait 0.5", "tree BuildingParent" }).ToArray());
+                "click BuildingPanel(Clone)/BtnClose", "click BtnPublicBuilding", "wait 1",
+                "drag BtnFactory(Clone)#1 29,-13", "click BtnBuildCancel", "wait 0.5", "tree BuildingParent" });
 
         var cards = GameHost.Between(o, "tree Cards");
         Assert.Contains("TextName \"纸品回收厂\"\n    CountBG\n      TextCount \"3\"", cards);
@@ -66,6 +62,7 @@ public class Issue5Tests
         Assert.Contains("此建筑物还没有解锁，请继续努力!解锁等级：2", GameHost.Between(o, "tree TextContent"));
         Assert.Contains("BtnBuildConfirm <Confirm> [button disabled]", GameHost.Between(o, "tree DropPanel"));
         Assert.Contains("Tixing_Drag \"建筑与其他建筑重叠\"", GameHost.Between(o, "tree DragInfo"));
+        Assert.Contains("TextMoney \"600\"", GameHost.Between(o, "tree TextMoney"));
         Assert.Contains("BtnBuildConfirm <Confirm> [button]", GameHost.Between(o, "tree MainUI(Clone)/DropPanel"));
         Assert.Contains("TextMoney \"100\"", GameHost.After(o, "tree ImageMoney"));
         Assert.Contains("TextLevel \"2\"", GameHost.After(o, "tree BtnLevel"));

@@ -3,17 +3,27 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class Issue6Tests
 {
-    // Past the tutorial, with the litter just collected so that nothing lies on the ground for two minutes.
+    // Past the tutorial, with the litter just collected so that nothing lies on the ground for two minutes, and the six
+    // piles (which stand on random straight road tiles) saved on the west road, away from the roads the tests draw.
     static string Save()
     {
+        var data = new JsonObject
+        {
+            ["BuildingPosDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), "DefaultBuildingPosDataList.json")))["list"].DeepClone(),
+            ["RoadDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), "DefaultRoadDataList.json")))["list"].DeepClone(),
+            ["GarbageDumpState"] = JsonNode.Parse("[{\"ID\":0}]"),
+            ["GarbageDumpPosDatas"] = new JsonArray(Enumerable.Range(0, 6).Select(i => JsonNode.Parse($"{{\"ID\":{i},\"pos\":{{\"x\":24,\"y\":0.6,\"z\":{-20 - i}}}}}")).ToArray()),
+        };
         var save = GameHost.NewSave();
-        File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"garbageCount\":0,\"GameOneLastTime\":\"" + DateTime.Now + "\"}");
+        File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"garbageCount\":0,\"GameOneLastTime\":\"" + DateTime.Now + "\",\"GarbageData\":" + JsonSerializer.Serialize(data.ToJsonString()) + "}");
         return save;
     }
 

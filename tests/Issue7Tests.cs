@@ -93,11 +93,13 @@ public class Issue7Tests
     [Fact]
     public void SignInPaysTodayOnceEvenAfterReopeningThenTheAccumulatedPrizeAndBothStayTaken()
     {
-        int day = DateTime.Now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)DateTime.Now.DayOfWeek;
+        int day = DateTime.Now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)DateTime.Now.DayOfWeek, other = day % 7 + 1;
         var save = Save(new[] { 3, 3, 3, 3 }, 500, 0, 1, ",\"ADDDAY\":1");
         var o = Play(save, "click BtnSetUp", "click BtnEveryday", "wait 1", "click EverydayPanel(Clone)/BtnClose", "click BtnEveryday", "wait 1",
-            "click Day" + day, "wait 1.5", "click AddDay", "wait 1.5", "tree EverydayPanel(Clone)");
+            "click Day" + other, "click Day" + day, "wait 1.5", "click AddDay", "wait 1.5", "tree EverydayPanel(Clone)");
+        // Only today's button takes a tap: another day's does nothing.
         Assert.Contains("Day" + day + " <DayBg> [button disabled]", GameHost.After(o, "tree EverydayPanel(Clone)"));
+        Assert.Contains("Day" + other + " <DayBg> [button]\n", GameHost.After(o, "tree EverydayPanel(Clone)"));
         Assert.Equal("2", GameHost.Saved(save, "ADDDAY"));
         Assert.Equal("1", GameHost.Saved(save, "TODAY" + day));
         Assert.Equal("1", GameHost.Saved(save, "BigPrize"));

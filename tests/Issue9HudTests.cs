@@ -70,10 +70,11 @@ public class Issue9HudTests
     [Fact]
     public void AWrongLitterDropShowsItsToastForThreeSeconds()
     {
-        var o = Play(Save(), "drag ChuYu(Clone) CanKeHui", "wait 0.5", "tree UIMgr", "wait 3", "tree UIMgr");
-        var shown = o.Substring(o.IndexOf("> tree UIMgr"), o.LastIndexOf("> tree UIMgr") - o.IndexOf("> tree UIMgr"));
-        Assert.Matches("TextContent \".+属于厨余垃圾，请投入厨余垃圾桶。\"", shown);
-        Assert.DoesNotContain("TextContent", o.Substring(o.LastIndexOf("> tree UIMgr")));
+        using var g = new GameHost.Game(Save());
+        var b = Issue4Tests.Litter(g).First(x => x != "KeHui");
+        var kind = Issue4Tests.KindNames[System.Array.IndexOf(Issue4Tests.Kinds, b)];
+        Assert.Matches($"TextContent \".+属于{kind}，请投入{kind}桶。\"", g.Do($"drag {b}(Clone) CanKeHui", "wait 0.5", "tree UIMgr"));
+        Assert.DoesNotContain("TextContent", g.Do("wait 3", "tree UIMgr"));
     }
 
     [Fact]

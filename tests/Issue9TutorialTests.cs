@@ -1,48 +1,11 @@
 // Issue 9, job 3: the tutorial, played from the example as a new player would, from the first talk on.
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class Issue9TutorialTests
 {
-    // The example run one command at a time, so a step can look at the screen before the next command.
-    sealed class Game : IDisposable
-    {
-        readonly Process p;
-        public Game(string save)
-        {
-            var d = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(d.FullName, "example"))) d = d.Parent;
-            var dll = Path.Combine(d.FullName, "example", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "example.dll");
-            var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = d.FullName };
-            psi.Environment["PLAYERPREFS_PATH"] = save;
-            p = Process.Start(psi);
-        }
-
-        // Runs the commands and returns what they printed; "wait 0.0" marks the end.
-        public string Do(params string[] commands)
-        {
-            p.StandardInput.Write(string.Join("\n", commands) + "\nwait 0.0\n");
-            p.StandardInput.Flush();
-            var o = new StringBuilder();
-            for (string l; (l = p.StandardOutput.ReadLine()) != null && l != "> wait 0.0";) o.AppendLine(l);
-            return o.ToString();
-        }
-
-        public string Talk() => Do("tree Level3");
-
-        public void Dispose()
-        {
-            p.StandardInput.Write("quit\n");
-            p.StandardInput.Close();
-            if (!p.WaitForExit(30_000)) p.Kill(true);
-        }
-    }
-
     static void Step(string save, int step, string talk, string text)
     {
         Assert.Contains("Text \"" + text + "\"", talk);
@@ -55,7 +18,7 @@ public class Issue9TutorialTests
     public void TutorialPlaysFromTheFirstTalkToItsEndAndResumesAfterARestart()
     {
         var save = GameHost.NewSave();
-        using (var g = new Game(save))
+        using (var g = new GameHost.Game(save))
         {
             var talk = g.Do("wait 3", "click AgreeToggle", "click BtnStart", "wait 4", "tree Level3");
             Assert.Contains("欢迎来到小镇！", talk);
@@ -120,7 +83,7 @@ public class Issue9TutorialTests
         }
 
         // The step is saved: a restart shows it again with its hand, and the tutorial goes on from there to its end.
-        using (var g = new Game(save))
+        using (var g = new GameHost.Game(save))
         {
             var talk = g.Do("wait 3", "click BtnStart", "wait 4", "tree Level3");
             Step(save, 21, talk, "工厂建好了！点击图标学习垃圾处理流程。");
