@@ -17,14 +17,25 @@ static class Pointer
         return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : Vector2.zero;
     }
 
-    // What the EventSystem's raycast finds at the object, null if nothing: the object, if it or a child can be hit (UI: an
-    // enabled Graphic with raycastTarget on; 3D: an enabled collider, for the physics raycast), else the nearest parent
-    // that can be, as a tap lands on what lies behind. Overlaps and the view's edges are not weighed.
+    // What the EventSystem's raycast finds at the object, null if nothing: another sized control stacked later at the same
+    // place among its siblings (the views hold no layout, so only such stacks are weighed); else the object, if it or a
+    // child can be hit (UI: an enabled Graphic with raycastTarget on that takes the point, as a hole or the guide decide;
+    // 3D: an enabled collider, for the physics raycast); else the nearest parent that can be, as a tap lands on what
+    // lies behind. The view's edges are not weighed.
     static GameObject Raycast(GameObject go)
     {
         if (!go.activeInHierarchy) return null;
         bool ui = IsUI(go);
-        bool CanHit(Component c) => ui ? c is Graphic g && g.raycastTarget && g.isActiveAndEnabled : c is Collider k && k.enabled;
+        var at = ScreenPos(go);
+        if (ui) Input.HostSetMousePosition(at);
+        bool CanHit(Component c) => ui ? c is Graphic g && g.raycastTarget && g.isActiveAndEnabled && !(g is Image img && !img.IsRaycastLocationValid(at, null)) : c is Collider k && k.enabled;
+        if (ui && go.transform.parent != null)
+            for (int i = go.transform.parent.childCount - 1; i > go.transform.GetSiblingIndex(); i--)
+            {
+                var over = go.transform.parent.GetChild(i);
+                if (over.gameObject.activeInHierarchy && over.name != go.name && over.localPosition == go.transform.localPosition && over.GetComponent<Selectable>() != null
+                    && ((RectTransform)over).sizeDelta != Vector2.zero && Array.Exists(over.GetComponents<Component>(), CanHit)) return over.gameObject;
+            }
         if (Array.Exists(go.GetComponentsInChildren<Component>(), CanHit)) return go;
         for (var t = go.transform.parent; t != null; t = t.parent)
             if (Array.Exists(t.GetComponents<Component>(), CanHit)) return t.gameObject;

@@ -63,6 +63,9 @@ public static class SceneBuilders
         var ui = canvas.gameObject.AddComponent<UIMgr>();
         var uiCamera = Make<Camera>("UICamera", canvas.transform);
         uiCamera.orthographic = true;
+        // It views the canvas, whose units are the screen's pixels.
+        uiCamera.orthographicSize = Screen.height / 2f;
+        uiCamera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -100);
         ui.UICamera = uiCamera;
         for (int i = 1; i <= 3; i++) ui.UiLevelTransforms.Add(Make<RectTransform>("Level" + i, canvas.transform));
         ui.TextContent = Make<Text>("TextContent", canvas.transform);

@@ -71,13 +71,16 @@ public class Issue7Tests
     }
 
     [Fact]
-    public void ANotForSaleDealLaysItsGrayButtonOverTheSellButton()
+    public void ANotForSaleDealRefusesATapOnItsButton()
     {
-        // From level 2 the code switches on a deal's own button; a tap reaches the later sibling, so it must follow BtnSell.
-        var o = Play(Save(new[] { 10, 10, 10, 10 }, 500, 0, 2), "click BtnMarket", "wait 1", "tree Deals");
-        var notForSale = GameHost.After(o, "tree Deals").Split("Deal(Clone)").Where(d => d.Contains("BtnNotForSale")).ToArray();
-        Assert.NotEmpty(notForSale);
-        Assert.All(notForSale, d => Assert.True(d.IndexOf("BtnNotForSale") > d.IndexOf("BtnSell")));
+        // From level 2 the code switches on a deal's gray button over its BtnSell; a tap there must not sell.
+        var save = Save(new[] { 10, 10, 10, 10 }, 500, 0, 2);
+        using var g = new GameHost.Game(save);
+        var deals = Regex.Split(g.Do("wait 2", "click BtnStart", "wait 3", "click BtnMarket", "wait 1", "tree Deals"), @"\n\s*(?=(?:Harmful)?Deal\(Clone\))")
+            .Where(d => d.StartsWith("Deal(Clone)")).ToList();
+        int k = deals.FindIndex(d => d.Contains("BtnNotForSale")) + 1;
+        Assert.True(k > 0);
+        Assert.Contains("TextMoney \"500\"", g.Do("click BtnSell#" + k, "wait 0.5", "tree TextMoney"));
     }
 
     [Fact]

@@ -262,23 +262,30 @@ public class Issue8Tests
         Assert.Contains("error: no active object Expiring", GameHost.Between(o, "tree Expiring"));
     }
 
-    // The pointer helpers: a 3D object dragged on its layer, a UI element dragged inside its bounds, a drag that holds the camera.
+    // The pointer helpers: a 3D object dragged on its layer, a UI element dragged inside its bounds, a drag that holds the camera,
+    // the hole that lets taps through.
     [Fact]
-    public void PointerHelpersDragWithinBoundsAndHoldTheCamera()
+    public void PointerHelpersDragWithinBoundsHoldTheCameraAndLetTapsThroughTheHole()
     {
         var o = GameHost.Run(GameHost.NewSave(), "wait 3", "add Main Camera Transform position=0,10,-10 eulerAngles=45,0,0", "add Main Camera Camera",
             "add Cube BoxCollider", "add Dropper Drop canDrag=1", "drag Cube 3,0", "where Cube", "tree Dropper",
-            "add UIMgr/Level3/Img ImageMove maxPosX=500 maxPosY=300", "add UIMgr/Level3/Spot Transform position=620,100,0",
+            "add UIMgr/Level3/Img Image", "add UIMgr/Level3/Img ImageMove maxPosX=500 maxPosY=300", "add UIMgr/Level3/Spot Transform position=620,100,0",
             "drag UIMgr/Level3/Img UIMgr/Level3/Spot", "where UIMgr/Level3/Img");
         Assert.Contains("Cube position (3, 0, 0)", o);
         Assert.Contains("  StartParent\n    Cube", GameHost.Between(o, "tree Dropper"));
         Assert.Contains("Img position (500, 100, 0)", o);
 
-        var t = Town("where Main Camera", "add UIMgr/Level3/Panel DragDontMovCamera", "drag UIMgr/Level3/Panel 40,-22", "where Main Camera",
-            "add UIMgr/Level3/Other Transform", "drag UIMgr/Level3/Other 40,-22", "where Main Camera");
+        var t = Town("where Main Camera", "add UIMgr/Level3/Panel Image", "add UIMgr/Level3/Panel DragDontMovCamera", "drag UIMgr/Level3/Panel 40,-22",
+            "where Main Camera", "add UIMgr/Level3/Other Image", "drag UIMgr/Level3/Other 40,-22", "where Main Camera");
         var at = t.Split("> where Main Camera").Skip(1).Select(s => s.Substring(0, s.IndexOf(" rotation"))).ToArray();
         Assert.Equal(at[0], at[1]);
         Assert.NotEqual(at[1], at[2]);
+
+        // A tap on the holed image in its hole passes through; elsewhere the image takes it.
+        var h = GameHost.Run(GameHost.NewSave(), "wait 3", "add UIMgr/Level3/Cover/Hole Transform sizeDelta=50,50", "add UIMgr/Level3/Cover holeImage hole=@Hole",
+            "add UIMgr/Level3/Cover Toggle", "click UIMgr/Level3/Cover", "tree Level3", "add UIMgr/Level3/Cover/Hole Transform position=100,100,0", "click UIMgr/Level3/Cover", "tree UIMgr/Level3");
+        Assert.Contains("Cover <m_Sprite> [off]", GameHost.Between(h, "tree Level3"));
+        Assert.Contains("Cover <m_Sprite> [on]", GameHost.Between(h, "tree UIMgr/Level3"));
     }
 
     // The button and data helpers and the building popups: a million coins, a longer slider, a grid of cubes, an addressable
