@@ -104,7 +104,7 @@ public class BuildingPanel : BaseView
         {
             if (bLock)
             {
-                return 0;
+                return sort(a, b);
             }
             else
             {
@@ -125,7 +125,7 @@ public class BuildingPanel : BaseView
                 {
                     if (bBool)
                     {
-                        return 0;
+                        return sort(a, b);
                     }
                     else
                     {
@@ -140,7 +140,7 @@ public class BuildingPanel : BaseView
                     }
                     else
                     {
-                        return 0;
+                        return sort(a, b);
                     }
                 }
             }

@@ -820,6 +820,9 @@ public class EverydayPanel : BaseView
             GarbageData m = null;
             m = new GarbageData();
             BombParticle.CreateBombParticle(transform, Color.blue);//生成爆炸粒子特效
+            Prize_image.gameObject.SetActive(false);
+            Prize_image.transform.position = list[0];
+            Prize_image.transform.localScale = Vector3.one;
         };
     }
     #endregion

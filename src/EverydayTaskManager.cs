@@ -28,13 +28,26 @@ public class EverydayTaskManager
         }
     }
     Dictionary<int, TaskStateData> TaskStateDataDic = new Dictionary<int, TaskStateData>();
+    // The day LookCount and the cached states were read for.
+    private string curDay = DateTime.Now.ToString("yyyy/MM/dd");
     public EverydayTaskDataSerialize mEverydayTaskDataSerialize;
     private EverydayTaskManager()
     {
         mEverydayTaskDataSerialize = ExcelDataManager.Instance.mEverydayTaskDataSerialize;
-        // Read once, when the singleton is first built. The key is today's date plus EverydayStr
-        // plus LookCount.
+        // Read when the singleton is first built, and again by CheckNewDay once the date changes.
+        // The key is today's date plus EverydayStr plus LookCount.
         LookCount = PlayerPrefsManager.GetInt(DateTime.Now.ToString("yyyy/MM/dd") + EverydayStr + "LookCount", 0);
+    }
+
+    // After midnight the count and the cached states are yesterday's: read today's instead.
+    private void CheckNewDay()
+    {
+        if (curDay != DateTime.Now.ToString("yyyy/MM/dd"))
+        {
+            curDay = DateTime.Now.ToString("yyyy/MM/dd");
+            LookCount = PlayerPrefsManager.GetInt(curDay + EverydayStr + "LookCount", 0);
+            TaskStateDataDic.Clear();
+        }
     }
 
     public void OnRewarded(object obj)
@@ -42,6 +55,7 @@ public class EverydayTaskManager
         // Only rewards for AddTask1RewardID count toward daily tasks; other ad ids are ignored.
         if((obj is string str)&& (str== AdsManager.AddTask1RewardID))
         {
+            CheckNewDay();
             LookCount ++;
             PlayerPrefsManager.SetInt(DateTime.Now.ToString("yyyy/MM/dd") + EverydayStr + "LookCount", LookCount);
             // States are updated before the broadcasts, so listeners read the new states.
@@ -77,7 +91,8 @@ public class EverydayTaskManager
     {
         // The first request for an id loads the stored state, using 0 when nothing is stored
         // today, and caches it. Later callers all get the same object, so one caller's change is
-        // seen by all, and SaveTaskData only writes it out.
+        // seen by all, and SaveTaskData only writes it out. A new day starts a new cache.
+        CheckNewDay();
         if (!TaskStateDataDic.ContainsKey(id))
         {
             int cur = PlayerPrefsManager.GetInt(DateTime.Now.ToString("yyyy/MM/dd")+ EverydayStr+ id.ToString(), 0);

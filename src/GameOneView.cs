@@ -50,9 +50,10 @@ public class GameOneView : BaseView
     public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
     {
         mGarbageImaMove.gameObject.SetActive(false);
-        // When the pointer is over no UI object at all, this returns before OnDragEnd runs.
+        // When the pointer is over no object at all, OnDragEnd only hides the bins and frees the camera.
         if (eventData.pointerEnter == null)
         {
+            OnDragEnd(null);
             return;
         }
         TrashCanBtn mTrashCan = eventData.pointerEnter.GetComponent<TrashCanBtn>();

@@ -90,11 +90,15 @@ public class GarbageImaMove : MonoBehaviour,
         }
     }
     /// <summary>
-    /// Runs on both focus gain and focus loss. It clears the drag look and moves the image back to
-    /// startPos.
+    /// Runs on both focus gain and focus loss. In reset mode it clears the drag look and moves the
+    /// image back to startPos; the other mode has no startPos and keeps its name.
     /// </summary>
     private void OnApplicationFocus(bool hasFocus)
     {
+        if (!bReset)
+        {
+            return;
+        }
         TextName.gameObject.SetActive(false);
         transform.GetComponent<Image>().raycastTarget = true;
         transform.localPosition = startPos;
@@ -139,9 +143,13 @@ public class GarbageImaMove : MonoBehaviour,
         SetPosition(eventData);
         TextName.gameObject.SetActive(false);
         transform.GetComponent<Image>().raycastTarget = true;
-        // If dropped over no UI object, the image stays where it was released, in either mode.
+        // If dropped over no UI object, a reset image returns to startPos; the other stays where it was released.
         if (eventData.pointerEnter == null)
         {
+            if (bReset)
+            {
+                transform.localPosition = startPos;
+            }
             return;
         }
         TrashCanBtn mTrashCan = eventData.pointerEnter.GetComponent<TrashCanBtn>();

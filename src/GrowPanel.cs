@@ -3,9 +3,9 @@
  * to 0.8 and calls Grow_Show, which empties GrowNode and then lets Grow_Product and Grow_Build
  * read the level's id lists and add one icon per id under GrowNode. Each of those two sets its
  * flag, Product or Bulid, to false when its list is empty, and Grow_Show picks which image to show
- * from both flags. The flags start true in Awake, and only GrowImage sets them back, so a false
- * stays through later shows until then. While the panel is enabled, BuildingsManager keeps the
- * camera still.
+ * from both flags. Grow_Show sets both flags back to true before each evaluation, so a false
+ * from an earlier level does not carry over. While the panel is enabled, BuildingsManager keeps
+ * the camera still.
  */
 using DG.Tweening;
 using PriroNex;
@@ -91,6 +91,8 @@ public class GrowPanel : BaseView
 
             }
         }
+        Product = true;
+        Bulid = true;
         Grow_Product();
         Grow_Build();
         Debug.Log("Product:" + Product);
@@ -108,6 +110,7 @@ public class GrowPanel : BaseView
         }
         else
         {
+            Image_upgrade.gameObject.SetActive(false);
             Grow_Image.SetActive(true);
             Leve.text = GameManager.Instance.MData.Level.ToString();
 

@@ -80,7 +80,7 @@ public class Guide : Image
 
         var rayTipsBel = RectTransformUtility.RectangleContainsScreenPoint(
             targetRectTransform,
-            Input.mousePosition,
+            screenPoint,
             eventCamera
         );
 

@@ -128,9 +128,9 @@ public class HarmfulWaste : MonoBehaviour
     {
 
 
-        // Free space must exceed the amount: max 50, held 45 and amount 5 is refused because 5 > 5
-        // is false, and nothing is shown on refusal.
-        if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Ran_ShuLiang)
+        // Free space must hold the amount: max 50, held 45 and amount 5 is taken, amount 6 is
+        // refused, and nothing is shown on refusal.
+        if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) >= Ran_ShuLiang)
         {
             AudioManager.Instance.PlayAudio(5);
             GarbageData data = null;

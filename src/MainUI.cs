@@ -55,6 +55,8 @@ public class MainUI : BaseView
     /// level updates need ShowUI to have run first; the money and garbage texts show 0 until then.
     /// </summary>
     private GarbageData mData;
+    // The two handlers Awake adds as lambdas, kept so OnDestroy can remove them.
+    private Action<object> onCreateBuilding, onCheckFinishAllTask;
 
     private void Awake()
     {
@@ -106,11 +108,11 @@ public class MainUI : BaseView
         EventManager.AddListener(EventType.MoveToWareHouse, MoveToWareHouse);
         // A new building may change what can still be built, so the factory and public building
         // bounces are re-evaluated.
-        EventManager.AddListener(EventType.CreateBuilding, (b) =>
+        EventManager.AddListener(EventType.CreateBuilding, onCreateBuilding = (b) =>
         {
             UpdateBuildingBtn();
         });
-        EventManager.AddListener(EventType.CheckFinishAllTask, (p) =>
+        EventManager.AddListener(EventType.CheckFinishAllTask, onCheckFinishAllTask = (p) =>
         {
             if (p is bool b)
             {
@@ -158,6 +160,8 @@ public class MainUI : BaseView
         EventManager.RemoveListener(EventType.AddMoneyItem, AddMoneyItem);
         EventManager.RemoveListener(EventType.MoveToMoney, MoveToMoney);
         EventManager.RemoveListener(EventType.MoveToWareHouse, MoveToWareHouse);
+        EventManager.RemoveListener(EventType.CreateBuilding, onCreateBuilding);
+        EventManager.RemoveListener(EventType.CheckFinishAllTask, onCheckFinishAllTask);
     }
 
     /// <summary>

@@ -317,7 +317,7 @@ public class MarkerGongNeng : MonoBehaviour
         Debug.Log("金币的倍数:" + Gold);
         GarbageData gbData = null;
         Debug.Log(GameManager.Instance.MData.Level);
-        if (GameManager.Instance.MData.MMoney >(Ran_ShuLiang * Gold)  && GameManager.Instance.MData.GetBackpackMax()-GameManager.Instance.MData.AllGarbage>Ran_ShuLiang)
+        if (GameManager.Instance.MData.MMoney >(Ran_ShuLiang * Gold)  && GameManager.Instance.MData.GetBackpackMax()-GameManager.Instance.MData.AllGarbage>=Ran_ShuLiang)
         {
             GameManager.Instance.AddMoney(-(Ran_ShuLiang * Gold));
             if (MarkTonglist.Id == 0)
@@ -364,7 +364,7 @@ public class MarkerGongNeng : MonoBehaviour
     public void OnClickBntShouFei()
     {
         Debug.Log("收费");
-        if (GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Ran_ShuLiang)
+        if (GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage >= Ran_ShuLiang)
         {
             AudioManager.Instance.PlayAudio(5);
             GarbageData gbData = null;
@@ -395,6 +395,7 @@ public class MarkerGongNeng : MonoBehaviour
             GameManager.Instance.AddGarbageData(gbData);
             Bnt_FuFei.GetComponent<Button>().interactable = false;
             WanC_Btn4.text = "已处理";
+            return;
         }
 
         if (GameManager.Instance.MData.MMoney < (Ran_ShuLiang * Gold))

@@ -114,7 +114,7 @@ public class MarketPanel : BaseView
             
         }
         //是否播放观看广告
-        if (PlayerPrefs.GetInt("F5Num") <= 0)
+        else if (PlayerPrefs.GetInt("F5Num") <= 0)
         {
             if (GuideManager.Instance.CheckGuidStep(13))
             {

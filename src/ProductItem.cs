@@ -141,11 +141,11 @@ public class ProductItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         }
         mImage.raycastTarget = true;
         transform.localPosition = Vector3.zero;
+        TextName.gameObject.SetActive(false);
         if (eventData.pointerEnter == null)
         {
             return;
         }
-        TextName.gameObject.SetActive(false);
 
         GeneraSeat gs = eventData.pointerEnter.GetComponent<GeneraSeat>();
         if (gs != null && gs.CheckSeatEmpty())

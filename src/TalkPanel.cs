@@ -87,6 +87,8 @@ public class TalkPanel : BaseView
     {
         EventManager.RemoveListener(EventType.UpdateHandPos, UpdateHandPos);
         EventManager.RemoveListener(EventType.Guide, Guide);
+        EventManager.RemoveListener(EventType.AddGuideStep, AddGuideStep);
+        EventManager.RemoveListener(EventType.ResetTalkPanel, ResetTalkPanel);
     }
 
     public override void ShowUI(OpenUIMsgType msg, object param, Action enterAction)

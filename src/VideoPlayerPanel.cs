@@ -65,6 +65,12 @@ public class VideoPlayerPanel : BaseView
 
     void OpenGeneratingPanel()
     {
+        // Closed while the video still plays: stop it and bring back the music it stopped.
+        if (MVideoPlayer.isPlaying)
+        {
+            MVideoPlayer.Stop();
+            AudioManager.Instance.PlayBG();
+        }
         GuideManager.Instance.ShowNextGuide(21);
         CloseUI();
         _building.mBuildingPosData.mBuildingState = BuildingState.None;

@@ -108,8 +108,8 @@ public class WarehousePanel : BaseView
         NumKeHui.text = data.GarbageList[0].ToString();
         NumYouHai.text = data.GarbageList[2].ToString();
         AllNum.text = data.AllGarbage.ToString();
-        slider.value = data.AllGarbage;
         slider.maxValue = GameManager.Instance.MData.GetBackpackMax();
+        slider.value = data.AllGarbage;
         Text_Max.text = slider.maxValue.ToString();
     }
 }

@@ -15,7 +15,7 @@ public class holeImage : Image
         {
             hole = transform.Find("Hole").GetComponent<RectTransform>();
         }
-        if (RectTransformUtility.RectangleContainsScreenPoint(hole, Input.mousePosition, eventCamera))
+        if (RectTransformUtility.RectangleContainsScreenPoint(hole, screenPoint, eventCamera))
 
             return false;
 

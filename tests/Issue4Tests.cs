@@ -14,12 +14,12 @@ public class Issue4Tests
     static readonly string[] Cans = { "SortCanKeHui", "SortCanChuYu", "SortCanYouHai", "SortCanQiTa" };
 
     // A save past the tutorial: the default town with this garbage and these piles, plus other keys.
-    static string Save(int[] garbage, string dumps = "[]", string extra = "")
+    static string Save(int[] garbage, string dumps = "[]", string extra = "", int backpack = 0)
     {
         var data = new JsonObject
         {
             ["GarbageList"] = new JsonArray(garbage.Select(x => (JsonNode)x).ToArray()),
-            ["Level"] = 1,
+            ["Level"] = 1, ["backpackLevel"] = backpack,
             ["GarbageDumpState"] = JsonNode.Parse(dumps),
             ["BuildingPosDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), "DefaultBuildingPosDataList.json")))["list"].DeepClone(),
             ["RoadDatas"] = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.ResourcesRoot(), "DefaultRoadDataList.json")))["list"].DeepClone(),
@@ -65,6 +65,8 @@ public class Issue4Tests
             var litter = Litter(g);
             Assert.Equal(10, litter.Length);
             (a, b) = (litter[0], litter.First(x => x != litter[0]));
+            // A drop where nothing lies takes nothing and puts the bins away.
+            Assert.DoesNotContain("GarbageCans", g.Do($"drag 3dgarbageparent/{a}(Clone) 200,200", "tree GameOneView(Clone)"));
             Assert.Contains("TextGarbageNum \"14\"", g.Do($"drag 3dgarbageparent/{a}(Clone) Can{a}", "wait 1.5", "tree BtnWarehouse"));
             Assert.Matches("TextContent \".+属于" + KindNames[Array.IndexOf(Kinds, b)], g.Do($"drag 3dgarbageparent/{b}(Clone) Can{a}", "tree TextContent"));
         }
@@ -136,7 +138,7 @@ public class Issue4Tests
     [Fact]
     public void TheWarehouseShowsCountsRefusesPickupsWhenFullAndGrowsAfterARewardAd()
     {
-        var save = Save(new[] { 30, 30, 30, 0 });
+        var save = Save(new[] { 50, 50, 40, 0 }, backpack: 1);
         string o;
         using (var g = new GameHost.Game(save))
         {
@@ -146,12 +148,12 @@ public class Issue4Tests
         }
         Assert.Contains("垃圾桶快满了", GameHost.Between(o, "tree TextContent"));
         var first = o.Split("> tree WarehousePanel(Clone)")[1].Split("\n> ")[0];
-        Assert.Matches("NumKeHui \"30\"[\\s\\S]*NumQiTa \"0\"[\\s\\S]*AllNum \"90\"\\s+TextMax \"100\"", first);
+        Assert.Matches("NumKeHui \"50\"[\\s\\S]*NumQiTa \"0\"[\\s\\S]*AllNum \"140\"\\s+TextMax \"150\"\\s+Slider \\[slider 140\\]", first);
         Assert.Contains("[GDT] RewardVideoAd(YOUR_REWARD_AD_ID) OnRewarded", o);
-        Assert.Contains("TextMax \"150\"", GameHost.Between(o, "tree WarehousePanel(Clone)"));
-        Assert.Contains("TextMax \"/150\"", GameHost.Between(o, "tree BtnWarehouse"));
-        Assert.Equal(1, GameHost.Data(save).GetProperty("backpackLevel").GetInt32());
-        Assert.Equal(new[] { 30, 30, 30, 0 }, Ints(GameHost.Data(save).GetProperty("GarbageList")));
+        Assert.Contains("TextMax \"200\"", GameHost.Between(o, "tree WarehousePanel(Clone)"));
+        Assert.Contains("TextMax \"/200\"", GameHost.Between(o, "tree BtnWarehouse"));
+        Assert.Equal(2, GameHost.Data(save).GetProperty("backpackLevel").GetInt32());
+        Assert.Equal(new[] { 50, 50, 40, 0 }, Ints(GameHost.Data(save).GetProperty("GarbageList")));
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class Issue7Tests
         var save = Save(new[] { 3, 3, 3, 10 }, 500, 0, 1, ",\"F5Num\":1,\"LastLogIn\":\"" + DateTime.Now.ToString("yyyyMMdd") + "\"");
         var o = Play(save, "click BtnMarket", "wait 1", "tree Deals",
             "click BtnSell#1", "tree TishiTextLaJi", "wait 0.5", "click BtnSell#2", "tree TishiTextLaJi", "wait 0.5", "tree Deals",
-            "click BtnExplain", "tree Explain", "click Explain/BtnClose", "click BtnF5", "wait 1.5", "tree Deals");
+            "click BtnExplain", "tree Explain", "click Explain/BtnClose", "click BtnF5", "wait 1.5", "tree Deals", "click BtnF5", "wait 1.5");
         // What each of the first two deals asks, and what selling it should do.
         var deals = Regex.Matches(o.Split("> tree Deals")[1], "Can(\\d) <[^>]*>\\s+TextNum \"(\\d+)\"\\s+TextGold \"(\\d+)\"");
         Assert.Equal(6, deals.Count);
@@ -63,6 +63,8 @@ public class Issue7Tests
         var sold2 = o.Substring(o.IndexOf("> click BtnSell#2")).Split("> tree Deals")[1];
         Assert.Equal(2 - refused, Regex.Matches(sold2, "已售出").Count);
         Assert.Contains("市场里有六笔交易", GameHost.After(o, "tree Explain"));
+        // The last free refresh plays no ad; the next one does.
+        Assert.DoesNotContain("PlayRewardAds", o.Split("> click BtnF5")[1]);
         Assert.Contains("PlayRewardAds:YOUR_REWARD_AD_ID", GameHost.After(o, "click BtnF5"));
         Assert.Equal(6, Regex.Matches(GameHost.After(o, "tree Deals"), "Deal\\(Clone\\)").Count);
         Assert.Equal("0", GameHost.Saved(save, "F5Num"));
