@@ -805,6 +805,7 @@ public class EverydayPanel : BaseView
     /// </summary>
     public void DoAnimation(Vector3 v3)
     {
+        Prize_image.transform.localScale = Vector3.one;
         List<Vector3> list = new List<Vector3>();
         //make sure the path always has 3 points (it's equally spaced throughout)
         list.Add(Prize_image.transform.position);
@@ -820,9 +821,7 @@ public class EverydayPanel : BaseView
             GarbageData m = null;
             m = new GarbageData();
             BombParticle.CreateBombParticle(transform, Color.blue);//生成爆炸粒子特效
-            Prize_image.gameObject.SetActive(false);
             Prize_image.transform.position = list[0];
-            Prize_image.transform.localScale = Vector3.one;
         };
     }
     #endregion
