@@ -80,8 +80,10 @@ public class UnityAds : IAds, IUnityAdsListener
     public void OnUnityAdsDidFinish(string placementId, ShowResult showResult)
     {
         Debug.LogError("OnUnityAdsDidFinish:"+placementId);
-        // OnRewarded is broadcast for every finish, whatever showResult says, including placements
-        // shown through PlayAds.
-        EventManager.Broadcast(EventType.OnRewarded,placementId);
+        // OnRewarded is broadcast only for a completed ad, including placements shown through PlayAds.
+        if (showResult == ShowResult.Finished)
+        {
+            EventManager.Broadcast(EventType.OnRewarded,placementId);
+        }
     }
 }

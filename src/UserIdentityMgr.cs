@@ -98,7 +98,7 @@ public class UserIdentityMgr
 
     public void SendIDCard(string name, string IDCard)
     {
-        string url = "http://idcard-service.example/release/idcard/VerifyIdcardv2";
+        string url = "https://idcard-service.example/release/idcard/VerifyIdcardv2";
         string method = "GET";
 
         string parms = "cardNo=" + IDCard + "&realName=" + name;
@@ -142,6 +142,10 @@ public class UserIdentityMgr
         catch (WebException ex)
         {
             httpWebResponse = (HttpWebResponse) ex.Response;
+            if (httpWebResponse == null)
+            {
+                return;
+            }
         }
 
         Debug.Log(httpWebResponse.StatusCode);

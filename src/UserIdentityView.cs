@@ -193,6 +193,7 @@ public class UserIdentityView : BaseView
     {
         AudioManager.Instance.PlayAudio(5);
         
+#if UNITY_EDITOR
         if (InputFieldName.text == "成年")
         {
             UserIDDataRespone data = new UserIDDataRespone();
@@ -226,6 +227,7 @@ public class UserIdentityView : BaseView
             mMgr.GetResponse(json);
             return;
         }
+#endif
 
         //检测身份证位数是否合法 不合法就提示
         if (!mMgr.CheckIDCard(InputFieldCode.text))

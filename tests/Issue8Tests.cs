@@ -51,7 +51,8 @@ sealed class LoginScene : IDisposable
     }
 }
 
-// The ID-card service stand-in, started as its own process and set as the http_proxy of this process and the games it starts.
+// The ID-card service stand-in, started as its own process and set as the https_proxy of this process and the games it starts,
+// with its certificate authority as their SSL_CERT_FILE.
 static class IdCardService
 {
     static Process process;
@@ -62,7 +63,8 @@ static class IdCardService
         while (!Directory.Exists(Path.Combine(root.FullName, "stubs"))) root = root.Parent;
         var dll = Path.Combine(root.FullName, "stubs", "IdCardService", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "IdCardService.dll");
         process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false });
-        Environment.SetEnvironmentVariable("http_proxy", process.StandardOutput.ReadLine());
+        Environment.SetEnvironmentVariable("https_proxy", process.StandardOutput.ReadLine());
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", process.StandardOutput.ReadLine());
         AppDomain.CurrentDomain.ProcessExit += (_, _) => { process.StandardInput.Close(); process.WaitForExit(5000); };
     }
 }
@@ -102,6 +104,8 @@ public class Issue8Tests
         LoginScene.Step(2);
         unity.PlayRewardAds("rewardedVideo");
         LoginScene.Step(2);
+        foreach (var result in new[] { UnityEngine.Advertisements.ShowResult.Skipped, UnityEngine.Advertisements.ShowResult.Failed })
+            ((UnityEngine.Advertisements.IUnityAdsListener)unity).OnUnityAdsDidFinish("rewardedVideo", result);
         Assert.Empty(got);
         unity.PlayRewardAds("rewardedVideo");
         LoginScene.Step(3);
@@ -189,9 +193,9 @@ public class Issue8Tests
         Assert.Equal((birthday.ToString("yyyy-MM-dd"), "男", "张三"), (saved.result.IdCardInfor.birthday, saved.result.IdCardInfor.sex, saved.result.realname));
     }
 
-    // Numbers the game or the service refuse, a 15-digit number, and the view's built-in test names.
+    // Numbers the game or the service refuse, a 15-digit number, and the view's editor-only test names, checked as any name.
     [Fact]
-    public void WrongNumbersAreRefusedAndTheTestNamesAnswerWithoutTheService()
+    public void WrongNumbersAreRefusedAndTheTestNamesGetNoPass()
     {
         IdCardService.Start();
         var mgr = UserIdentityMgr.Instacne;
@@ -205,17 +209,37 @@ public class Issue8Tests
         Assert.Contains("TextContent \"请输入正确格式的身份证号码\"", GameHost.Between(o, "tree TextContent"));
         Assert.DoesNotContain("Content-Type", o.Substring(0, o.IndexOf("> tree TextContent")));
         Assert.Contains("TextContent \"检测未通过！ 请输入正确格式的身份证号码\"", GameHost.Between(o, "tree UIMgr/TextContent"));
-        Assert.DoesNotContain("IDConfigPanel", GameHost.Between(o, "tree UIMgr/Identity"));
-        Assert.Contains("1965-3-10", GameHost.Saved(save, "UserIDDataRespone"));
+        Assert.Contains("IDConfigPanel", GameHost.Between(o, "tree UIMgr/Identity"));
+        Assert.Equal("", GameHost.Saved(save, "UserIDDataRespone"));
 
         Identity(save = GameHost.NewSave(), Confirm("李四", "110105900101124"));
         Assert.Contains("\"sex\":\"女\"", GameHost.Saved(save, "UserIDDataRespone"));
+    }
+
+    // With the service out of reach the confirm leaves the form up, without an error.
+    [Fact]
+    public void AnUnreachableServiceLeavesTheFormUp()
+    {
+        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        string proxy = Environment.GetEnvironmentVariable("https_proxy"), save = GameHost.NewSave(), o;
+        try
+        {
+            Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+            o = Identity(save, Confirm("张三", IdNumber(new DateTime(1990, 1, 1))).Append("tree UIMgr/Identity").ToArray());
+        }
+        finally { Environment.SetEnvironmentVariable("https_proxy", proxy); }
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("IDConfigPanel", GameHost.Between(o, "tree UIMgr/Identity"));
+        Assert.Equal("", GameHost.Saved(save, "UserIDDataRespone"));
     }
 
     // A minor: the 90-minute limit counts the day's play, shows the notice and logs out; at night the 22:00-08:00 notice.
     [Fact]
     public void MinorsPlayTimeIsLimitedByDayTotalAndByNight()
     {
+        IdCardService.Start();
         string tz = Environment.GetEnvironmentVariable("TZ");
         try
         {
@@ -229,7 +253,7 @@ public class Issue8Tests
                 var save = GameHost.NewSave();
                 var key = DateTime.Now.ToString("yyyy/MM/dd") + "OnlineTime";
                 File.WriteAllText(save, "{\"" + key + "\":5399.5}");
-                var o = Identity(save, Confirm("未成年", "").Concat(new[] { "wait 1.5", "tree UIMgr/Identity", "tree UIMgr/NoticePanel", "click UIMgr/NoticePanel/BtnConfig", "tree UIMgr" }).ToArray());
+                var o = Identity(save, Confirm("李四", IdNumber(DateTime.Today.AddYears(-10))).Concat(new[] { "wait 1.5", "tree UIMgr/Identity", "tree UIMgr/NoticePanel", "click UIMgr/NoticePanel/BtnConfig", "tree UIMgr" }).ToArray());
                 var text = night ? "未成年人在22时至次日8时禁止进入游戏" : "游戏时长不足,请退出游戏";
                 Assert.DoesNotContain("BtnStartGame", GameHost.Between(o, "tree UIMgr/Identity"));
                 Assert.Contains("TextContent \"" + text + "\"", GameHost.Between(o, "tree UIMgr/NoticePanel"));

@@ -16,8 +16,8 @@ namespace Vivo
                 VideoAd = new AndroidJavaObject(
                     "com.vivo.mobilead.unified.interstitial.UnifiedVivoInterstitialAd",
                     Util.GetActivity(),
-                    listenerProxy,
-                    Util.GetActivity().Call<AndroidJavaObject>("CreateAdParams", posId));
+                    Util.GetActivity().Call<AndroidJavaObject>("CreateAdParams", posId),
+                    listenerProxy);
                 VideoAd.Call("setMediaListener", listenerMediaProxy);
             }
             VideoAd.Call("loadVideoAd");

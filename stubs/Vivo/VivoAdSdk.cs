@@ -45,9 +45,9 @@ namespace UnityEngine
             // new UnifiedVivoRewardVideoAd(activity, adParams, listener); loadAd(); showAd(activity)
             AndroidJavaClass.HostRegister("com.vivo.mobilead.unified.reward.UnifiedVivoRewardVideoAd",
                 (access, self, member, args) => Handle(self, access, member, args, 1, 2, "loadAd", "showAd"));
-            // new UnifiedVivoInterstitialAd(activity, listener, adParams); loadVideoAd(); showVideoAd(activity)
+            // new UnifiedVivoInterstitialAd(activity, adParams, listener); loadVideoAd(); showVideoAd(activity)
             AndroidJavaClass.HostRegister("com.vivo.mobilead.unified.interstitial.UnifiedVivoInterstitialAd",
-                (access, self, member, args) => Handle(self, access, member, args, 2, 1, "loadVideoAd", "showVideoAd"));
+                (access, self, member, args) => Handle(self, access, member, args, 1, 2, "loadVideoAd", "showVideoAd"));
             EngineLoop.BeforeUpdate += () =>
             {
                 if (steps.Count == 0) return;
@@ -60,6 +60,9 @@ namespace UnityEngine
         {
             if (access == AndroidJavaAccess.New)
             {
+                // Java has no constructor for arguments in another order.
+                if (!(args[paramsAt] is AndroidJavaObject p && p.HostClassName == Params && args[listenerAt] is AndroidJavaProxy))
+                    throw new InvalidOperationException("java.lang.NoSuchMethodError: no matching constructor of " + self.HostClassName);
                 self.HostData = new Ad { posId = (args[paramsAt] as AndroidJavaObject)?.HostData as string, listener = args[listenerAt] as AndroidJavaProxy };
                 return null;
             }
