@@ -14,8 +14,8 @@ public class BannerExample : MonoBehaviour
 
     public void LoadAndShowBanner()
     {
-        // Each call builds a new ad and replaces ad, so CloseBannerAdView reaches only the latest
-        // banner.
+        // Each call closes the banner shown before, then builds a new ad and replaces ad.
+        if (ad != null) CloseBannerAdView();
         ad = new UnifiedBannerAd(Constants.bannerPosId, new AdSize(375, 60));
         ad.SetListener(new ExampleBannerListener());
         ad.LoadAndShowAd();

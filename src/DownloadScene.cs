@@ -38,10 +38,11 @@ public class DownloadScene : MonoBehaviour
         Debug.Log("game start");
         AsyncOperationHandle ao1 = Addressables.DownloadDependenciesAsync("remote",false);
        
-        AsyncOperationHandle size = Addressables.DownloadDependenciesAsync("remote", false);
+        AsyncOperationHandle<long> size = Addressables.GetDownloadSizeAsync("remote");
         size.Completed += o =>
         {
             Debug.Log("size:"+o.Result);
+            Addressables.Release(o);
         };
         while (!ao1.IsDone)
         {
@@ -69,6 +70,7 @@ public class DownloadScene : MonoBehaviour
             // download.
             StartCoroutine(Start());
         }
+        Addressables.Release(ao1);
     }
     void InitComplete()
     {

@@ -14,16 +14,22 @@ public class TestCui : MonoBehaviour
     public Button btnScale;
     public Transform targetTran;
     private AsyncOperationHandle<Sprite> temp;
+    private AsyncOperationHandle<Object> handle;
 
     [SerializeField] private Image mImage;
     private void Awake()
     {
-        AsyncOperationHandle<Object> handle = Addressables.LoadAssetAsync<Object>("Prefabs/Building/ShiLaJiDuiFeiChang_level1");
+        handle = Addressables.LoadAssetAsync<Object>("Prefabs/Building/ShiLaJiDuiFeiChang_level1");
         // The instance is created only inside this handler, after the load finishes.
         handle.Completed += (go) => {
             GameObject temp = Instantiate(go.Result) as GameObject;
             temp.transform.position = Vector3.zero;
         };
+    }
+
+    private void OnDestroy()
+    {
+        Addressables.Release(handle);
     }
 
     void OnClickScale()

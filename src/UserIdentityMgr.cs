@@ -154,6 +154,8 @@ public class UserIdentityMgr
         Stream stream = httpWebResponse.GetResponseStream();
         StreamReader streamReader = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
         string content = streamReader.ReadToEnd();
+        streamReader.Close();
+        httpWebResponse.Close();
         Debug.Log(content);
         GetResponse(content);
     }

@@ -136,6 +136,7 @@ public class UserIdentityView : BaseView
 
     private void OnClickBtnStartGame()
     {
+        if (LoadSlider.gameObject.activeSelf) return;
         AudioManager.Instance.PlayAudio(5);
         StartCoroutine(LoadSceneAsync());
     }

@@ -19,7 +19,7 @@ namespace Vivo
                 Debug.LogError("AdParamsClass!=null");
             }
 
-            var builderClass = AdParamsClass.GetStatic<AndroidJavaClass>("Builder");
+            var builderClass = new AndroidJavaClass("com.vivo.mobilead.unified.base.AdParams$Builder");
 
             if (builderClass == null)
             {
@@ -31,10 +31,10 @@ namespace Vivo
             }
 
             AndroidJavaClass Builder = new AndroidJavaClass(
-               "com.vivo.mobilead.unified.base.AdParams.Builder");
+               "com.vivo.mobilead.unified.base.AdParams$Builder");
 
             AndroidJavaObject BuilderObject = new AndroidJavaObject(
-                "com.vivo.mobilead.unified.base.AdParams.Builder");
+                "com.vivo.mobilead.unified.base.AdParams$Builder", posid);
         }
     }
 }

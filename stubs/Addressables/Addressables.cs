@@ -67,6 +67,10 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle(op);
         }
 
+        // Loads and downloads hold nothing beyond the handle here, so a release only lets it go.
+        public static void Release(AsyncOperationHandle handle) { }
+        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { }
+
         // Everything is local, so nothing is left to download.
         public static AsyncOperationHandle<long> GetDownloadSizeAsync(object key)
         {
