@@ -135,11 +135,12 @@ public class CameraController : MonoBehaviour
 
     /// <summary>
     /// Runs the pending onComplete by hand before killing the tween, so the mask closes and the
-    /// caller's callback still runs. Target stays wherever the tween had reached.
+    /// caller's callback still runs. Target stays wherever the tween had reached. A move already
+    /// finished or stopped is left alone, so its callback never runs twice.
     /// </summary>
     public void StopTargetPos()
     {
-        if(_tween!=null)
+        if(_tween!=null && _tween.IsPlaying())
         {
              _tween.onComplete?.Invoke();
              _tween.Kill(false);
@@ -208,7 +209,7 @@ public class CameraController : MonoBehaviour
     public YAxisType CurYAxisType;
     /// <summary>
     /// If the requested type is already current, nothing is re-tweened. A tween still playing gets
-    /// its onComplete replaced by action; otherwise action runs at once. A new type is recorded and
+    /// action added after its onComplete; otherwise action runs at once. A new type is recorded and
     /// broadcast, then mapped to a FreeLook Y value: 0.08 for Near, 0.5 for Middle, 0.7 for Far.
     /// </summary>
     public void SetYAxis(YAxisType axisType, Action action = null)
@@ -217,8 +218,10 @@ public class CameraController : MonoBehaviour
         {
             if(setYaxisTween!=null && setYaxisTween.IsPlaying())
             {
+                TweenCallback earlier = setYaxisTween.onComplete;
                 setYaxisTween.onComplete = ()=> 
                 {
+                    earlier?.Invoke();
                     action?.Invoke();
                 };
             }else

@@ -19,7 +19,7 @@ using UnityEngine.Events;
 /// 存储不变的数据
 /// </summary>
 [Serializable]
-public class GarbageData : GarbageDataBase
+public class GarbageData : GarbageDataBase, ISerializationCallbackReceiver
 {
     public int MMoney = 0;
     public int backpackLevel = 0;
@@ -40,19 +40,29 @@ public class GarbageData : GarbageDataBase
 
     /// <summary>
     /// JsonUtility does not serialize dictionaries, so RoadDataDic is not part of the saved JSON;
-    /// InitRoadDataDic is the only code in this class that fills it.
+    /// it is filled again once a load has read RoadDatas, and as roads are added.
     /// </summary>
     public GarbageData()
     {
         InitRoadDataDic();
     }
 
+    public void OnBeforeSerialize()
+    {
+    }
+
+    public void OnAfterDeserialize()
+    {
+        InitRoadDataDic();
+    }
+
     /// <summary>
-    /// Appends the roads to the saved list and saves; RoadDataDic is not touched here.
+    /// Appends the roads to the saved list, adds them to RoadDataDic and saves.
     /// </summary>
     public void AddRoads(List<RoadData> list)
     {
         RoadDatas.AddRange(list);
+        list.ForEach(road => RoadDataDic[road.pos] = road);
         SaveData();
      
     }

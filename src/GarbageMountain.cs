@@ -37,6 +37,7 @@ public class GarbageMountain : GarbageDumpBase, IPointerClickHandler, IFinishPor
         {
             return;
         }
+        isInit = true;
         EventManager.Broadcast(EventType.CreateGarbageDumpIcon, this);
         var list = GameManager.Instance.MData.GarbagesMountain;
         for (int i = 0; i < list.Count; i++)

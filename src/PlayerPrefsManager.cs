@@ -80,8 +80,7 @@ public class PlayerPrefsManager
                 {
                     Debug.Log("DefaultRoadDataList:" + asset1.text);
                     DefaultRoadDataList roadList = JsonUtility.FromJson<DefaultRoadDataList>(asset1.text);
-                    temp.RoadDatas.AddRange(roadList.list);
-                    temp.SaveData();
+                    temp.AddRoads(roadList.list);
                 });
             });
         }    

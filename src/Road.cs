@@ -135,9 +135,9 @@ public class Road : MonoBehaviour
     }
 
     public void AddRoad(Vector3 pos){
-        // Only direct grid neighbours are kept: (2,0,0) seen from (0,0,0) is at distance 2 and is
-        // ignored.
-        if(Mathf.RoundToInt(Vector3.Distance(pos,roadData.pos)) != 1){
+        // Only direct grid neighbours are kept: (2,0,0) seen from (0,0,0) is at distance 2 and the
+        // diagonal (1,0,1) at squared distance 2, so both are ignored.
+        if(Mathf.RoundToInt((pos - roadData.pos).sqrMagnitude) != 1){
             return;
         }
         // A neighbour already in the list is ignored, so adding the same one twice changes neither

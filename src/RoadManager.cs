@@ -50,6 +50,7 @@ public class RoadManager
         foreach(Road road in DeleteRoadsDic.Values){
             RoadsDic.Remove(road.roadData.pos);  
             GameManager.Instance.MData.RoadDatas.Remove(road.roadData); 
+            GameManager.Instance.MData.RoadDataDic.Remove(road.roadData.pos);
             GameObject.Destroy(road.gameObject);
         }
         DeleteRoadsDic.Clear();
@@ -129,13 +130,16 @@ public class RoadManager
     public Road RandomRoad(){
         List<Road> roads = new List<Road>(RoadsDic.Values);
         Road road = null;
-        // Draws random tiles until one has exactly two neighbours and is a straight line.
+        // Draws random tiles until one has exactly two neighbours and is a straight line. A tile that
+        // fails leaves the draw; when none fits, the last tile left is taken.
         while(road == null){
             int index = UnityEngine.Random.Range(0,roads.Count);
             if(roads[index].roadData.nearRoads.Count == 2){
                 if(roads[index].roadData.roadType == RoadType.Vertical || roads[index].roadData.roadType == RoadType.Horizontal)
                     road = roads[index];
             }
+            if(road == null && roads.Count > 1) roads.RemoveAt(index);
+            else road = roads[index];
         }
         return road;
     }

@@ -88,7 +88,6 @@ public class SceneMgr : MonoBehaviour
             if (guideStep == 21)
             {
                 BuildingArea.SetActive(false);
-                return;
             }
 
             if (guideStep == 21)
@@ -174,6 +173,8 @@ public class SceneMgr : MonoBehaviour
         buildingsCount = 0;
         if (posDatas == null || posDatas.Count == 0)
         {
+            isInitBuildings = true;
+            BuildingsManager.Instance.Init();
             return;
         }
         

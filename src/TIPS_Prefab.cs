@@ -80,7 +80,8 @@ public class TIPS_Prefab : MonoBehaviour
         }
         else
         {
-            Childnum++;
+            // The next icon, from the last back to the first drawn (child 0 is never drawn).
+            Childnum = Childnum % (fu.transform.childCount - 1) + 1;
             Child = fu.gameObject.transform.GetChild(Childnum);
             Debug.Log("Childnum:" + Childnum);
             if (Child.GetComponent<BuildingIcon>().Image.enabled == false)

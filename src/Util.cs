@@ -350,7 +350,7 @@ public static class Util
         Vector3 v3 = Vector3.zero;
         if (t.Length == 3)
         {
-            v3 = new Vector3(float.Parse(t[0]), float.Parse(t[1]), float.Parse(t[2]));
+            v3 = new Vector3(float.Parse(t[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(t[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(t[2], System.Globalization.CultureInfo.InvariantCulture));
         }
         else
         {

@@ -37,4 +37,15 @@ public class Issue3StartTests
         Assert.Contains("AgreeToggle <CheckBox> [on]", again);
         Assert.Contains("BtnTask", again.Substring(again.LastIndexOf("> tree")));
     }
+
+    [Fact]
+    public void ASaveWithNoBuildingsStillEndsTheLoading()
+    {
+        // The default roads, and no building.
+        var roads = System.IO.File.ReadAllText(System.IO.Path.Combine(GameHost.ResourcesRoot(), "DefaultRoadDataList.json")).Replace("\"list\"", "\"RoadDatas\"");
+        var save = GameHost.NewSave();
+        System.IO.File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"GarbageData\":" + System.Text.Json.JsonSerializer.Serialize(roads) + "}");
+        var output = GameHost.Run(save, "wait 2", "click BtnStart", "wait 3", "tree LoginView(Clone)");
+        Assert.DoesNotContain("BtnStart", GameHost.Between(output, "tree LoginView(Clone)"));
+    }
 }

@@ -258,6 +258,10 @@ public class Issue5Tests
         icon.OnPrize();
         Assert.Equal(200, PlayerPrefsManager.GetGarbageData().MMoney);
         Assert.True(timer.IsShow && !icon.Image_Prize.gameObject.activeSelf);
+        // The only icon the timer draws (the last child) already marked: the next one wraps to it, and nothing is added.
+        icon.Image.enabled = true;
+        timer.Attack();
+        Assert.True(icon.Image.enabled && !timer.IsShow);
         UnityEngine.Object.Destroy(parent.gameObject);
         UnityEngine.Object.Destroy(timer.gameObject);
         EngineLoop.Step();

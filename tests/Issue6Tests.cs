@@ -57,6 +57,19 @@ public class Issue6Tests
     }
 
     [Fact]
+    public void TheGuidesRoadAreaClosesWhenItsRoadIsConfirmed()
+    {
+        var save = Save();
+        File.WriteAllText(save, File.ReadAllText(save).Replace("\"CurrentGuideStep\":31", "\"CurrentGuideStep\":20"));
+        var o = Play(save, "click BtnView", "wait 1", "click BuildingIcon5", "wait 2", "tree RoadArea",
+            "drag 43,-15 43,-13", "click BtnConfig", "wait 1", "tree RoadArea");
+        // The area shows while the guide waits for the road, and goes with the step.
+        Assert.StartsWith("> tree RoadArea\nRoadArea", o.Substring(o.IndexOf("> tree RoadArea")));
+        Assert.Equal("21", GameHost.Saved(save, "CurrentGuideStep"));
+        Assert.DoesNotContain("\nRoadArea", GameHost.Between(o, "tree RoadArea"));
+    }
+
+    [Fact]
     public void PeopleAndCarsComeOutOnTheRoads()
     {
         var o = Play(Save(), "wait 5", "tree HumanParent", "tree CarParent");
@@ -125,6 +138,9 @@ public class Issue6RoadRules : IDisposable
         Assert.Equal("tzilu(Clone)", roads[At(3, 0)].GetComponentInChildren<MeshRenderer>().name);
         Assert.True(roads[At(1, 0)].CheckRoadCanDelete());
         Assert.False(roads[At(2, 0)].CheckRoadCanDelete());
+        // A diagonal tile is no neighbour.
+        roads[At(0, 0)].AddRoad(At(1, -1));
+        Assert.Equal(new[] { At(1, 0) }, roads[At(0, 0)].roadData.nearRoads.ToArray());
 
         // Tapping the one tile between the two junctions marks it alone; cancel puts it back.
         roads[At(2, 0)].ClickDeleteRoad();
@@ -151,6 +167,16 @@ public class Issue6RoadRules : IDisposable
         // Tapping a junction marks nothing.
         roads[At(3, 0)].ClickDeleteRoad();
         Assert.Empty(RoadManager.Instance.DeleteRoadsDic);
+    }
+
+    [Fact]
+    public void APileTakesAStraightTileOrWithNoneAnotherTile()
+    {
+        // Two ends and a corner: no straight tile has two neighbours.
+        var roads = Town((0, 0), (1, 0), (1, 1));
+        var draw = System.Threading.Tasks.Task.Run(() => RoadManager.Instance.RandomRoad());
+        Assert.True(draw.Wait(10_000), "RandomRoad never returned");
+        Assert.Contains(draw.Result, roads.Values);
     }
 
     [Fact]

@@ -55,6 +55,16 @@ public class Issue9HudTests
     }
 
     [Fact]
+    public void StoppingTheCameraAfterItsMoveEndedDoesNotRunTheMovesActionAgain()
+    {
+        // A pile's sorting panel opens once the camera arrives; the guide's stop, called later, reopens nothing.
+        var o = Play(Save(), "click GarbageDump(Clone)#1", "wait 1", "tree UIMgr/Level2", "click GarbageSortPanel(Clone)/BtnClose",
+            "call CameraController CameraController.StopTargetPos", "wait 0.5", "tree UIMgr/Level2");
+        Assert.Contains("GarbageSortPanel(Clone)", o.Substring(o.IndexOf("> tree UIMgr/Level2"), o.IndexOf("> click GarbageSortPanel") - o.IndexOf("> tree UIMgr/Level2")));
+        Assert.DoesNotContain("GarbageSortPanel(Clone)", GameHost.Between(o, "tree UIMgr/Level2"));
+    }
+
+    [Fact]
     public void BackgroundMusicPlaysAButtonPlaysItsEffectAndAVideoStopsTheMusicTillItEnds()
     {
         var o = Play(Save(), "wait 1", "tree AudioManager", "click BtnLevel", "tree AudioManager",

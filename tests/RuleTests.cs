@@ -47,6 +47,25 @@ public class RuleTests
     }
 
     [Fact]
+    public void RoadsAreFoundByPositionAfterALoadAndOnceAdded()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+        var loaded = JsonUtility.FromJson<GarbageData>("{\"RoadDatas\":[{\"pos\":{\"x\":1.0,\"y\":0.0,\"z\":2.0},\"roadType\":1}]}");
+        Assert.Equal(RoadType.Horizontal, loaded.RoadDataDic[new Vector3(1, 0, 2)].roadType);
+        loaded.AddRoads(new List<RoadData> { new RoadData { pos = new Vector3(2, 0, 2) } });
+        Assert.True(loaded.RoadDataDic.ContainsKey(new Vector3(2, 0, 2)));
+    }
+
+    [Fact]
+    public void TablePositionsReadTheirDecimalPointInAnyLocale()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(new Vector3(1, 0, 2.5f), Util.Str2V3("1;0;2.5")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void CheckBFinishComparesTheProductTimeWithTheClock()
     {
         var products = ScriptableObject.CreateInstance<ProductDataSerialize>();
