@@ -41,11 +41,14 @@ public class Issue3StartTests
     [Fact]
     public void ASaveWithNoBuildingsStillEndsTheLoading()
     {
-        // The default roads, and no building.
-        var roads = System.IO.File.ReadAllText(System.IO.Path.Combine(GameHost.ResourcesRoot(), "DefaultRoadDataList.json")).Replace("\"list\"", "\"RoadDatas\"");
+        // The default roads, money, and no building.
+        var roads = System.IO.File.ReadAllText(System.IO.Path.Combine(GameHost.ResourcesRoot(), "DefaultRoadDataList.json")).Replace("{\"list\"", "{\"MMoney\":5000,\"RoadDatas\"");
         var save = GameHost.NewSave();
         System.IO.File.WriteAllText(save, "{\"Toggle_Agreement\":1,\"CurrentGuideStep\":31,\"GarbageData\":" + System.Text.Json.JsonSerializer.Serialize(roads) + "}");
-        var output = GameHost.Run(save, "wait 2", "click BtnStart", "wait 3", "tree LoginView(Clone)");
+        var output = GameHost.Run(save, "wait 2", "click BtnStart", "wait 3", "tree LoginView(Clone)",
+            "click BtnFactory", "wait 2", "drag BtnFactory(Clone)#1 31,-12", "click BtnBuildConfirm", "wait 3", "tree BuildingParent");
         Assert.DoesNotContain("BtnStart", GameHost.Between(output, "tree LoginView(Clone)"));
+        // A first building can be placed.
+        Assert.Contains("Building01_0(Clone)", GameHost.Between(output, "tree BuildingParent"));
     }
 }
