@@ -80,9 +80,9 @@ public class Road : MonoBehaviour
     }
 
     public void SetDefaultState(){
-        // Only a tile still in Building state was lifted by Init, so only then is the 0.01 taken
-        // off again.
-        if(_roadState == RoadState.Building){
+        // Only a tile still in Building state (lifted by Init) or marked for deletion (lifted by
+        // ClickDeleteRoad) is raised, so only then is the 0.01 taken off again.
+        if(_roadState == RoadState.Building || _roadState == RoadState.Delete){
             transform.position = new Vector3(transform.position.x,transform.position.y - 0.01f,transform.position.z);
         }
         SetRoadState(RoadState.Normal);
