@@ -44,13 +44,13 @@ public class GarbageMountainManager
     {
         // Read again under today's key, so a new day starts its own tally while the game runs.
         curCount = PlayerPrefsManager.GetInt(System.DateTime.Now.ToShortDateString() + MountainSortCountStr);
-        // Example: with 30 saved states and curCount 7, the first branch fails because 7 ≥ 5, and
-        // the second needs 40 saved states, so the result is false; with 40 states, 7 < 10 passes.
+        // Example: with 30 saved states and curCount 7, the first branch fails because 7 ≥ 5. The
+        // second branch passes because 7 < 10, so the result is true.
         if (GameManager.Instance.MData.GarbageDumpState.Count < 40 && curCount < MaxStep1)
         {
             return true;
         }
-        else if (GameManager.Instance.MData.GarbageDumpState.Count >= 40 && curCount < MaxStep2)
+        else if (curCount < MaxStep2)
         {
             return true;
         }

@@ -113,10 +113,10 @@ public class Issue4Tests
     }
 
     [Fact]
-    public void TheMountainSortsGivesGarbagePickupsThatOutlastARestartAndRefusesAfterFiveADay()
+    public void TheMountainSortsGivesGarbagePickupsThatOutlastARestartAndRefusesAfterTenADay()
     {
         var key = DateTime.Now.ToShortDateString() + "MountainSortCountStr";
-        var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"" + key + "\":4");
+        var save = Save(new[] { 3, 3, 3, 3 }, extra: ",\"" + key + "\":9");
         // Every item lands in its type (the ad recovers the wrong drops): one pickup a type shown.
         var o = Play(save, new[] { "click GarbageMountain", "wait 2" }.Concat(Sort("BtnAds", allOnFirstBin: true))
             .Concat(new[] { "wait 0.5", "tree ParentMoney", "tree BtnGarbageParent", "click BtnAddGarbage(Clone)#1", "wait 1.5", "click GarbageMountain", "wait 2", "tree UIMgr/Level2" }).ToArray());
@@ -124,7 +124,7 @@ public class Issue4Tests
         Assert.DoesNotContain("BtnAddMoneyItem", GameHost.Between(o, "tree ParentMoney"));
         Assert.Equal(kinds, Regex.Matches(GameHost.Between(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
         Assert.DoesNotContain("GarbageSortPanel", GameHost.Between(o, "tree UIMgr/Level2"));
-        Assert.Equal("5", GameHost.Saved(save, key));
+        Assert.Equal("10", GameHost.Saved(save, key));
         // One pickup collected, a restart: the others are still there, and collecting them empties the mountain's entry.
         var r = Play(save, "tree BtnGarbageParent", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3", "wait 1.5", "tree BtnWarehouse");
         Assert.Equal(kinds - 1, Regex.Matches(GameHost.Between(r, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
@@ -194,14 +194,9 @@ public class Issue4Tests
         Assert.Equal(16, hard.Distinct().Count());
         Assert.All(hard.GroupBy(g => g.GarbageType), g => Assert.Equal(4, g.Count()));
 
-        // The mountain allows five sorts a day, and ten while 40 pile states or more are saved.
+        // The mountain allows ten sorts a day.
         data.GarbageDumpState.Clear();
-        for (int i = 0; i < 4; i++) GarbageMountainManager.Instance.AddCount();
-        Assert.True(GarbageMountainManager.Instance.IsCanSort());
-        GarbageMountainManager.Instance.AddCount();
-        Assert.False(GarbageMountainManager.Instance.IsCanSort());
-        data.GarbageDumpState.AddRange(Enumerable.Range(0, 40).Select(i => new GarbageStateData()));
-        for (int i = 0; i < 4; i++) GarbageMountainManager.Instance.AddCount();
+        for (int i = 0; i < 9; i++) GarbageMountainManager.Instance.AddCount();
         Assert.True(GarbageMountainManager.Instance.IsCanSort());
         GarbageMountainManager.Instance.AddCount();
         Assert.False(GarbageMountainManager.Instance.IsCanSort());
