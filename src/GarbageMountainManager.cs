@@ -42,6 +42,8 @@ public class GarbageMountainManager
 
     public bool IsCanSort()
     {
+        // Read again under today's key, so a new day starts its own tally while the game runs.
+        curCount = PlayerPrefsManager.GetInt(System.DateTime.Now.ToShortDateString() + MountainSortCountStr);
         // Example: with 30 saved states and curCount 7, the first branch fails because 7 ≥ 5. The
         // second branch passes because 7 < 10, so the result is true.
         if (GameManager.Instance.MData.GarbageDumpState.Count < 40 && curCount < MaxStep1)
