@@ -78,9 +78,12 @@ public class Issue7Tests
         // From level 2 the code switches on a deal's gray button over its BtnSell; a tap there must not sell.
         var save = Save(new[] { 10, 10, 10, 10 }, 500, 0, 2);
         using var g = new GameHost.Game(save);
-        var deals = Regex.Split(g.Do("wait 2", "click BtnStart", "wait 3", "click BtnMarket", "wait 1", "tree Deals"), @"\n\s*(?=(?:Harmful)?Deal\(Clone\))")
-            .Where(d => d.StartsWith("Deal(Clone)")).ToList();
-        int k = deals.FindIndex(d => d.Contains("BtnNotForSale")) + 1;
+        Func<string, int> notForSale = t => Regex.Split(t, @"\n\s*(?=(?:Harmful)?Deal\(Clone\))")
+            .Where(d => d.StartsWith("Deal(Clone)")).ToList().FindIndex(d => d.Contains("BtnNotForSale")) + 1;
+        var tree = g.Do("wait 2", "click BtnStart", "wait 3", "click BtnMarket", "wait 1", "tree Deals");
+        // Each deal draws its button; free refreshes draw again until one shows the gray button.
+        for (int n = 0; n < 10 && notForSale(tree) == 0; n++) tree = g.Do("click BtnF5", "wait 1", "tree Deals");
+        int k = notForSale(tree);
         Assert.True(k > 0);
         Assert.Contains("TextMoney \"500\"", g.Do("click BtnSell#" + k, "wait 0.5", "tree TextMoney"));
     }
