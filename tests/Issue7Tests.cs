@@ -43,30 +43,34 @@ public class Issue7Tests
     public void MarketSellsWhatIsHeldRefusesWhatIsNotAndRefreshesWithAnAdWhenFreeOnesAreUsed()
     {
         var save = Save(new[] { 3, 3, 3, 10 }, 500, 0, 1, ",\"F5Num\":1,\"LastLogIn\":\"" + DateTime.Now.ToString("yyyyMMdd") + "\"");
-        var o = Play(save, "click BtnMarket", "wait 1", "tree Deals",
-            "click BtnSell#1", "tree TishiTextLaJi", "wait 0.5", "click BtnSell#2", "tree TishiTextLaJi", "wait 0.5", "tree Deals",
-            "click BtnExplain", "tree Explain", "click Explain/BtnClose", "click BtnF5", "wait 1.5", "tree Deals", "click BtnF5", "wait 1.5");
-        // What each of the first two deals asks, and what selling it should do.
-        var deals = Regex.Matches(o.Split("> tree Deals")[1], "Can(\\d) <[^>]*>\\s+TextNum \"(\\d+)\"\\s+TextGold \"(\\d+)\"");
-        Assert.Equal(6, deals.Count);
         int[] held = { 3, 3, 3, 10 };
-        int money = 500, refused = 0;
-        var clicks = o.Split("> click BtnSell#").Skip(1).ToArray();
-        for (int i = 0; i < 2; i++)
+        int money = 500;
+        const string Pattern = "Can(\\d) <[^>]*>\\s+TextNum \"(\\d+)\"\\s+TextGold \"(\\d+)\"";
+        bool Held(Match d, int times = 1) => held[int.Parse(d.Groups[1].Value)] >= times * int.Parse(d.Groups[2].Value);
+        // A sale that leaves less than the deal asks must still show no shortage.
+        bool LeavesLess(Match d) => Held(d) && !Held(d, 2);
+        string o, sold;
+        using (var g = new GameHost.Game(save))
         {
-            int type = int.Parse(deals[i].Groups[1].Value), num = int.Parse(deals[i].Groups[2].Value);
-            bool sold = held[type] >= num;
-            if (sold) { held[type] -= num; money += int.Parse(deals[i].Groups[3].Value); } else refused++;
-            Assert.Equal(!sold, clicks[i].Contains("TishiTextLaJi \"垃圾不足\""));
+            o = g.Do("wait 2", "click BtnStart", "wait 3", "click BtnMarket", "wait 1", "click BtnExplain", "tree Explain", "click Explain/BtnClose",
+                "click BtnF5", "wait 1.5", "tree Deals", "click BtnF5", "wait 1.5", "tree Deals");
+            Assert.Contains("市场里有六笔交易", GameHost.After(o, "tree Explain"));
+            // The last free refresh plays no ad; the next one does, and its reward draws six deals again.
+            Assert.DoesNotContain("PlayRewardAds", o.Split("> click BtnF5")[1]);
+            Assert.Contains("PlayRewardAds:YOUR_REWARD_AD_ID", GameHost.After(o, "click BtnF5"));
+            // The deals are drawn at random: rewarded refreshes draw again until both kinds of deal show.
+            var deals = Regex.Matches(GameHost.After(o, "tree Deals"), Pattern).ToList();
+            Assert.Equal(6, deals.Count);
+            for (int n = 0; n < 10 && !(deals.Any(LeavesLess) && deals.Any(d => !Held(d))); n++)
+                deals = Regex.Matches(g.Do("click BtnF5", "wait 1.5", "tree Deals"), Pattern).ToList();
+            int s = deals.FindIndex(LeavesLess), r = deals.FindIndex(d => !Held(d));
+            held[int.Parse(deals[s].Groups[1].Value)] -= int.Parse(deals[s].Groups[2].Value);
+            money += int.Parse(deals[s].Groups[3].Value);
+            sold = g.Do("click BtnSell#" + (s + 1), "tree TishiTextLaJi", "wait 0.5", "click BtnSell#" + (r + 1), "tree TishiTextLaJi", "wait 0.5", "tree Deals");
         }
-        Assert.Equal(1, refused);
-        var sold2 = o.Substring(o.IndexOf("> click BtnSell#2")).Split("> tree Deals")[1];
-        Assert.Equal(2 - refused, Regex.Matches(sold2, "已售出").Count);
-        Assert.Contains("市场里有六笔交易", GameHost.After(o, "tree Explain"));
-        // The last free refresh plays no ad; the next one does.
-        Assert.DoesNotContain("PlayRewardAds", o.Split("> click BtnF5")[1]);
-        Assert.Contains("PlayRewardAds:YOUR_REWARD_AD_ID", GameHost.After(o, "click BtnF5"));
-        Assert.Equal(6, Regex.Matches(GameHost.After(o, "tree Deals"), "Deal\\(Clone\\)").Count);
+        Assert.DoesNotContain("垃圾不足", sold.Split("> click BtnSell#")[1]);
+        Assert.Contains("TishiTextLaJi \"垃圾不足\"", sold.Split("> click BtnSell#")[2]);
+        Assert.Single(Regex.Matches(GameHost.After(sold, "tree Deals"), "已售出"));
         Assert.Equal("0", GameHost.Saved(save, "F5Num"));
         Assert.Equal(money, GameHost.Data(save).GetProperty("MMoney").GetInt32());
         Assert.Equal(held, GameHost.Data(save).GetProperty("GarbageList").EnumerateArray().Select(x => x.GetInt32()));
