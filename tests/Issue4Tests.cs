@@ -78,11 +78,12 @@ public class Issue4Tests
     public void SortedPilesPickupsSurviveARestartCreditMoneyAndGarbageAndAPileClearedInPlayComesBack()
     {
         // Four saved piles are too few for the return loop at start; the fifth, sorted in play, makes it run once one is cleared.
+        // After its 30 s the loop draws a saved pile a frame at a time until it finds the cleared one, so it is given 5 s more.
         var dumps = "[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "{\"ID\":" + i + ",\"Money\":24,\"GarbageData\":{\"GarbageList\":[5,2,5,0]},\"dumpState\":1}")) + "]";
         var save = Save(new[] { 3, 3, 3, 3 }, dumps);
         var o = Play(save, new[] { "tree BtnGarbageParent", "tree ParentMoney", "click GarbageDump(Clone)#5", "wait 2" }.Concat(Sort("BtnDeduct")).Concat(new[] { "wait 0.5",
             "click BtnAddMoneyItem(Clone)#1", "click BtnAddGarbage(Clone)#1", "click BtnAddGarbage(Clone)#2", "click BtnAddGarbage(Clone)#3",
-            "wait 31", "tree ImageMoney", "tree BtnWarehouse" }).ToArray());
+            "wait 35", "tree ImageMoney", "tree BtnWarehouse" }).ToArray());
         Assert.Equal(4, Regex.Matches(GameHost.Between(o, "tree ParentMoney"), "BtnAddMoneyItem").Count);
         Assert.Equal(12, Regex.Matches(GameHost.Between(o, "tree BtnGarbageParent"), "BtnAddGarbage\\(Clone\\)").Count);
         Assert.Contains("TextMoney \"24\"", GameHost.Between(o, "tree ImageMoney"));
