@@ -13,7 +13,7 @@ public class TestCui : MonoBehaviour
 {
     public Button btnScale;
     public Transform targetTran;
-    private AsyncOperationHandle<Sprite> temp;
+    private AsyncOperationHandle<Sprite> spriteHandle;
     private AsyncOperationHandle<Object> handle;
 
     [SerializeField] private Image mImage;
@@ -21,9 +21,9 @@ public class TestCui : MonoBehaviour
     {
         handle = Addressables.LoadAssetAsync<Object>("Prefabs/Building/ShiLaJiDuiFeiChang_level1");
         // The instance is created only inside this handler, after the load finishes.
-        handle.Completed += (go) => {
-            GameObject temp = Instantiate(go.Result) as GameObject;
-            temp.transform.position = Vector3.zero;
+        handle.Completed += (loaded) => {
+            GameObject building = Instantiate(loaded.Result) as GameObject;
+            building.transform.position = Vector3.zero;
         };
     }
 
@@ -37,9 +37,9 @@ public class TestCui : MonoBehaviour
         btnScale.transform.DOScale(Vector3.one * 1.2f, .2f).SetLoops(2, LoopType.Yoyo);
     }
 
-    private void LoadCompleted(AsyncOperationHandle<Sprite> obj)
+    private void LoadCompleted(AsyncOperationHandle<Sprite> loaded)
     {
-        mImage.sprite = obj.Result;
+        mImage.sprite = loaded.Result;
     }
 
     // Update is called once per frame
