@@ -36,7 +36,7 @@ public class DownloadScene : MonoBehaviour
         
         //异步进度
         Debug.Log("game start");
-        AsyncOperationHandle ao1 = Addressables.DownloadDependenciesAsync("remote",false);
+        AsyncOperationHandle remoteDownload = Addressables.DownloadDependenciesAsync("remote",false);
        
         AsyncOperationHandle<long> size = Addressables.GetDownloadSizeAsync("remote");
         size.Completed += o =>
@@ -44,18 +44,18 @@ public class DownloadScene : MonoBehaviour
             Debug.Log("size:"+o.Result);
             Addressables.Release(o);
         };
-        while (!ao1.IsDone)
+        while (!remoteDownload.IsDone)
         {
-            mSlider.value = ao1.PercentComplete;
+            mSlider.value = remoteDownload.PercentComplete;
             // "P1" renders a fraction as a percentage with one decimal, so 0.456 shows as 45.6%.
             mText.text = "正在下载资源：" + mSlider.value.ToString("P1");
             Debug.Log("mText.text:" + mText.text);
             yield return null;
         }
-        yield return ao1.IsDone;
+        yield return remoteDownload.IsDone;
 
 
-        if (ao1.Status == AsyncOperationStatus.Succeeded)
+        if (remoteDownload.Status == AsyncOperationStatus.Succeeded)
         {
             Debug.Log("game load success");
             mText.text = "下载完成,正在加载场景！";
@@ -70,7 +70,7 @@ public class DownloadScene : MonoBehaviour
             // download.
             StartCoroutine(Start());
         }
-        Addressables.Release(ao1);
+        Addressables.Release(remoteDownload);
     }
     void InitComplete()
     {
@@ -92,8 +92,8 @@ public class DownloadScene : MonoBehaviour
         {
             Debug.Log(" Videos:size:" + o.Result);
         };
-        AsyncOperationHandle ao2 = Addressables.DownloadDependenciesAsync("Videos", false);
-        ao2.Completed += o =>
+        AsyncOperationHandle videosDownload = Addressables.DownloadDependenciesAsync("Videos", false);
+        videosDownload.Completed += o =>
         {
             Caching.compressionEnabled = true;
             Debug.Log("Videos comoleted");
