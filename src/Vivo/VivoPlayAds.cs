@@ -16,16 +16,16 @@ namespace Vivo
         public void loadVideoAd(string key)
         {
             Key = key;
-            LoadRewardVideoAd(key);
+            LoadInterstitialAd(key);
         }
 
-        private UnifiedVivoInterstitialAd PlayAds;
-        private void LoadRewardVideoAd(string key)
+        private UnifiedVivoInterstitialAd interstitialAd;
+        private void LoadInterstitialAd(string key)
         {
             isLoaded = false;
-            PlayAds = new UnifiedVivoInterstitialAd();
-            PlayAds.SetListener(this);
-            PlayAds.loadVideoAd(key);
+            interstitialAd = new UnifiedVivoInterstitialAd();
+            interstitialAd.SetListener(this);
+            interstitialAd.loadVideoAd(key);
         }
 
 
@@ -33,7 +33,7 @@ namespace Vivo
         public void onAdReady()
         {
             Debug.Log("onAdReady");
-            PlayAds.showVideoAd();
+            interstitialAd.showVideoAd();
 
             UIMgr.Instance.CloseLoading();
         }
