@@ -112,9 +112,7 @@ public class PlayRewardVideo : IRewardVideoAdListener
 
     public void OnError(AdError error)
     {
-        int errorCode = error.GetErrorCode();
-        string errorMsg = error.GetErrorMsg();
-        string message = "OnError" + errorMsg;
+        string message = "OnError" + error.GetErrorMsg();
       
         ToastHelper.ShowToast(message, false);
         UIMgr.Instance.CloseLoading();
