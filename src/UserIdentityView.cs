@@ -137,7 +137,7 @@ public class UserIdentityView : BaseView
     private void OnClickBtnStartGame()
     {
         if (LoadSlider.gameObject.activeSelf) return;
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         StartCoroutine(LoadSceneAsync());
     }
 
@@ -179,20 +179,20 @@ public class UserIdentityView : BaseView
 
     private void OnClickBtnTime()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         EventManager.Broadcast(EventType.ShowTextContent, "当前的游戏时间：" + mMgr.OnlineTime);
     }
 
     private void OnClickBtnAge()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         EventManager.Broadcast(EventType.ShowTextContent, "当前的年龄：" + mMgr.Age);
     }
   
 
     public void OnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         
 #if UNITY_EDITOR
         if (InputFieldName.text == "成年")
