@@ -114,7 +114,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 	
 	void UpgradeFinish()
 	{
-		GuideManager.Instance.ShowNextGuide(27);
+		GuideManager.Instance.ShowNextGuide(CostMoneyItem.GuideStep);
 		
 		//add new building...
 		SceneMgr.Instance.InstantiateBuilding(mBuildingPosData, BuildingsManager.Instance.Buildings.Add);
@@ -250,7 +250,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 
 	void UpdateBuildingState()
 	{
-		if (mBuildingData.BuildingType == 1)
+		if (mBuildingData.BuildingType == (int)BuildingType.Factory)
 		{
 			if (mBuildingPosData.HasUpdateProduceData())
 			{
@@ -289,10 +289,10 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		}
 		else
 		{
-			if (GuideManager.Instance.EqualCurStep(18))
+			if (GuideManager.Instance.EqualCurStep(BtnFactory.GuideStep))
 			{
 				SceneMgr.Instance.BuildingArea.SetActive(false);
-				GuideManager.Instance.SetGuideUpPlaying(18);
+				GuideManager.Instance.SetGuideUpPlaying(BtnFactory.GuideStep);
 			}
 			
 			Destroy(gameObject);
@@ -328,7 +328,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		}
 		else
 		{
-			GuideManager.Instance.FinishCurStep(18);
+			GuideManager.Instance.FinishCurStep(BtnFactory.GuideStep);
 			GameManager.Instance.AddBuilding(this.mBuildingPosData);
 			BuildingsManager.Instance.Buildings.Add(this);
 			GameManager.Instance.AddMoney(-mBuildingData.BuildingCost[mBuildingPosData.level]);
@@ -551,7 +551,7 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 			return;
 		}
 		
-		if (mBuildingData.BuildingType == 2)
+		if (mBuildingData.BuildingType == (int)BuildingType.PublicBuilding)
 		{
 			CameraController.Instance.SetTargetPos(transform.position,delegate
 			{

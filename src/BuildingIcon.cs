@@ -587,10 +587,10 @@ public class BuildingIcon : MonoBehaviour
                 Debug.Log(Image.sprite.name);
                 break;
             case BuildingState.UnGenrating:
-                if (GuideManager.Instance.CheckShowGuide(22))
+                if (GuideManager.Instance.CheckShowGuide(Building.GuideStep))
                 {
                     CameraController.Instance.SetYAxis(YAxisType.Far);
-                    GuideManager.Instance.ShowGuide(22);
+                    GuideManager.Instance.ShowGuide(Building.GuideStep);
                     GuideManager.Instance.ShowHand(_building.transform, 1);
                     CameraController.Instance.SetTargetPos(_building.transform.position);
                 }

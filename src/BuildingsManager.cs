@@ -162,7 +162,7 @@ public class BuildingsManager
             // During guide step 18, a spot is valid only at the building area's exact x and within
             // 3 units of its z. With the area at (10, 0, 5), (10, 0, 7) passes and (11, 0, 5)
             // fails.
-            if (available && GuideManager.Instance.EqualCurStep(18))
+            if (available && GuideManager.Instance.EqualCurStep(BtnFactory.GuideStep))
             {
                 if (v3.x == SceneMgr.Instance.BuildingArea.transform.position.x &&
                     v3.z >= SceneMgr.Instance.BuildingArea.transform.position.z - 3 &&

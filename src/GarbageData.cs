@@ -386,11 +386,11 @@ public class BuildingPosData
             return;
         }
 
-        if (mData.BuildingType == 1 && PlayerPrefsManager.GetInt("GuideBuilding" + buildingId, 0) == 0)
+        if (mData.BuildingType == (int)BuildingType.Factory && PlayerPrefsManager.GetInt("GuideBuilding" + buildingId, 0) == 0)
         {
             mBuildingStateTemp = BuildingState.Guide;
         }
-        else if (mData.BuildingType == 2)
+        else if (mData.BuildingType == (int)BuildingType.PublicBuilding)
         {
             // GradeUpLevel[level] is the player level needed to leave the current level; with no
             // entry at that index, the building is at its top level. Example: level 1,

@@ -44,7 +44,7 @@ public class RoadPanel : BaseView
         BtnConfig.onClick.AddListener(OnClickBtnConfig);
         BtnColse.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             OnClickBtnCancel();
             CloseUI();
         });
@@ -119,7 +119,7 @@ public class RoadPanel : BaseView
 
     void OnClickBtnConfig() {
 
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         roadPos = defaultPos;
         BtnTran.gameObject.SetActive(false);
         if (curState == 1)
@@ -140,7 +140,7 @@ public class RoadPanel : BaseView
     }
 
     void OnClickBtnCancel() {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         BtnTran.gameObject.SetActive(false);
         roadPos = defaultPos;
         if (curState == 1)

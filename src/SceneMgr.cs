@@ -85,12 +85,12 @@ public class SceneMgr : MonoBehaviour
     {
         if (obj is int guideStep)
         {
-            if (guideStep == 21)
+            if (guideStep == BuildingIcon.GuideStep_Guide)
             {
                 BuildingArea.SetActive(false);
             }
 
-            if (guideStep == 21)
+            if (guideStep == BuildingIcon.GuideStep_Guide)
             {
                 RoadArea.gameObject.SetActive(false);
             }
@@ -101,12 +101,12 @@ public class SceneMgr : MonoBehaviour
     {
         if (obj is int guideStep)
         {
-            if (guideStep == 18)
+            if (guideStep == BtnFactory.GuideStep)
             {
                 BuildingArea.SetActive(true);
                 CameraController.Instance.SetTargetPos(BuildingArea.transform.position, null);
             }
-            else if (guideStep == 20)
+            else if (guideStep == RoadPanel.GuideStep)
             {
                 RoadArea.gameObject.SetActive(true);
             }

@@ -29,7 +29,7 @@ public class TIPS_Prefab : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!GuideManager.Instance.CheckGuidStep(26))
+        if (!GuideManager.Instance.CheckGuidStep(BuildingIcon.GuideStep_Upgrade))
         {
             if (IsShow)
             {
