@@ -85,15 +85,15 @@ public class BuildingIcon : MonoBehaviour
         switch (iID)
         {
             case 2:
-                int LaJiTong1 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong1);
+                int kitchenCanValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / kitchenCanValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
                 Prize.gameObject.SetActive(true);
                 Xmultiple_Text.text = Xmultiple.ToString();
                 break;
         case 5:
-            int LaJiTong2 = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong2);
+            int harmfulCanValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+            Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / harmfulCanValue);
             Prize.gameObject.SetActive(true);
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -114,25 +114,25 @@ public class BuildingIcon : MonoBehaviour
             }
             if (Ran_Type == 2)
             {
-                int LaJiTong3 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong3);
+                int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 3)
             {
-                int LaJiTong4 = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong4);
+                int canValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 4)
             {
-                    int LaJiTong5 = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-                    Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong5);
+                    int canValue = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+                    Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 5) {
-                int LaJiTong6 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong6);
+                int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -147,26 +147,26 @@ public class BuildingIcon : MonoBehaviour
             }
             if (Ran_Type == 2)
             {
-                int LaJiTong7 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong7);
+                int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 3)
             {
-                int LaJiTong8 = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong8);
+                int canValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 4)
             {
-                int LaJiTong9 = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong9);
+                int canValue = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 5)
             {
-                int LaJiTong10 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong10);
+                int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -193,26 +193,26 @@ public class BuildingIcon : MonoBehaviour
             }
             if (Ran_Type == 2)
             {
-                int LaJiTong11 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong11);
+                int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 3)
             {
-                int LaJiTong12 = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong12);
+                int canValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 4)
             {
-                int LaJiTong13 = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong13);
+                int canValue = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 5)
             {
-                int LaJiTong14 = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / LaJiTong14);
+                int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -244,8 +244,7 @@ public class BuildingIcon : MonoBehaviour
             case 2:
                 if (GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -256,8 +255,7 @@ public class BuildingIcon : MonoBehaviour
             case 5:
                 if (GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[1] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -266,7 +264,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 break;
             case 9:
-                int power = mProduct[11].ProductValue + (int)_building.mBuildingPosData.level *
+                int power = mProduct[11].ProductValue + _building.mBuildingPosData.level *
                             Util.GetConstNumber("BUIDINGLEVELNumber");
                 GameManager.Instance.AddMoney(power * Xmultiple);
                 Image_Prize.gameObject.SetActive(false);
@@ -283,8 +281,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 2 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -293,8 +290,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 3 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[1] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -303,8 +299,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 4 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -313,8 +308,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 5 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -332,8 +326,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 2 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -342,8 +335,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 3 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[1] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -352,8 +344,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 4 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -362,8 +353,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 5 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -372,9 +362,9 @@ public class BuildingIcon : MonoBehaviour
                 }
                 break;
             case 19:
-                int power1 = mProduct[16].ProductValue + (int)_building.mBuildingPosData.level *
+                int rawMaterialValue = mProduct[16].ProductValue + _building.mBuildingPosData.level *
                             Util.GetConstNumber("BUIDINGLEVELNumber");
-                GameManager.Instance.AddMoney(power1 * Xmultiple);
+                GameManager.Instance.AddMoney(rawMaterialValue * Xmultiple);
                 Image_Prize.gameObject.SetActive(false);
                 TIPS_Prefab.instance.IsShow = true;
                 DoAnimation(GoldImage.transform.position);
@@ -395,8 +385,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 2 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -405,8 +394,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 3 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[1] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -415,8 +403,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 4 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -425,8 +412,7 @@ public class BuildingIcon : MonoBehaviour
                 }
                 if (Ran_Type == 5 && GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
                 {
-                    GarbageData garbageData = null;
-                    garbageData = new GarbageData();
+                    GarbageData garbageData = new GarbageData();
                     garbageData.GarbageList[0] += Xmultiple;
                     GameManager.Instance.AddGarbageData(garbageData);
                     Image_Prize.gameObject.SetActive(false);
@@ -472,7 +458,7 @@ public class BuildingIcon : MonoBehaviour
 
     private void Guide(object obj)
     {
-        if(obj is int i){
+        if(obj is int step){
         if (_building.mBuildingPosData.mBuildingState ==  BuildingState.CanUpgrade && GuideManager.Instance.CheckShowGuide(GuideStep_Upgrade))
         {
             Image.enabled = true;
@@ -480,7 +466,7 @@ public class BuildingIcon : MonoBehaviour
             GuideManager.Instance.ShowHand(Image.rectTransform);
             CameraController.Instance.SetTargetPos(_building.transform.position);
         }
-        else if(i == GuideStep_Guide && _building.mBuildingPosData.mBuildingState == BuildingState.Guide)
+        else if(step == GuideStep_Guide && _building.mBuildingPosData.mBuildingState == BuildingState.Guide)
         {
             if(GuideManager.Instance.ShowGuide(GuideStep_Guide))
             {
@@ -521,9 +507,9 @@ public class BuildingIcon : MonoBehaviour
     {
         if (_building != null)
         {
-            Vector3 tempPos = Camera.main.WorldToScreenPoint(_building.transform.position);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(_building.transform.position);
             Vector3 worldPos;
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(UIMgr.Instance.GetComponent<RectTransform>(), tempPos, UIMgr.Instance.UICamera, out worldPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(UIMgr.Instance.GetComponent<RectTransform>(), screenPos, UIMgr.Instance.UICamera, out worldPos);
             transform.position = worldPos;
             transform.localPosition += new Vector3(50, 240, 0);
 
@@ -571,7 +557,7 @@ public class BuildingIcon : MonoBehaviour
     public void UpdateImage(BuildingState state)
     {
         _building.UnShowUnGenratingState();
-        string str = "";
+        string spriteName = "";
         switch (state)
         {
             case BuildingState.Guide:
@@ -582,7 +568,7 @@ public class BuildingIcon : MonoBehaviour
                     GuideManager.Instance.ShowHand(Image.rectTransform);
                     CameraController.Instance.SetTargetPos(_building.transform.position);
                 }
-                str = "xuexiliuchengdonghua";
+                spriteName = "xuexiliuchengdonghua";
                 Image.raycastTarget = true;
                 Debug.Log(Image.sprite.name);
                 break;
@@ -613,7 +599,7 @@ public class BuildingIcon : MonoBehaviour
                         GuideManager.Instance.ShowHand(Image.rectTransform);
                         CameraController.Instance.SetTargetPos(_building.transform.position);
                     }
-                    str = "jingyanzhi";
+                    spriteName = "jingyanzhi";
                     Image.raycastTarget = true;
                 }
 
@@ -625,7 +611,7 @@ public class BuildingIcon : MonoBehaviour
                     GuideManager.Instance.ShowHand(Image.rectTransform);
                     CameraController.Instance.SetTargetPos(_building.transform.position);
                 }
-                str = "Road_Red";
+                spriteName = "Road_Red";
                 Image.raycastTarget = true;
                 break;
             default:
@@ -633,13 +619,13 @@ public class BuildingIcon : MonoBehaviour
                 break;
         }
 
-        if (string.IsNullOrEmpty(str)) return;
+        if (string.IsNullOrEmpty(spriteName)) return;
 
         if(!isHide)
         {
             Image.enabled = true;
         }
-        ResourceMgr.Instance.LoadSprite(str, (Sprite sprite) => { Image.sprite = sprite; });
+        ResourceMgr.Instance.LoadSprite(spriteName, (Sprite sprite) => { Image.sprite = sprite; });
         if (PlayerPrefsManager.GetInt("AddBtnAnim" + Button.name, 0) != 0)
         {
             Util.AddBtnAnim(Button);
@@ -675,34 +661,29 @@ public class BuildingIcon : MonoBehaviour
     }
     
 
-    public void DoAnimation(Vector3 v3)
+    public void DoAnimation(Vector3 target)
     {
 
-        var sampleBalls = new List<Vector3>();
-        sampleBalls.Add(Prize.transform.position);
-        sampleBalls.Add(UIMgr.Instance.transform.position);
-        sampleBalls.Add(v3);
-        var path = sampleBalls;//直线
+        var path = new List<Vector3>();//直线
+        path.Add(Prize.transform.position);
+        path.Add(UIMgr.Instance.transform.position);
+        path.Add(target);
         BombParticle.CreateBombParticle(gameObject.transform, Color.yellow);
         Prize.transform.DOPath(Util.DoMoveBezierPath(path,10).ToArray(), 1.0f, PathType.Linear, PathMode.Full3D, 10);
        Prize.transform.DOScale(Vector3.zero, 1f).onComplete=delegate {
-            var garbageData = new GarbageData();
            BombParticle.CreateBombParticle(gameObject.transform, Color.blue);
        };
 
     }
-    public void DoAnimationBack(Vector3 v3)
+    public void DoAnimationBack(Vector3 target)
     {
 
-        var sampleBalls = new List<Vector3>();
-        sampleBalls.Add (Prize.transform.position);
-        sampleBalls.Add(UIMgr.Instance.transform.position);
-        sampleBalls.Add(v3);
-        var path = sampleBalls;
+        var path = new List<Vector3>();
+        path.Add (Prize.transform.position);
+        path.Add(UIMgr.Instance.transform.position);
+        path.Add(target);
         Prize.transform.DOPath(Util.DoMoveBezierPath(path, 10).ToArray(), 1.0f, PathType.Linear, PathMode.Full3D, 10);
-        Prize.transform.DOScale(Vector3.one, 1f).onComplete = delegate {
-            var  garbageData = new GarbageData();
-        };
+        Prize.transform.DOScale(Vector3.one, 1f);
 
     }
 
