@@ -21,7 +21,7 @@ public class BuildingIcon : MonoBehaviour
     public Text Text_TIPS;
     public Button Btn_TIPS;
     public Dictionary<int, TIPSlist> tipslist;
-    private int iID;
+    private int tipId;
     public bool Image_enabled;
     public bool Image_TIPS_;
     public Image Image_Prize;
@@ -81,25 +81,25 @@ public class BuildingIcon : MonoBehaviour
         Prize.gameObject.SetActive(true);
         Prize.transform.position = House.transform.position;
         Prize.transform.localScale = new Vector3(1, 1, 1);
-        Debug.Log("几号"+iID);
-        switch (iID)
+        Debug.Log("几号"+tipId);
+        switch (tipId)
         {
             case 2:
                 int kitchenCanValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / kitchenCanValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / kitchenCanValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
                 Prize.gameObject.SetActive(true);
                 Xmultiple_Text.text = Xmultiple.ToString();
                 break;
         case 5:
             int harmfulCanValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / harmfulCanValue);
+            Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / harmfulCanValue);
             Prize.gameObject.SetActive(true);
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             Xmultiple_Text.text = Xmultiple.ToString();
             break;
         case 9:
-            Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / mProduct[11].ProductValue);
+            Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / mProduct[11].ProductValue);
             Prize.gameObject.SetActive(true);
             ResourceMgr.Instance.LoadSprite("11dianli1", (Sprite sprite) => { Prize.sprite = sprite; });
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -115,24 +115,24 @@ public class BuildingIcon : MonoBehaviour
             if (Ran_Type == 2)
             {
                 int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 3)
             {
                 int canValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 4)
             {
                     int canValue = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-                    Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                    Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 5) {
                 int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -148,31 +148,31 @@ public class BuildingIcon : MonoBehaviour
             if (Ran_Type == 2)
             {
                 int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 3)
             {
                 int canValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 4)
             {
                 int canValue = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 5)
             {
                 int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             Xmultiple_Text.text = Xmultiple.ToString();
             break;
         case 19:
-            Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / mProduct[16].ProductValue);
+            Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / mProduct[16].ProductValue);
             Prize.gameObject.SetActive(true);
             ResourceMgr.Instance.LoadSprite("16gongyuanliao", (Sprite sprite) => { Prize.sprite = sprite; });
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -194,25 +194,25 @@ public class BuildingIcon : MonoBehaviour
             if (Ran_Type == 2)
             {
                 int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 3)
             {
                 int canValue = Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 4)
             {
                 int canValue = Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             if (Ran_Type == 5)
             {
                 int canValue = Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-                Xmultiple = (int)Math.Floor((double)tipslist[iID].TIPSValue / canValue);
+                Xmultiple = (int)Math.Floor((double)tipslist[tipId].TIPSValue / canValue);
                 ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) => { Prize.sprite = sprite; });
             }
             Xmultiple_Text.text = Xmultiple.ToString();
@@ -239,7 +239,7 @@ public class BuildingIcon : MonoBehaviour
     public void OnPrize()
     {
         Debug.Log("仓库最大值" + GameManager.Instance.MData.GetBackpackMax());
-        switch (iID)
+        switch (tipId)
         {
             case 2:
                 if (GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage > Xmultiple)
@@ -633,18 +633,18 @@ public class BuildingIcon : MonoBehaviour
     }   
     public void TIPS_TEXT()
     {
-        iID = PlayerPrefs.GetInt("TextID");
-        if (iID < 34)
+        tipId = PlayerPrefs.GetInt("TextID");
+        if (tipId < 34)
         {
-            iID++;
-            PlayerPrefs.SetInt("TextID", iID);
+            tipId++;
+            PlayerPrefs.SetInt("TextID", tipId);
         }
-        else if (iID==34)
+        else if (tipId==34)
         {
-            iID = 1;
-            PlayerPrefs.SetInt("TextID", iID);
+            tipId = 1;
+            PlayerPrefs.SetInt("TextID", tipId);
         }
-        Text_TIPS.text = tipslist[iID].Content;
+        Text_TIPS.text = tipslist[tipId].Content;
 
     }
     public void TIPSOnClick()

@@ -19,7 +19,7 @@ public class TIPSIcon : MonoBehaviour
 
     private Building _building;
     public static TIPSIcon instance;
-    private int i;
+    private int tipId;
 
     private void OnEnable()
     {
@@ -74,24 +74,24 @@ public class TIPSIcon : MonoBehaviour
     //文本内容
     public void TIPS_TEXT()
     {
-        i = PlayerPrefs.GetInt("TextID");
+        tipId = PlayerPrefs.GetInt("TextID");
 
-        if (i < 34)
+        if (tipId < 34)
         {
-            i++;
-            PlayerPrefs.SetInt("TextID", i);
+            tipId++;
+            PlayerPrefs.SetInt("TextID", tipId);
         }
-        else if (i == 34)
+        else if (tipId == 34)
         {
-            i = 1;
-            PlayerPrefs.SetInt("TextID", i);
+            tipId = 1;
+            PlayerPrefs.SetInt("TextID", tipId);
         }
-        Text_TIPS.text = tipslist[i].Content;
+        Text_TIPS.text = tipslist[tipId].Content;
 
-        Debug.Log(i);
+        Debug.Log(tipId);
 
 
-        Debug.Log(tipslist[i].TIPSValue);
+        Debug.Log(tipslist[tipId].TIPSValue);
     }
 
     private void UpdateUIPos(object obj)
@@ -130,7 +130,7 @@ public class TIPSIcon : MonoBehaviour
         }
     }
 
-    public void Inot(Building building)
+    public void Init(Building building)
     {
         _building = building;
         

@@ -45,7 +45,7 @@ public class TIPS_Prefab : MonoBehaviour
 
                 if (attackTimer == 0)
                 {
-                    Attack();
+                    ShowTip();
                     attackTimer = attackTime;
                 }
             }
@@ -63,7 +63,7 @@ public class TIPS_Prefab : MonoBehaviour
         }
     }
 
-    public void Attack()
+    public void ShowTip()
     {
         Childnum = Random.Range(1, fu.transform.childCount);
         Child = fu.gameObject.transform.GetChild(Childnum);

@@ -260,7 +260,7 @@ public class Issue5Tests
         Assert.True(timer.IsShow && !icon.Image_Prize.gameObject.activeSelf);
         // The only icon the timer draws (the last child) already marked: the next one wraps to it, and nothing is added.
         icon.Image.enabled = true;
-        timer.Attack();
+        timer.ShowTip();
         Assert.True(icon.Image.enabled && !timer.IsShow);
         UnityEngine.Object.Destroy(parent.gameObject);
         UnityEngine.Object.Destroy(timer.gameObject);
