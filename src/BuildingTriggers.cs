@@ -19,13 +19,12 @@ public class BuildingTriggers : MonoBehaviour
 
     public void SetScale(int scale)
     {
-        int tempScale = scale;
         for (int i = 0; i < translist.Count; i++)
         {
             Transform trans = translist[i];
             int x = Mathf.Abs(Mathf.RoundToInt(trans.localPosition.x));
             int z = Mathf.Abs(Mathf.RoundToInt(trans.localPosition.z));
-            if (x > tempScale || z > tempScale)
+            if (x > scale || z > scale)
             {
                 trans.gameObject.SetActive(false);
             }

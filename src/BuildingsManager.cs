@@ -140,13 +140,13 @@ public class BuildingsManager
     /// Snaps x and z to whole numbers and forces y to 0. Math.Round rounds halves to even, so (3.6,
     /// 1.2, -2.5) becomes (4, 0, -2).
     /// </summary>
-    public void ShowCurrentBuilding(Vector3 v3)
+    public void ShowCurrentBuilding(Vector3 pos)
     {
         if (CurBuilding)
         {
-            v3 = new Vector3((int)Math.Round(v3.x), 0, (int)Math.Round(v3.z));
+            pos = new Vector3((int)Math.Round(pos.x), 0, (int)Math.Round(pos.z));
 
-            CurBuilding.transform.position = v3;
+            CurBuilding.transform.position = pos;
 
             bool available = false;
 
@@ -164,9 +164,9 @@ public class BuildingsManager
             // fails.
             if (available && GuideManager.Instance.EqualCurStep(BtnFactory.GuideStep))
             {
-                if (v3.x == SceneMgr.Instance.BuildingArea.transform.position.x &&
-                    v3.z >= SceneMgr.Instance.BuildingArea.transform.position.z - 3 &&
-                    v3.z <= SceneMgr.Instance.BuildingArea.transform.position.z + 3)
+                if (pos.x == SceneMgr.Instance.BuildingArea.transform.position.x &&
+                    pos.z >= SceneMgr.Instance.BuildingArea.transform.position.z - 3 &&
+                    pos.z <= SceneMgr.Instance.BuildingArea.transform.position.z + 3)
                 {
                     available = true;
                 }
@@ -177,9 +177,9 @@ public class BuildingsManager
             }
             EventManager.Broadcast(EventType.DropPanelCanSetBuilding, available);
             // Converted to screen pixels so the drop panel can sit over the building.
-            Vector3 pos = UnityEngine.Camera.main.WorldToScreenPoint(v3);
+            Vector3 screenPos = UnityEngine.Camera.main.WorldToScreenPoint(pos);
 
-            EventManager.Broadcast(EventType.DropPanelSetPos, pos);
+            EventManager.Broadcast(EventType.DropPanelSetPos, screenPos);
         }
 
     }
@@ -190,13 +190,13 @@ public class BuildingsManager
     /// <returns></returns>
     public Building GetCanCreateGarbage()
     {
-        Building building = null; ;
+        Building building = null;
         while (building == null)
         {
             // The integer Range excludes its top, so the index is always a valid list index. The
             // loop exits only after drawing a building whose CanAddGarbage3D is true.
-            int count = UnityEngine.Random.Range(0, Buildings.Count());
-            building = Buildings[count];
+            int index = UnityEngine.Random.Range(0, Buildings.Count());
+            building = Buildings[index];
             if (!building.CanAddGarbage3D())
             {
                 building = null;

@@ -57,10 +57,10 @@ public class MoveRoadManager
         
         // Both parents are created at the origin with no rotation, which MoveRoadObj's local-space
         // movement relies on.
-        GameObject obj = new GameObject("HumanParent");
-        HumanParent = obj.transform;
-        obj = new GameObject("CarParent");
-        CarParent = obj.transform;
+        GameObject parentObject = new GameObject("HumanParent");
+        HumanParent = parentObject.transform;
+        parentObject = new GameObject("CarParent");
+        CarParent = parentObject.transform;
     }
 
     public void Init()
@@ -70,8 +70,8 @@ public class MoveRoadManager
         {
             // Integer Range excludes the upper bound, so 0 to 3 picks each of the four prefabs
             // with equal chance.
-            int num = UnityEngine.Random.Range(0, 4);
-            switch (num)
+            int prefabIndex = UnityEngine.Random.Range(0, 4);
+            switch (prefabIndex)
             {
                 case 0:
                     resName = "Prefabs/Human/Man";
@@ -104,8 +104,8 @@ public class MoveRoadManager
         for (int i = 0; i < CarCount; i++)
         {
             
-            int num = UnityEngine.Random.Range(0, 4);
-            switch (num)
+            int prefabIndex = UnityEngine.Random.Range(0, 4);
+            switch (prefabIndex)
             {
                 case 0:
                     resName = "Prefabs/Cars/ChuZuChe";

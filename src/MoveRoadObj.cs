@@ -62,18 +62,18 @@ public class MoveRoadObj : MonoBehaviour
         // branches below always runs.
         int side = Random.Range(0, 2);
         
-        Vector3 tempStartV3 = Vector3.zero;
+        Vector3 startEuler = Vector3.zero;
 
         
         if (side == 1)
         {
             _curMoveRoadEnum = MoveRoadEnum.right;
-            tempStartV3 = new Vector3(0, -90, 0);
+            startEuler = new Vector3(0, -90, 0);
         }
         else if (side == 0)
         {
             _curMoveRoadEnum = MoveRoadEnum.left;
-            tempStartV3 =  new Vector3(0,90,0);
+            startEuler =  new Vector3(0,90,0);
             
         }
 
@@ -84,12 +84,12 @@ public class MoveRoadObj : MonoBehaviour
                 // Horizontal roads get yaw -90 or 90, vertical ones -180 or 0. The position then
                 // uses the new right vector, so the object starts 0.5 minus distance to its own
                 // right of the road centre, raised by height.
-                base.transform.localEulerAngles = tempStartV3;
+                base.transform.localEulerAngles = startEuler;
                 base.transform.position = road.transform.position + base.transform.right  *(0.5f-distance)+new Vector3(0,height,0);
                
                 break;
             case RoadType.Vertical:
-                base.transform.localEulerAngles = tempStartV3 - new Vector3(0,90,0);
+                base.transform.localEulerAngles = startEuler - new Vector3(0,90,0);
                 base.transform.position = road.transform.position + base.transform.right  *(0.5f-distance)+new Vector3(0,height,0);
                 break;
             default:
@@ -117,10 +117,10 @@ public class MoveRoadObj : MonoBehaviour
         }
 
         FindNextRoad();
-        int num = UnityEngine.Random.Range(60, 120);
+        int resetDelay = UnityEngine.Random.Range(60, 120);
         // Integer Range gives 60 to 119 seconds before ResetRoad moves the object to a new random
         // road. ResetRoad calls Init again, so the reset repeats.
-        Invoke("ResetRoad",num);
+        Invoke("ResetRoad",resetDelay);
     }
 
     void ResetRoad()
@@ -163,7 +163,7 @@ public class MoveRoadObj : MonoBehaviour
             return;
         }
         Vector3 forwardV3 = Vector3.zero;
-        Vector3 rightV3 = Vector3.zero;
+        Vector3 nextPos = Vector3.zero;
         RoadType curRoadType = curRoad.roadData.roadType;
         switch (curRoadType)
         {
@@ -171,11 +171,11 @@ public class MoveRoadObj : MonoBehaviour
             case RoadType.Vertical:
                 // Straight roads go ahead when the tile in front is a neighbour. Otherwise, Back
                 // keeps curRoad as the next tile, and the completion handler makes a U-turn.
-                rightV3 = Util.ToIntV3(curRoad.roadData.pos+ base.transform.forward);
-                if (curRoad.roadData.nearRoads.Contains(rightV3))
+                nextPos = Util.ToIntV3(curRoad.roadData.pos+ base.transform.forward);
+                if (curRoad.roadData.nearRoads.Contains(nextPos))
                 {
                     curTurnType = TurnType.forward;
-                    nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                    nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                 }
                 else
                 {
@@ -190,17 +190,17 @@ public class MoveRoadObj : MonoBehaviour
             case RoadType.RightUp:
                 // Corners turn right when that neighbour exists and otherwise take the left tile.
                 // The RoadsDic lookup throws if the left tile is missing.
-                rightV3 = Util.ToIntV3(curRoad.roadData.pos + base.transform.right);
-                if (curRoad.roadData.nearRoads.Contains(rightV3))
+                nextPos = Util.ToIntV3(curRoad.roadData.pos + base.transform.right);
+                if (curRoad.roadData.nearRoads.Contains(nextPos))
                 {
                     curTurnType = TurnType.TurnRight;
-                    nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                    nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                 }
                 else
                 {
-                    rightV3 = Util.ToIntV3(curRoad.roadData.pos - base.transform.right);
+                    nextPos = Util.ToIntV3(curRoad.roadData.pos - base.transform.right);
                     curTurnType = TurnType.TurnLeft;
-                    nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                    nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                 }
 
                 break;
@@ -208,24 +208,24 @@ public class MoveRoadObj : MonoBehaviour
             case RoadType.Cross:
                 // A full crossroad picks forward, right or left with a one-in-three chance each.
                 // It relies on all three neighbours being in RoadsDic.
-                int num = UnityEngine.Random.Range(0, 3);
-                if (num == 0)
+                int choice = UnityEngine.Random.Range(0, 3);
+                if (choice == 0)
                 {
                     curTurnType = TurnType.forward;
                     forwardV3 = Util.ToIntV3(curRoad.roadData.pos + base.transform.forward);
                     nextRoad = RoadManager.Instance.RoadsDic[forwardV3];
                 }
-                else if (num == 1)
+                else if (choice == 1)
                 {
                     curTurnType = TurnType.TurnRight;
-                    rightV3 = Util.ToIntV3(curRoad.roadData.pos + base.transform.right);
-                    nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                    nextPos = Util.ToIntV3(curRoad.roadData.pos + base.transform.right);
+                    nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                 }
                 else
                 {
                     curTurnType = TurnType.TurnLeft;
-                    rightV3 = Util.ToIntV3(curRoad.roadData.pos -base.transform.right );
-                    nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                    nextPos = Util.ToIntV3(curRoad.roadData.pos -base.transform.right );
+                    nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                 }
 
                 break;
@@ -251,16 +251,16 @@ public class MoveRoadObj : MonoBehaviour
                         Util.ToIntV3(base.transform.right)))
                     {
                         curTurnType = TurnType.TurnRight;
-                        rightV3 = Util.ToIntV3(curRoad.roadData.pos + base.transform.right);
-                        nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                        nextPos = Util.ToIntV3(curRoad.roadData.pos + base.transform.right);
+                        nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                     }
 
                     if (randomNum == 2 && curRoad.roadData.nearRoads.Contains(curRoad.roadData.pos -
                                                                               Util.ToIntV3(base.transform.right)))
                     {
                         curTurnType = TurnType.TurnLeft;
-                        rightV3 = Util.ToIntV3(curRoad.roadData.pos - base.transform.right);
-                        nextRoad = RoadManager.Instance.RoadsDic[rightV3];
+                        nextPos = Util.ToIntV3(curRoad.roadData.pos - base.transform.right);
+                        nextRoad = RoadManager.Instance.RoadsDic[nextPos];
                     }
 
                     if (nextRoad != null)

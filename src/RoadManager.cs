@@ -46,7 +46,7 @@ public class RoadManager
     public void ConfigDeleteList(){
         // Nearby buildings are collected before the tiles are destroyed, because the search starts
         // from each tile's transform.
-        List<Building> list =  CheckNearBuilding(new List<Road>(DeleteRoadsDic.Values));
+        List<Building> nearBuildings =  CheckNearBuilding(new List<Road>(DeleteRoadsDic.Values));
         foreach(Road road in DeleteRoadsDic.Values){
             RoadsDic.Remove(road.roadData.pos);  
             GameManager.Instance.MData.RoadDatas.Remove(road.roadData); 
@@ -64,8 +64,8 @@ public class RoadManager
         GameManager.Instance.SaveData();
 
         // Buildings are told last, once the saved state matches the remaining roads.
-        for(int j = 0 ;j < list.Count;j ++){
-            list[j].DeleteRoad();
+        for(int j = 0 ;j < nearBuildings.Count;j ++){
+            nearBuildings[j].DeleteRoad();
         }
     }
     public void CancelDeleteList(){
@@ -80,7 +80,7 @@ public class RoadManager
     {
         // 存储一下需要添加的道路数据，统一加，避免重复push
         List<RoadData> list = new List<RoadData>();
-        List<Road> pushRoad = new List<Road>();
+        List<Road> newRoads = new List<Road>();
         foreach (Road road in addRoadsDic.Values)
         {
             // 如果已经存在，把相邻道路数据加上，并且销毁没有物体
@@ -93,31 +93,31 @@ public class RoadManager
                 road.SetDefaultState();
                 RoadsDic.Add(road.roadData.pos,road);
                 list.Add(road.roadData);
-                pushRoad.Add(road);
+                newRoads.Add(road);
             }
         }
         // All new data is pushed in one call, and only the newly registered tiles are checked for
         // nearby buildings.
         GameManager.Instance.MData.AddRoads(list);
-        List<Building> building = CheckNearBuilding(pushRoad);
-        for(int i = 0 ;i < building.Count;i ++){
-            building[i].AddRoad();
+        List<Building> buildings = CheckNearBuilding(newRoads);
+        for(int i = 0 ;i < buildings.Count;i ++){
+            buildings[i].AddRoad();
         }
     }
 
     List<Building> CheckNearBuilding(List<Road> roads){
-        List<Building> building = new List<Building>();
+        List<Building> buildings = new List<Building>();
         for(int i = 0 ;i < roads.Count;i ++){
             // Searches radius 1 around each tile; a building next to several tiles is listed only
             // once.
-            List<Building> nearBuilding = Util.FindNearExistBuildings(roads[i].transform,1);
-            for(int j = 0 ;j < nearBuilding.Count;j ++){
-                if(!building.Contains(nearBuilding[j])){
-                    building.Add(nearBuilding[j]);
+            List<Building> nearBuildings = Util.FindNearExistBuildings(roads[i].transform,1);
+            for(int j = 0 ;j < nearBuildings.Count;j ++){
+                if(!buildings.Contains(nearBuildings[j])){
+                    buildings.Add(nearBuildings[j]);
                 }
             }
         }
-        return building;
+        return buildings;
     }
 
     public void SubRoad(Vector3 pos,Road road)

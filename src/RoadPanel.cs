@@ -75,9 +75,9 @@ public class RoadPanel : BaseView
         }
     }
 
-    private void OnValueChangeDelete(bool arg0)
+    private void OnValueChangeDelete(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             curState = 2;
         }
@@ -87,9 +87,9 @@ public class RoadPanel : BaseView
         }
     }
 
-    private void OnValueChangeAdd(bool arg0)
+    private void OnValueChangeAdd(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             curState = 1;
         }
@@ -233,11 +233,11 @@ public class RoadPanel : BaseView
                                 return;
                             }
 
-                            Vector3 v3 = new Vector3(Mathf.RoundToInt(hitInfo.point.x), 0, Mathf.RoundToInt(hitInfo.point.z));
+                            Vector3 gridPos = new Vector3(Mathf.RoundToInt(hitInfo.point.x), 0, Mathf.RoundToInt(hitInfo.point.z));
                             if (curBuildingRoadsType == BuildingRoadsType.None)
                             {
-                                float disX = Mathf.Abs(v3.x - initRoadPos.x);
-                                float disZ = Mathf.Abs(v3.z - initRoadPos.z);
+                                float disX = Mathf.Abs(gridPos.x - initRoadPos.x);
+                                float disZ = Mathf.Abs(gridPos.z - initRoadPos.z);
                                 if (disX>1 ||disZ>1)
                                 {
                                     if (disX > disZ)
@@ -253,7 +253,7 @@ public class RoadPanel : BaseView
                             }
                             if (curBuildingRoadsType != BuildingRoadsType.None)
                             {
-                                CreateRoadsInLine(v3);
+                                CreateRoadsInLine(gridPos);
                             }
                         }
                     }
@@ -265,20 +265,20 @@ public class RoadPanel : BaseView
 
     }
 
-    private void CreateRoadsInLine(Vector3 v3)
+    private void CreateRoadsInLine(Vector3 pos)
     {
-        CheckCreateRoadsLine(v3);
+        CheckCreateRoadsLine(pos);
     }
-    private void CreateRoadsInTurn(Vector3 v3) {
-        Debug.Log("CheckTargetBObstruction befor CreateRoad:v3:" + v3.ToString() + " ");
-        if (CheckTargetBObstruction(v3))
+    private void CreateRoadsInTurn(Vector3 pos) {
+        Debug.Log("CheckTargetBObstruction befor CreateRoad:v3:" + pos.ToString() + " ");
+        if (CheckTargetBObstruction(pos))
         {
             return;
         }
         
-        Debug.Log("CheckTargetBObstruction true CreateRoad:v3:" + v3.ToString() + " ");
+        Debug.Log("CheckTargetBObstruction true CreateRoad:v3:" + pos.ToString() + " ");
 
-        CreateRoad(v3);
+        CreateRoad(pos);
     }
     
     void ShowBtn()
@@ -432,35 +432,35 @@ public class RoadPanel : BaseView
         }
     }
 
-    private void CreateRoadInLine(Vector3 v3)
+    private void CreateRoadInLine(Vector3 pos)
     {
         if (GuideManager.Instance.EqualCurStep(GuideStep))
         {
-            Vector3 v = Util.ToIntV3(v3);
-            if (v.x != guideTargetPos.x || v.z < guideTargetPos.z - 3 || v.z > guideTargetPos.z + 3)
+            Vector3 intPos = Util.ToIntV3(pos);
+            if (intPos.x != guideTargetPos.x || intPos.z < guideTargetPos.z - 3 || intPos.z > guideTargetPos.z + 3)
             {
                 return;
             }
 
             EventManager.Broadcast(EventType.ResetTalkPanel, null);
         }
-        Debug.Log("CreateRoad:V3:" + v3.ToString());
+        Debug.Log("CreateRoad:V3:" + pos.ToString());
 
-        if (AddRoadsDic.ContainsKey(v3))
+        if (AddRoadsDic.ContainsKey(pos))
         {
             if (lastRoad != null)
             {
-                lastRoad.AddRoad(AddRoadsDic[v3]);
-                AddRoadsDic[v3].AddRoad(lastRoad);
+                lastRoad.AddRoad(AddRoadsDic[pos]);
+                AddRoadsDic[pos].AddRoad(lastRoad);
             }
-            lastRoad = AddRoadsDic[v3];
+            lastRoad = AddRoadsDic[pos];
             Debug.Log("CreateRoad:ContainsKey:");
 
         }
         else
         {
-            Road road = SceneMgr.Instance.CreateRoad(v3);
-            road.Init(v3, BuildingMaterial);
+            Road road = SceneMgr.Instance.CreateRoad(pos);
+            road.Init(pos, BuildingMaterial);
             if (lastRoad != null)
             {
                 lastRoad.AddRoad(road);
@@ -468,29 +468,29 @@ public class RoadPanel : BaseView
             }
             lastRoad = road;
             RoadList.Add(road.gameObject);
-            AddRoadsDic.Add(v3, road);
+            AddRoadsDic.Add(pos, road);
         }
     }
 
 
     bool CheckCreatRoadsCanTurn(Vector3 targetPos,int x,int z) {
 
-        Vector3 v3 = lastRoad.roadData.pos + new Vector3(x, 0, 0);
+        Vector3 corner = lastRoad.roadData.pos + new Vector3(x, 0, 0);
 
-        if (CheckBObstruction(v3, lastRoad.roadData.pos))
+        if (CheckBObstruction(corner, lastRoad.roadData.pos))
         {
             Debug.Log("X 轴检测失败");
 
 
-            v3 = lastRoad.roadData.pos + new Vector3(0, 0, z);
-            if (CheckBObstruction(v3, lastRoad.roadData.pos))
+            corner = lastRoad.roadData.pos + new Vector3(0, 0, z);
+            if (CheckBObstruction(corner, lastRoad.roadData.pos))
             {
                 Debug.Log("Z 轴检测失败");
 
                 return true;
             }
 
-            if (CheckBObstruction(targetPos, v3))
+            if (CheckBObstruction(targetPos, corner))
             {
 
                 Debug.Log("X 轴检测失败");
@@ -508,7 +508,7 @@ public class RoadPanel : BaseView
 
             for (int i = 1; i < Mathf.Abs(x); i++)
             {
-                Vector3 pos = v3 + Vector3.right * i * (x > 0 ? 1 : -1);
+                Vector3 pos = corner + Vector3.right * i * (x > 0 ? 1 : -1);
                 Debug.Log("222 orign CreateRoad:V3:" + pos.ToString());
 
                 CreateRoad(pos);
@@ -519,7 +519,7 @@ public class RoadPanel : BaseView
         else {
 
 
-            if (CheckBObstruction(targetPos, v3))
+            if (CheckBObstruction(targetPos, corner))
             {
                 Debug.LogError("Z 轴检测失败");
                 
@@ -536,7 +536,7 @@ public class RoadPanel : BaseView
             Debug.Log($"CheckTargetBObstruction:lastV3:{lastRoad.roadData.pos};targetV3:{targetPos} z:{z};x:{x}!!");
             for (int i = 1; i < Mathf.Abs(z); i++)
             {
-                Vector3 pos = v3 + Vector3.forward * i * (z > 0 ? 1 : -1);
+                Vector3 pos = corner + Vector3.forward * i * (z > 0 ? 1 : -1);
                 Debug.Log("222 CreateRoad:V3:" + pos.ToString());
 
                 CreateRoad(pos);
@@ -547,53 +547,53 @@ public class RoadPanel : BaseView
         return false;
     }
 
-    bool CheckBObstruction(Vector3 targetPos,Vector3 orign)
+    bool CheckBObstruction(Vector3 targetPos,Vector3 origin)
     {
 
-        float dis = Vector3.Distance(orign, targetPos);
-        var hit = Physics.RaycastAll(new Ray(orign+Vector3.up*0.2f, targetPos-orign), dis, ~LayerMask.GetMask("Road"));
+        float dis = Vector3.Distance(origin, targetPos);
+        var hits = Physics.RaycastAll(new Ray(origin+Vector3.up*0.2f, targetPos-origin), dis, ~LayerMask.GetMask("Road"));
         //可能会拿到 多个对象 
-        if (hit.Length != 0)
+        if (hits.Length != 0)
         {
            
             return true;
         }
         return false;
     }
-    void CreateRoad(Vector3 v3)
+    void CreateRoad(Vector3 pos)
     {
         if (GuideManager.Instance.EqualCurStep(GuideStep))
         {
-            Vector3 v = Util.ToIntV3(v3);
-            if (v.x != guideTargetPos.x || v.z < guideTargetPos.z - 3 || v.z > guideTargetPos.z + 3)
+            Vector3 intPos = Util.ToIntV3(pos);
+            if (intPos.x != guideTargetPos.x || intPos.z < guideTargetPos.z - 3 || intPos.z > guideTargetPos.z + 3)
             {
                 return;
             }
 
             EventManager.Broadcast(EventType.ResetTalkPanel, null);
         }
-        Debug.Log("CreateRoad:V3:"+v3.ToString());
+        Debug.Log("CreateRoad:V3:"+pos.ToString());
 
-        if (AddRoadsDic.ContainsKey(v3)) {
+        if (AddRoadsDic.ContainsKey(pos)) {
             if (lastRoad != null)
             {
-                lastRoad.AddRoad(AddRoadsDic[v3]);
-                AddRoadsDic[v3].AddRoad(lastRoad);
+                lastRoad.AddRoad(AddRoadsDic[pos]);
+                AddRoadsDic[pos].AddRoad(lastRoad);
             }
-            lastRoad = AddRoadsDic[v3];
+            lastRoad = AddRoadsDic[pos];
             Debug.Log("CreateRoad:ContainsKey:");
                  
         }
         else {
-            Road road = SceneMgr.Instance.CreateRoad(v3);
-            road.Init(v3,BuildingMaterial);
+            Road road = SceneMgr.Instance.CreateRoad(pos);
+            road.Init(pos,BuildingMaterial);
             if (lastRoad != null) {
                 lastRoad.AddRoad(road);
                 road.AddRoad(lastRoad);
             }
             lastRoad = road;
             RoadList.Add(road.gameObject);
-            AddRoadsDic.Add(v3, road);
+            AddRoadsDic.Add(pos, road);
         }
     }
 

@@ -156,13 +156,13 @@ public class SceneMgr : MonoBehaviour
         CheckInitComplete();
     }
 
-    public Road CreateRoad(Vector3 v3)
+    public Road CreateRoad(Vector3 pos)
     {
         GameObject go = new GameObject();
         go.transform.SetParent(RoadParent);
         go.transform.localScale = Vector3.one;
-        go.transform.position = v3;
-        go.name = "road:" + v3;
+        go.transform.position = pos;
+        go.name = "road:" + pos;
         return go.AddComponent<Road>();
     }
 
