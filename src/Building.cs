@@ -164,8 +164,8 @@ public class Building : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
 		Vector3 pos = transform.position;
 		ResourceMgr.Instance.Load<UnityEngine.Object>("ParticleSystem/Fireworks",(UnityEngine.Object o) =>
 		{
-			GameObject t = Instantiate(o) as GameObject;
-			t.transform.position = pos;
+			GameObject fireworks = Instantiate(o) as GameObject;
+			fireworks.transform.position = pos;
 		});
 	}
 	

@@ -13,10 +13,10 @@ public class BuildingBox : MonoBehaviour
 		_material = GetComponent<MeshRenderer>().material;
 	}
 	
-	public void Show(bool flag)
+	public void Show(bool canPlace)
 	{
 		gameObject.SetActive(true);
-		if (flag)
+		if (canPlace)
 		{
 			SetGreen();
 		}

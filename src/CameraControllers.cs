@@ -2,7 +2,7 @@
  * Drives a pivot transform, Target, from touch input and tweens, and animates the FreeLook's
  * vertical axis between preset heights. LateUpdate runs MobileInput each frame unless
  * BuildingsManager has locked the camera. With one touch, MobileInput pans Target on x and z
- * within Min..Max. With two touches, ZoomInOut turns Target's yaw. Every move broadcasts
+ * within Min..Max. With two touches, TwoFingerRotate turns Target's yaw. Every move broadcasts
  * UpdateUIPos so world-anchored UI can follow. The static Instance is set in Awake, so other code
  * can reach the controller once it has woken.
  */
@@ -84,7 +84,7 @@ public class CameraController : MonoBehaviour
     Vector2 oTouchPos1;
     Vector2 oTouchPos2;
 //测试滑动像素阈值
-    private int RoundingCount = 5;
+    private int SwipeThreshold = 5;
 
     /// <summary>
     /// The current move-to-position tween; SetTargetPos and StopTargetPos act on this.
@@ -99,8 +99,8 @@ public class CameraController : MonoBehaviour
         Instance = this;
         Target.gameObject.SetActive(false);
 
-        UniversalAdditionalCameraData Data = Camera.main.GetUniversalAdditionalCameraData();
-        Data.cameraStack.Add(UIMgr.Instance.UICamera);
+        UniversalAdditionalCameraData cameraData = Camera.main.GetUniversalAdditionalCameraData();
+        cameraData.cameraStack.Add(UIMgr.Instance.UICamera);
     }
 
     /// <summary>
@@ -280,7 +280,7 @@ public class CameraController : MonoBehaviour
     bool isDrag = false;
     bool isTwoDrag = false;
     /// <summary>
-    /// The single-touch pan only happens on a Moved phase with a frame delta over RoundingCount. It
+    /// The single-touch pan only happens on a Moved phase with a frame delta over SwipeThreshold. It
     /// is scaled by 0.3, so it is slower than the mouse pan.
     /// </summary>
     private void MobileInput()
@@ -303,7 +303,7 @@ public class CameraController : MonoBehaviour
                 if (Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
 
-                    if (Input.GetTouch(0).deltaPosition.magnitude > RoundingCount)
+                    if (Input.GetTouch(0).deltaPosition.magnitude > SwipeThreshold)
                     {
 
                         Debug.Log("开始移动");
@@ -327,7 +327,7 @@ public class CameraController : MonoBehaviour
         }
 
         // Runs every frame, but it acts only when exactly two touches are down.
-        ZoomInOut();
+        TwoFingerRotate();
     }
 
     /// <summary>
@@ -336,9 +336,9 @@ public class CameraController : MonoBehaviour
     /// </summary>
     private bool IsEnLarge(Vector2 nPos1, Vector2 nPos2, Vector2 oPos1, Vector2 oPos2)
     {//nPos1 new Pos1 最新的点，记录的最新的的触摸点 oPos old Pos1 最终记录的点
-        var leng1 = Vector2.Distance(nPos1, nPos2);
-        var leng2 = Vector2.Distance(oPos1, oPos2);
-        if (leng1 < leng2)
+        var newDistance = Vector2.Distance(nPos1, nPos2);
+        var oldDistance = Vector2.Distance(oPos1, oPos2);
+        if (newDistance < oldDistance)
         {
             return false;
         }
@@ -346,12 +346,12 @@ public class CameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Two-finger rotation: one finger is held still (stationary, or moved under RoundingCount) and
-    /// the other moves more than RoundingCount. The two blocks cover finger 1 moving and finger 0
+    /// Two-finger rotation: one finger is held still (stationary, or moved under SwipeThreshold) and
+    /// the other moves more than SwipeThreshold. The two blocks cover finger 1 moving and finger 0
     /// moving. The first needs finger 0's delta small and the second needs it above the threshold,
     /// so at most one of them rotates per frame.
     /// </summary>
-    private void ZoomInOut()
+    private void TwoFingerRotate()
     {
         if (Input.touchCount == 2)
         {
@@ -368,10 +368,10 @@ public class CameraController : MonoBehaviour
             //旋转
             if (isTwoDrag)
             {
-                if (Input.GetTouch(0).phase == TouchPhase.Stationary || Input.GetTouch(0).deltaPosition.magnitude < RoundingCount)
+                if (Input.GetTouch(0).phase == TouchPhase.Stationary || Input.GetTouch(0).deltaPosition.magnitude < SwipeThreshold)
                 {
 
-                    if (Input.GetTouch(1).deltaPosition.magnitude > RoundingCount)
+                    if (Input.GetTouch(1).deltaPosition.magnitude > SwipeThreshold)
                     {
                         Debug.Log("镜头旋转");
                         // Only the vertical part of the moving finger's delta matters, so a purely
@@ -390,9 +390,9 @@ public class CameraController : MonoBehaviour
             }
             if (isTwoDrag)
             {
-                if (Input.GetTouch(0).deltaPosition.magnitude > RoundingCount)
+                if (Input.GetTouch(0).deltaPosition.magnitude > SwipeThreshold)
                 {
-                    if (Input.GetTouch(1).phase == TouchPhase.Stationary || Input.GetTouch(1).deltaPosition.magnitude < RoundingCount)
+                    if (Input.GetTouch(1).phase == TouchPhase.Stationary || Input.GetTouch(1).deltaPosition.magnitude < SwipeThreshold)
                     {
 
                         Debug.Log("镜头旋转");

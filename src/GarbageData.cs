@@ -545,8 +545,8 @@ public class GenerateProduceData
             // Example: TimeRequired 60 with CreateTime 45 s ago leaves 15, so not finished; 70 s
             // ago gives -10, so finished. A CreateTime that DateTime.TryParse cannot read in the
             // current culture leaves the product unfinished.
-            int CountDwon = pd.TimeRequired - (int)(DateTime.Now - dt).TotalSeconds;
-            BFinish = CountDwon <= 0;
+            int secondsLeft = pd.TimeRequired - (int)(DateTime.Now - dt).TotalSeconds;
+            BFinish = secondsLeft <= 0;
         }
         else
         {

@@ -19,12 +19,12 @@ public class GarbageDump : GarbageDumpBase, IPointerClickHandler
     {
         ResourceMgr.Instance.Load<Object>("ParticleSystem/PoisonGas", (o) =>
         {
-            var tempGo = Instantiate(o) as GameObject;
-            tempGo.transform.SetParent(transform);
-            tempGo.transform.localScale = Vector3.one;
+            var poisonGas = Instantiate(o) as GameObject;
+            poisonGas.transform.SetParent(transform);
+            poisonGas.transform.localScale = Vector3.one;
             // Scale and position are set after SetParent, so they apply in the pile's local space
             // and put the effect just below the pile's origin.
-            tempGo.transform.localPosition = Vector3.zero + new Vector3(0, -0.3f, 0);
+            poisonGas.transform.localPosition = Vector3.zero + new Vector3(0, -0.3f, 0);
         });
     }
 
@@ -83,16 +83,16 @@ public class GarbageDump : GarbageDumpBase, IPointerClickHandler
     public override void FinishPort(GarbageDataBase data)
     {
         Cleanliness.instance.Cleanliness_Num();
-        GarbageStateData tempData = new GarbageStateData();
-        tempData.GarbageData = data;
+        GarbageStateData stateData = new GarbageStateData();
+        stateData.GarbageData = data;
         // Money is total pieces × the GameOneNumber constant × player level. For example, 6 pieces
         // with a constant of 5 at level 3 gives 6 × 5 × 3 = 90.
-        tempData.Money = tempData.GarbageData.AllGarbage * Util.GetConstNumber("GameOneNumber") * GameManager.Instance.MData.Level;
-        tempData.ID = ID;
-        FinishPort(tempData);
+        stateData.Money = stateData.GarbageData.AllGarbage * Util.GetConstNumber("GameOneNumber") * GameManager.Instance.MData.Level;
+        stateData.ID = ID;
+        FinishPort(stateData);
         // ReduceGarbageDump receives the data after FinishPort has already set its state to
         // FinishPort.
-        GameManager.Instance.ReduceGarbageDump(tempData);
+        GameManager.Instance.ReduceGarbageDump(stateData);
     }
 
     public void Finish()

@@ -42,10 +42,10 @@ public class GarbageDumpIcon : MonoBehaviour
     {
         if (obj is bool)
         {
-            var isE = (bool)obj;
+            var hide = (bool)obj;
             // Payloads that are not a bool are ignored; true hides the image and false shows it
             // again.
-            Image.enabled = !isE;
+            Image.enabled = !hide;
         }
     }
 

@@ -88,15 +88,15 @@ public class GarbageDumpManager
         while (GameManager.Instance.MData.GarbageDumpState.Count >= DumpList.Count - 1 && curCount < countMax || isEditor)
         {
             yield return new WaitForSeconds(interval);
-            GarbageStateData tempData = null;
+            GarbageStateData stateData = null;
             //从未疏通的垃圾仓库中随机一个
-            while (tempData == null)
+            while (stateData == null)
             {
                 int index = UnityEngine.Random.Range(0, GameManager.Instance.MData.GarbageDumpState.Count);
-                tempData = GameManager.Instance.MData.GarbageDumpState[index];
-                if (tempData.dumpState != GarbageDumpState.Finish)
+                stateData = GameManager.Instance.MData.GarbageDumpState[index];
+                if (stateData.dumpState != GarbageDumpState.Finish)
                 {
-                    tempData = null;
+                    stateData = null;
                     yield return null;
                 }
             }
@@ -104,10 +104,10 @@ public class GarbageDumpManager
             // The count is saved right away so the daily limit holds across restarts on the same
             // day.
             PlayerPrefsManager.SetInt(DateTime.Now.ToShortDateString() + GarbageDumpSortCountStr, curCount);
-            ShowGarbageDump(tempData.ID);
+            ShowGarbageDump(stateData.ID);
             // Dropping the entry removes the pile's finished record from the save; ShowGarbageDump
             // has already stored its new position.
-            mData.GarbageDumpState.Remove(tempData);
+            mData.GarbageDumpState.Remove(stateData);
             mData.SaveData();
             Debug.Log("genrate garabgedump");
         }
