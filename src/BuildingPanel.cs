@@ -15,7 +15,7 @@ public class BuildingPanel : BaseView
         instance = this;
         BtnClose.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             OnClickBtnClos();
         });
 

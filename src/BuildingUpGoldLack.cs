@@ -27,7 +27,7 @@ public class BuildingUpGoldLack : MonoBehaviour
     //OnClick方法
     public void OnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         //隐藏建筑升级"金币缺乏"的界面
         Lacking_Gold.gameObject.SetActive(false);
 

@@ -78,7 +78,7 @@ public class DropPanel : MonoBehaviour
 
     public void OnClickBtnCanel()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         EventManager.Broadcast(EventType.HideIcon, false);
         BuildingsManager.Instance.CurBuilding.CancelBuilding();
 

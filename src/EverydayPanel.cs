@@ -795,7 +795,7 @@ public class EverydayPanel : BaseView
     #endregion
     private void CloseUI()
     {
-        AudioManager.Instance.PlayAudio(5); 
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio); 
         this.gameObject.SetActive(false);
     }
 

@@ -37,7 +37,7 @@ public class GarbageSortPanel : BaseView
         textTip.text = "";
         BtnClose.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             CloseUI();
         });
         BtnAds.onClick.AddListener(OnClickBtnAds);
@@ -73,7 +73,7 @@ public class GarbageSortPanel : BaseView
 
     private void OnClickBtnDeduct()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         curGarbageType = 9999;
         deductCount++;
         FenLeiCuoWuGO.SetActive(false);
@@ -82,7 +82,7 @@ public class GarbageSortPanel : BaseView
     }
     private void OnClickBtnAds()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         AdsManager.PlayAds("YOUR_SORT_REWARD_AD_ID");
     }
     private void OnRewarded()
@@ -138,7 +138,7 @@ public class GarbageSortPanel : BaseView
 
     void Test()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         mGarbageData = new GarbageData();
         mGarbageData.GarbageList[0] = 3;
         mGarbageData.GarbageList[1] = 3;

@@ -132,7 +132,7 @@ public class HarmfulWaste : MonoBehaviour
         // refused, and nothing is shown on refusal.
         if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) >= Ran_ShuLiang)
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             GarbageData data = null;
             GameManager.Instance.AddMoney(Ran_ShuLiang * Gold);
             data = new GarbageData();
@@ -152,7 +152,7 @@ public class HarmfulWaste : MonoBehaviour
     {
         if (GameManager.Instance.MData.GarbageList[2] >= Ran_ShuLiang & GameManager.Instance.MData.MMoney >= Ran_ShuLiang * Gold)
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             GarbageData data = null;
             GameManager.Instance.AddMoney(- (Ran_ShuLiang * Gold));
             data = new GarbageData();

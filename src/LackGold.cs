@@ -25,7 +25,7 @@ public class LackGold : MonoBehaviour
     }
     public void OnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Lack_Gold.SetActive(false);
     }
 

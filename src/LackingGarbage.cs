@@ -63,7 +63,7 @@ public class LackingGarbage : MonoBehaviour {
     }
     void CloseUI()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         LackingGarbage_Image.SetActive(false);
     }
     void Garbage()

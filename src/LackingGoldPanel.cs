@@ -23,7 +23,7 @@ public class LackingGoldPanel : MonoBehaviour {
 	}
     public void OnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Lacking_Gold.SetActive(false);
     }
 

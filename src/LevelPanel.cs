@@ -29,7 +29,7 @@ public class LevelPanel : BaseView
     {
         Btn_Close.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             CloseUI();
         });
     }

@@ -227,7 +227,7 @@ public class MarkerGongNeng : MonoBehaviour
             UIMgr.Instance.CloseUI(UIType.MarketPanel);
             GuideManager.Instance.ShowNextGuide(GuideStep);
         }
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         GarbageData gbData = null;
         Debug.Log(MarkTonglist);
@@ -312,7 +312,7 @@ public class MarkerGongNeng : MonoBehaviour
     {
         Debug.Log("购买");
 
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         MarkTonglist = LaJiTong[Ran_LaJiTong];//拿存储的垃圾桶
         Debug.Log("金币的倍数:" + Gold);
         GarbageData gbData = null;
@@ -366,7 +366,7 @@ public class MarkerGongNeng : MonoBehaviour
         Debug.Log("收费");
         if (GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage >= Ran_ShuLiang)
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             GarbageData gbData = null;
             GameManager.Instance.AddMoney(Ran_ShuLiang * Gold);
             gbData = new GarbageData();
@@ -387,7 +387,7 @@ public class MarkerGongNeng : MonoBehaviour
         //处理付费垃圾扣金币
         if (GameManager.Instance.MData.GarbageList[2] >= Ran_ShuLiang & GameManager.Instance.MData.MMoney > (Ran_ShuLiang * Gold))
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             GarbageData gbData = null;
             GameManager.Instance.AddMoney(-(Ran_ShuLiang * Gold));
             gbData = new GarbageData();

@@ -65,22 +65,22 @@ public class MarketPanel : BaseView
 
         Btn_Close.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             CloseUI(); ;
         });
         F5_Btn.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             ShuaXin();
         }) ;
         Explain_Btn.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             Explain();
         });
         Explain_Btn_Close.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             Explain();
         });
         Refresh();
@@ -104,7 +104,7 @@ public class MarketPanel : BaseView
     }
     private void ShuaXin()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         if (PlayerPrefs.GetInt("F5Num") > 0)
         {
             int num = PlayerPrefs.GetInt("F5Num");

@@ -14,7 +14,7 @@ public class NoticePanel : MonoBehaviour
 
    void OnClickBtnConfig()
    {
-      AudioManager.Instance.PlayAudio(5);
+      AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
       ConfigAction?.Invoke();
       ConfigAction = null;
       this.gameObject.SetActive(false);

@@ -47,7 +47,7 @@ public class ShezhiPanel : BaseView
 
     public void YinYueBtnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         if (YinYueIsOn)
         {
             YinYueIsOn = false;
@@ -63,7 +63,7 @@ public class ShezhiPanel : BaseView
     }
     public void YinXiaoBtnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         if (YinXiaoIsOn)
         {
             YinXiaoIsOn = false;
@@ -81,17 +81,17 @@ public class ShezhiPanel : BaseView
 
     public void JieShaoBtnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         JieShao.gameObject.SetActive(true);
     }
     public void JieShao_XBtnClick()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         JieShao.gameObject.SetActive(false);
     }
     void CloseUI()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         gameObject.SetActive(false);
     }
@@ -102,42 +102,42 @@ public class ShezhiPanel : BaseView
     //退出游戏
     public void Exit() 
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         Application.Quit();
     }
 
     public void User()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         User_image.gameObject.SetActive(true);
     }
 
     public void User_X()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         User_image.gameObject.SetActive(false);
     }
 
     public void Privacy()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         Privacy_image.gameObject.SetActive(true);
     }
 
     public void Privacy_X()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         Privacy_image.gameObject.SetActive(false);
     }
 
     public void EveryDay_()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
 
         UIMgr.Instance.OpenUI(UIType.EverydayPanel, OpenUIMsgType.None, null);
     }

@@ -24,7 +24,7 @@ public class WarehousePanel : BaseView
     {
         BtnClose.onClick.AddListener(() =>
         {
-            AudioManager.Instance.PlayAudio(5);
+            AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
             CloseUI();
         });
         //扩大容量
@@ -87,7 +87,7 @@ public class WarehousePanel : BaseView
     //扩大容量
     private void Zeng_MaxUI()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         if (GuideManager.Instance.CheckGuidStep(13))
         {
             return;
