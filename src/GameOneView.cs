@@ -34,7 +34,7 @@ public class GameOneView : BaseView
 
     public void OnBeginDrag(UnityEngine.EventSystems.PointerEventData eventData)
     {
-        if (GuideManager.Instance.EqualCurStep(7))
+        if (GuideManager.Instance.EqualCurStep(GameOne.GuideStep))
         {
             EventManager.Broadcast(EventType.ResetTalkPanel, null);
         }
@@ -96,7 +96,7 @@ public class GameOneView : BaseView
             // Runs for right and wrong drops alike. A drop on something that is not a bin consumes
             // nothing.
             mGarbage3D.Reduce();
-            if (GuideManager.Instance.EqualCurStep(7))
+            if (GuideManager.Instance.EqualCurStep(GameOne.GuideStep))
             {
                 GuideManager.Instance.FinishCurStepAndShowGuide();
             }

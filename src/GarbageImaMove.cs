@@ -42,9 +42,9 @@ public class GarbageImaMove : MonoBehaviour,
         AddListener(onDrag, onDragEnd);
         // When the guide check for step 9 passes, the guide shows with a hand pointing at this
         // image.
-        if (GuideManager.Instance.CheckShowGuide(9))
+        if (GuideManager.Instance.CheckShowGuide(GarbageSortPanel.GuideStep))
         {
-            GuideManager.Instance.ShowGuide(9);
+            GuideManager.Instance.ShowGuide(GarbageSortPanel.GuideStep);
             GuideManager.Instance.ShowHand(transform.GetComponent<RectTransform>());
         }
 
@@ -124,7 +124,7 @@ public class GarbageImaMove : MonoBehaviour,
         // would never be found.
         transform.GetComponent<Image>().raycastTarget = false;
         SetPosition(eventData);
-        if (GuideManager.Instance.EqualCurStep(9))
+        if (GuideManager.Instance.EqualCurStep(GarbageSortPanel.GuideStep))
         {
             EventManager.Broadcast(EventType.ResetTalkPanel,null);
         }

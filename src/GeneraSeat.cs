@@ -42,8 +42,7 @@ public class GeneraSeat : MonoBehaviour
 
     private void OnClickBtnAdd()
     {
-        int step = 23;
-        if (GuideManager.Instance.CurrentGuideStep + 1 < step)
+        if (GuideManager.Instance.CurrentGuideStep + 1 < ProductItem.GuideStep)
         {
             return ;
         }

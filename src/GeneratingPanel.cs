@@ -192,9 +192,9 @@ public class GeneratingPanel : BaseView
             GenerateProduceData createData = new GenerateProduceData();
             
             createData.ProduceID = productID;
-            if(GuideManager.Instance.EqualCurStep(23))
+            if(GuideManager.Instance.EqualCurStep(ProductItem.GuideStep))
             {
-                GuideManager.Instance.FinishCurStep(23);
+                GuideManager.Instance.FinishCurStep(ProductItem.GuideStep);
                 DateTime createTimeAdd = DateTime.Now.AddSeconds(3 - data.TimeRequired);
                 createData.CreateTime = createTimeAdd.ToString();
             }

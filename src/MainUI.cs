@@ -418,12 +418,11 @@ public class MainUI : BaseView
     }
 
     /// <summary>
-    /// 11 is the value of GuideStep_warehouse, so this click reports that tutorial step before the
-    /// warehouse opens.
+    /// This click reports the GuideStep_warehouse tutorial step before the warehouse opens.
     /// </summary>
     private void OnClickBtnWarehouse()
     {
-        GuideManager.Instance.FinishCurStep(11);
+        GuideManager.Instance.FinishCurStep(MainUIManager.GuideStep_warehouse);
         AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         UIMgr.Instance.OpenUI(UIType.WarehousePanel);
     }
@@ -449,8 +448,7 @@ public class MainUI : BaseView
 
     private void OnClickBtnMarket()
     {
-        // 12 is the value of GuideStep_Market.
-        GuideManager.Instance.FinishCurStep(12);
+        GuideManager.Instance.FinishCurStep(MainUIManager.GuideStep_Market);
         AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         UIMgr.Instance.OpenUI(UIType.MarketPanel);
     }
@@ -515,7 +513,7 @@ public class MainUI : BaseView
     /// </summary>
     private void UpdateUI()
     {
-        if (GuideManager.Instance.CheckGuidStep(7))
+        if (GuideManager.Instance.CheckGuidStep(GameOne.GuideStep))
         {
             BtnWarehouse.gameObject.SetActive(false);
         }
@@ -533,7 +531,7 @@ public class MainUI : BaseView
             BtnMarket.gameObject.SetActive(true);
         }
 
-        if (GuideManager.Instance.CheckGuidStep(13))
+        if (GuideManager.Instance.CheckGuidStep(MarkerGongNeng.GuideStep))
         {
             ImageMoney.gameObject.SetActive(false);
         }
@@ -556,7 +554,7 @@ public class MainUI : BaseView
             BtnSetUp.gameObject.SetActive(true);
         }
 
-        if (GuideManager.Instance.CheckGuidStep(21))
+        if (GuideManager.Instance.CheckGuidStep(BuildingIcon.GuideStep_Guide))
         {
             BtnRoad.gameObject.SetActive(false);
         }
@@ -701,7 +699,7 @@ public class MainUI : BaseView
         {
             switch (step)
             {
-                case 7:
+                case GameOne.GuideStep:
                     BtnWarehouse.gameObject.SetActive(true);
                     break;
                 case MainUIManager.GuideStep_warehouse:
@@ -710,13 +708,13 @@ public class MainUI : BaseView
                 case MainUIManager.GuideStep_Market:
                     ShowMarketBtn();
                     break;
-                case 13:
+                case MarkerGongNeng.GuideStep:
                     ImageMoney.gameObject.SetActive(true);
                     break;
                 case MainUIManager.GuideStep_Building:
                     ShowBtnFactory();
                     break;
-                case 21:
+                case BuildingIcon.GuideStep_Guide:
                     BtnRoad.gameObject.SetActive(false);
                     break;
                 case MainUIManager.GuideStep_Clean:

@@ -116,7 +116,7 @@ public class MarketPanel : BaseView
         //是否播放观看广告
         else if (PlayerPrefs.GetInt("F5Num") <= 0)
         {
-            if (GuideManager.Instance.CheckGuidStep(13))
+            if (GuideManager.Instance.CheckGuidStep(MarkerGongNeng.GuideStep))
             {
                 Debug.Log("shuaixn1********************//");
                 return;

@@ -71,7 +71,7 @@ public class VideoPlayerPanel : BaseView
             MVideoPlayer.Stop();
             AudioManager.Instance.PlayBG();
         }
-        GuideManager.Instance.ShowNextGuide(21);
+        GuideManager.Instance.ShowNextGuide(BuildingIcon.GuideStep_Guide);
         CloseUI();
         _building.mBuildingPosData.mBuildingState = BuildingState.None;
         PlayerPrefsManager.SetInt("GuideBuilding" + _building.mBuildingPosData.buildingId,1);

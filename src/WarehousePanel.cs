@@ -67,7 +67,7 @@ public class WarehousePanel : BaseView
     {
         base.ShowUI(msg, param, enterAction);
         UpdateUI(GameManager.Instance.MData);
-        if (GuideManager.Instance.EqualCurStep(12))
+        if (GuideManager.Instance.EqualCurStep(MainUIManager.GuideStep_Market))
         {
             Invoke("ShowNextGuide",2);
         }
@@ -76,7 +76,7 @@ public class WarehousePanel : BaseView
     private void ShowNextGuide()
     {
         CloseUI();
-        GuideManager.Instance.ShowGuide(12);
+        GuideManager.Instance.ShowGuide(MainUIManager.GuideStep_Market);
     }
 
     private void CloseUI()
@@ -88,7 +88,7 @@ public class WarehousePanel : BaseView
     private void Zeng_MaxUI()
     {
         AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
-        if (GuideManager.Instance.CheckGuidStep(13))
+        if (GuideManager.Instance.CheckGuidStep(MarkerGongNeng.GuideStep))
         {
             return;
         }
