@@ -263,7 +263,7 @@ public class BtnFactory : MonoBehaviour, IPointerDownHandler, IDragHandler, IBeg
 
     public void Presentation()
     {
-        if (mData.BuildingType == 1)
+        if (mData.BuildingType == (int)BuildingType.Factory)
         {
             if (!bLock)
             {

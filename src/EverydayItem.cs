@@ -14,7 +14,7 @@ public class EverydayItem : MonoBehaviour
             ItemImage.sprite = sprite;
         },"UI");
 
-        if(itemID==4)
+        if(itemID==(int)GarbageType.Money)
         {
             itemNum+=EverydayTaskManager.Instance.GetCurMoney();
         }

@@ -53,7 +53,7 @@ public class GuideManager
     /// </summary>
     private GuideManager()
     {
-        CurrentGuideStep = PlayerPrefsManager.GetInt("CurrentGuideStep", 1);
+        CurrentGuideStep = PlayerPrefsManager.GetInt(PlayerPrefsManager.CurrentGuideStep, 1);
         Debug.Log("CurrentGuideStep:" + CurrentGuideStep);
     }
 
@@ -96,7 +96,7 @@ public class GuideManager
             }
             state = true;
             // Saved at once, so the tutorial resumes at this step after a restart.
-            PlayerPrefsManager.SetInt("CurrentGuideStep", CurrentGuideStep);
+            PlayerPrefsManager.SetInt(PlayerPrefsManager.CurrentGuideStep, CurrentGuideStep);
             Umeng.Analytics.Event("GuideStep", CurrentGuideStep.ToString());
             Debug.Log("OnClickBtnTalkBg:GuideManager.Instance.CurrentGuideStep:" + CurrentGuideStep);
             if (CurrentGuideStep <= guideDatas.Count)

@@ -456,9 +456,9 @@ public class MainUI : BaseView
     private void OnClickBtnPublicBuilding()
     {
         AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
-        // Opens the building panel with 2, where the factory button passes 1. The bottom panel
-        // slides away and comes back through CloseBuildingPanel.
-        UIMgr.Instance.OpenUI(UIType.BuildingPanel, OpenUIMsgType.None, 2);
+        // Opens the building panel with the PublicBuilding type, where the factory button passes
+        // Factory. The bottom panel slides away and comes back through CloseBuildingPanel.
+        UIMgr.Instance.OpenUI(UIType.BuildingPanel, OpenUIMsgType.None, (int)BuildingType.PublicBuilding);
         CloseLeftDown();
     }
 
@@ -466,7 +466,7 @@ public class MainUI : BaseView
     {
         AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         GuideManager.Instance.FinishCurStep(MainUIManager.GuideStep_Building);
-        UIMgr.Instance.OpenUI(UIType.BuildingPanel, OpenUIMsgType.None, 1);
+        UIMgr.Instance.OpenUI(UIType.BuildingPanel, OpenUIMsgType.None, (int)BuildingType.Factory);
         CloseLeftDown();
     }
 

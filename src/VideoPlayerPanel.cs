@@ -74,7 +74,7 @@ public class VideoPlayerPanel : BaseView
         GuideManager.Instance.ShowNextGuide(BuildingIcon.GuideStep_Guide);
         CloseUI();
         _building.mBuildingPosData.mBuildingState = BuildingState.None;
-        PlayerPrefsManager.SetInt("GuideBuilding" + _building.mBuildingPosData.buildingId,1);
+        PlayerPrefsManager.SetInt(PlayerPrefsManager.BuildingVideo + _building.mBuildingPosData.buildingId,1);
         GameManager.Instance.SaveData();
         _building.UpdateStateIcon();    }
 }
