@@ -61,8 +61,7 @@ public class BtnAddGarbageGroup : MonoBehaviour
 
         curGarbageStateData = curGarbageDumpBase.GarbageStateData;
 
-        UnityEngine.Vector3 vector3 = Util.WorldPostion2UI(target.position);
-        transform.position =vector3;
+        transform.position = Util.WorldPostion2UI(target.position);
         mGarbageData = dump.GarbageStateData.GarbageData;
         CreateBtnAddGarbage();
 

@@ -152,10 +152,9 @@ public class BtnFactory : MonoBehaviour, IPointerDownHandler, IDragHandler, IBeg
     #region  是否创建建筑来显示是否为可创建建筑物
     private void CanSetBuilding(object obj)
     {
-        if (obj is bool)
+        if (obj is bool canSet)
         {
-            bool isTrue = (bool)obj;
-            if (isTrue)
+            if (canSet)
             {
                 BuildingPanel.instance.Name_Drag.gameObject.SetActive(true);
                 BuildingPanel.instance.Money_Drag.gameObject.SetActive(true);

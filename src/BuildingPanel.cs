@@ -44,9 +44,8 @@ public class BuildingPanel : BaseView
     public override void ShowUI(OpenUIMsgType msg, object param, System.Action enterAction)
     {
         base.ShowUI(msg, param, enterAction);
-        if (param is int)
+        if (param is int type)
         {
-            int type = (int)param;
             ShowUI(type);
         }
     }

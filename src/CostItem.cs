@@ -20,7 +20,7 @@ public class CostItem : MonoBehaviour
         {
             _image.sprite = sprite;
         },"UI");
-        _text.text = num.ToString();
+        _text.text = num;
         transform.localScale = Vector3.one;
         transform.localPosition = new Vector3(0,100,0);
         transform.DOLocalMoveY(0, 1);

@@ -811,10 +811,9 @@ public class EverydayPanel : BaseView
         list.Add(Prize_image.transform.position);
         list.Add(UIMgr.Instance.transform.position);//这个位置是抛物线的拐点
         list.Add(v3); //这个位置是抛物线的终点
-        List<Vector3> wayPoints = list;
         BombParticle.CreateBombParticle(transform, Color.yellow);//生成爆炸粒子特效
         
-        Prize_image.transform.DOPath(Util.DoMoveBezierPath(wayPoints, 10).ToArray(), 1, PathType.Linear);
+        Prize_image.transform.DOPath(Util.DoMoveBezierPath(list, 10).ToArray(), 1, PathType.Linear);
 
         Prize_image.transform.DOScale(Vector3.zero, 1).onComplete = () =>
         {

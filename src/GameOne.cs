@@ -121,9 +121,8 @@ public class GameOne
     private void Guide(object obj)
     {
         // Only an int payload equal to GuideStep spawns the guide item; anything else is ignored.
-        if (obj is int)
+        if (obj is int step)
         {
-            var step = (int)obj;
             switch (step)
             {
                 case GuideStep:

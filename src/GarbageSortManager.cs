@@ -96,8 +96,7 @@ public class GarbageSortManager
     {
         List<Garbagelist> garbages = new List<Garbagelist>();
 
-        int garbageMax = GarbageMax;
-        for (int i = 0; i < garbageMax;)
+        for (int i = 0; i < GarbageMax;)
         {
             List<Garbagelist> mList;
             int rand = UnityEngine.Random.Range(0, 100);

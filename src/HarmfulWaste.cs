@@ -87,8 +87,7 @@ public class HarmfulWaste : MonoBehaviour
         // Integer Random.Range excludes its upper bound, so with GuideStep 13 the town id is 1 to
         // 12; changing GuideStep changes this range too.
         Ran_ZhenMing =UnityEngine.Random.Range(1, GuideStep);
-        int lev = Ran_ZhenMing;
-            MarkTownlist = TownListss[lev];
+            MarkTownlist = TownListss[Ran_ZhenMing];
             ZhenMing.text = MarkTownlist.TownName;
 
     }

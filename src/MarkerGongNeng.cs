@@ -96,8 +96,7 @@ public class MarkerGongNeng : MonoBehaviour
     public void random_Name()
     {
         Ran_ZhenMing = Random.Range(1, GuideStep);
-        int i = Ran_ZhenMing;
-        MarkTownlist = TownListss[i];
+        MarkTownlist = TownListss[Ran_ZhenMing];
         ZhenMing.text = MarkTownlist.TownName;
     }
     public void Random_Btn()

@@ -99,9 +99,8 @@ public class TalkPanel : BaseView
 
     private void Guide(object obj)
     {
-        if (obj is int)
+        if (obj is int step)
         {
-            var step = (int) obj;
             ShowTalkPanel(step);
         }
     }
@@ -219,9 +218,8 @@ public class TalkPanel : BaseView
     private void BaoXiangAnimation(object obj)
     {
         EventManager.RemoveListener(EventType.BaoXiangAnimation, BaoXiangAnimation);
-        if (obj is Vector3)
+        if (obj is Vector3 tranQianBaoPoint)
         {
-            var tranQianBaoPoint = (Vector3) obj;
             ImageBaoXiang.transform.DOScale(Vector3.zero, 2);
             ImageBaoXiang.transform.DOMove(tranQianBaoPoint, 2).OnComplete((() =>
             {
