@@ -68,7 +68,7 @@ public class BuildingPanel : BaseView
 
         gameObject.SetActive(true);
 
-        list.Sort(sort);
+        list.Sort(sortByUnLockLevel);
         list.Sort(sortByLeftBuidingCount);
         for (int i = 0; i < list.Count; i++)
         {
@@ -103,7 +103,7 @@ public class BuildingPanel : BaseView
         {
             if (bLock)
             {
-                return sort(a, b);
+                return sortByUnLockLevel(a, b);
             }
             else
             {
@@ -118,13 +118,13 @@ public class BuildingPanel : BaseView
             }
             else
             {
-                bool aBool = CanCreateBuilding(a);
-                bool bBool = CanCreateBuilding(b);
-                if (aBool)
+                bool aCanCreate = CanCreateBuilding(a);
+                bool bCanCreate = CanCreateBuilding(b);
+                if (aCanCreate)
                 {
-                    if (bBool)
+                    if (bCanCreate)
                     {
-                        return sort(a, b);
+                        return sortByUnLockLevel(a, b);
                     }
                     else
                     {
@@ -133,13 +133,13 @@ public class BuildingPanel : BaseView
                 }
                 else
                 {
-                    if (bBool)
+                    if (bCanCreate)
                     {
                         return 1;
                     }
                     else
                     {
-                        return sort(a, b);
+                        return sortByUnLockLevel(a, b);
                     }
                 }
             }
@@ -148,7 +148,7 @@ public class BuildingPanel : BaseView
 
     public static bool CanCreateBuilding(PriroNex.BuildingData data)
     {
-        bool bReturn = true;
+        bool canCreate = true;
         int count = data.BuildingNumber;
 
         GarbageData userData = GameManager.Instance.MData;
@@ -160,15 +160,15 @@ public class BuildingPanel : BaseView
                 count--;
                 if (count == 0)
                 {
-                    bReturn = false;
+                    canCreate = false;
                     break;
                 }
             }
         }
 
-        return bReturn;
+        return canCreate;
     }
-    private int sort(PriroNex.BuildingData a, PriroNex.BuildingData b)
+    private int sortByUnLockLevel(PriroNex.BuildingData a, PriroNex.BuildingData b)
     {
         if (a.UnLockLevel < b.UnLockLevel)
         {

@@ -6,7 +6,7 @@ public class Cleanliness : MonoBehaviour
     public Button btn_Explain;//卫生度的解释按钮
     public Image Image_Explain;//卫生度的Image
     public Text num;//进度条数值文本
-    bool Clean_Text;//bool开关 ， 用来隐藏和关闭文本区
+    bool explainShown;//bool开关 ， 用来隐藏和关闭文本区
     public int percent = 20;//传递数值
 
 
@@ -40,8 +40,8 @@ public class Cleanliness : MonoBehaviour
     public void OnClickBtn()
     {
         //按一次开，在按一次，关上。
-        Clean_Text = !Clean_Text;
-        Image_Explain.gameObject.SetActive(Clean_Text);
+        explainShown = !explainShown;
+        Image_Explain.gameObject.SetActive(explainShown);
     }
 
     //生成卫生度增加1的方法

@@ -126,17 +126,17 @@ public class GeneratingPanel : BaseView
 
     private void CreateAdsOpenGeneraSeat()
     {
-        int adsid =    GameManager.Instance.MData.GetSeatCoutBYbuildingID(mBuildingPosData.buildingId);
-        GameObject go2 = CreateGeneraSeat();
-        var seat2 = go2.GetComponent<GeneraSeat>();
-        GeneraSeatList.Add(seat2);
-        if (adsid == 0)
+        int adSeatCount =    GameManager.Instance.MData.GetSeatCoutBYbuildingID(mBuildingPosData.buildingId);
+        GameObject go = CreateGeneraSeat();
+        var seat = go.GetComponent<GeneraSeat>();
+        GeneraSeatList.Add(seat);
+        if (adSeatCount == 0)
         {
-            seat2.Init(mBuildingPosData.buildingId);
+            seat.Init(mBuildingPosData.buildingId);
         }
         else
         {
-            seat2.Init();
+            seat.Init();
         }
     }
     private GameObject CreateGeneraSeat()

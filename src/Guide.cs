@@ -16,7 +16,7 @@ public class Guide : Image
     private Vector4 center;
     private Material material;
 
-    private float diameter;
+    private float radius;
     private float current;
 
     private Canvas canvas;
@@ -78,13 +78,13 @@ public class Guide : Image
             return false;
         }
 
-        var rayTipsBel = RectTransformUtility.RectangleContainsScreenPoint(
+        var inTarget = RectTransformUtility.RectangleContainsScreenPoint(
             targetRectTransform,
             screenPoint,
             eventCamera
         );
 
-        return !rayTipsBel;
+        return !inTarget;
     }
 
     /// <summary>
@@ -117,7 +117,7 @@ public class Guide : Image
         gameObject.SetActive(true);
         target.GetWorldCorners(corners);
         //半径
-        diameter = Vector2.Distance(WordToCanvasPos(canvas, corners[0]), WordToCanvasPos(canvas, corners[2])) / 2;
+        radius = Vector2.Distance(WorldToCanvasPos(canvas, corners[0]), WorldToCanvasPos(canvas, corners[2])) / 2;
         var x = corners[0].x + (corners[3].x - corners[0].x) / 2;
         var y = corners[0].y + (corners[1].y - corners[0].y) / 2;
         var center = new Vector3(x, y, corners[0].z);
@@ -138,7 +138,7 @@ public class Guide : Image
         (canvas.transform as RectTransform).GetWorldCorners(corners);
         for (int i = 0; i < corners.Length; i++)
         {
-            current = Mathf.Max(Vector3.Distance(WordToCanvasPos(canvas, corners[i]), center), current);
+            current = Mathf.Max(Vector3.Distance(WorldToCanvasPos(canvas, corners[i]), center), current);
         }
 
         material.SetFloat("_Silder", current);
@@ -154,7 +154,7 @@ public class Guide : Image
 
     private void Update()
     {
-        var updateCurrent = Mathf.SmoothDamp(current, diameter, ref yVelocity, 0.3f);
+        var updateCurrent = Mathf.SmoothDamp(current, radius, ref yVelocity, 0.3f);
 
         if (!Mathf.Approximately(updateCurrent, current))
         {
@@ -163,7 +163,7 @@ public class Guide : Image
         }
     }
 
-    private Vector2 WordToCanvasPos(Canvas canvas, Vector3 world)
+    private Vector2 WorldToCanvasPos(Canvas canvas, Vector3 world)
     {
         Vector2 pos = Vector2.zero;
 

@@ -20,8 +20,8 @@ public class LevelPanel : BaseView
     public GameObject JieSuo1;
     public Transform Imagetransform;
     public Button Btn_Close;
-    private PriroNex.Level Levelist;
-    private PriroNex.Level Levelist2;
+    private PriroNex.Level curLevel;
+    private PriroNex.Level nextLevel;
     public Slider slider;
     public Text JieSuo1_Name;
 
@@ -62,9 +62,9 @@ public class LevelPanel : BaseView
     public void ExpLeve()
     {
         int level = GameManager.Instance.MData.Level;
-        Levelist = LevelListss[level];
-        Text_Zong.text = Levelist.Scope.ToString();
-        slider.maxValue = Levelist.Scope;
+        curLevel = LevelListss[level];
+        Text_Zong.text = curLevel.Scope.ToString();
+        slider.maxValue = curLevel.Scope;
         slider.value = GameManager.Instance.MData.Exp;
         Text_DangQian.text = GameManager.Instance.MData.Exp.ToString();
 
@@ -81,8 +81,8 @@ public class LevelPanel : BaseView
             }
         }
         int level = GameManager.Instance.MData.Level;
-        Levelist2 = LevelListss[level + 1];
-        LevelList = Levelist2.CreateProductList;
+        nextLevel = LevelListss[level + 1];
+        LevelList = nextLevel.CreateProductList;
         if (LevelList.Count > 0)
         {
             for (int i = 0; i < LevelList.Count; i++)
@@ -90,8 +90,8 @@ public class LevelPanel : BaseView
                 int id = LevelList[i];
                 JieSuo1.transform.GetChild(0).GetComponent<Text>().text = mProduct[id].ProductName;
                 Debug.Log(id);
-                ProductData productlist = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(id);
-                ResourceMgr.Instance.LoadSprite(productlist.SpriteEnableResourceID, sprite =>
+                ProductData productData = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(id);
+                ResourceMgr.Instance.LoadSprite(productData.SpriteEnableResourceID, sprite =>
                 {
                     Instantiate(JieSuo1, Imagetransform).GetComponent<Image>().sprite = sprite;
                 });
