@@ -74,12 +74,12 @@ public class BtnAddGarbage : MonoBehaviour
         BombParticle.CreateBombParticle(transform, Color.yellow);
         transform.DOScale(Vector3.zero, 1).onComplete = () =>
         {
-            GarbageDataBase temp = new GarbageDataBase();
+            GarbageDataBase reward = new GarbageDataBase();
             BombParticle.CreateBombParticle(transform, Color.blue);
-            int[] gdata = new int[4];
-            gdata[(int)curGarbageType] = mData.GarbageList[(int)curGarbageType];
-            temp.GarbageList = gdata;
-            GameManager.Instance.AddGarbageData(temp);
+            int[] rewardList = new int[4];
+            rewardList[(int)curGarbageType] = mData.GarbageList[(int)curGarbageType];
+            reward.GarbageList = rewardList;
+            GameManager.Instance.AddGarbageData(reward);
             OnClickAction?.Invoke(this);
         };
     }

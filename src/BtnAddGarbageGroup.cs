@@ -103,9 +103,9 @@ public class BtnAddGarbageGroup : MonoBehaviour
         return btn;
     }
 
-    void OnClickBtnGarbage(BtnAddGarbage go)
+    void OnClickBtnGarbage(BtnAddGarbage btn)
     {
-        list.Remove(go);
+        list.Remove(btn);
         if (curDumpType == DumpType.Dump)
         {
 
@@ -114,11 +114,11 @@ public class BtnAddGarbageGroup : MonoBehaviour
                 GuideManager.Instance.ShowNextGuide(GuideStep);
             }
             var dump = curGarbageDumpBase as GarbageDump;
-            dump.DeleteGarbage((int) go.curGarbageType);
+            dump.DeleteGarbage((int) btn.curGarbageType);
         }
         else
         {
-            curGarbageStateData.GarbageData.GarbageList[(int) go.curGarbageType] = 0;
+            curGarbageStateData.GarbageData.GarbageList[(int) btn.curGarbageType] = 0;
             GameManager.Instance.MData.UpdateGarbageByMountain();
             if (curGarbageStateData.GarbageData.AllGarbage == 0)
             {

@@ -104,12 +104,12 @@ public class BtnFactory : MonoBehaviour, IPointerDownHandler, IDragHandler, IBeg
             ImageBG.sprite = sprite;
         });
 
-        var ss = new SpriteState();
+        var spriteState = new SpriteState();
 
         ResourceMgr.Instance.LoadSprite(mData.SpriteDisableResourceID, (Sprite sprite) =>
         {
-            ss.disabledSprite = sprite;
-            Button.spriteState = ss;
+            spriteState.disabledSprite = sprite;
+            Button.spriteState = spriteState;
         });
 
         GarbageData userData = GameManager.Instance.MData;

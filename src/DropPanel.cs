@@ -37,12 +37,12 @@ public class DropPanel : MonoBehaviour
         }
     }
 
-    public void ModifyPos(bool flag)
+    public void ModifyPos(bool show)
     {
-        this.gameObject.SetActive(flag);
-        MaskGO.SetActive(flag);
+        this.gameObject.SetActive(show);
+        MaskGO.SetActive(show);
 
-        if (flag)
+        if (show)
         {
             //如果进入修改最终位置，设置建筑物类型，让每个
             //BuildingsManager.Instance.CurBuilding的碰撞状态发送改变
@@ -62,9 +62,9 @@ public class DropPanel : MonoBehaviour
         Grid.position = worldPos;
     }
 
-    public void CanSetBuilding(bool flag)
+    public void CanSetBuilding(bool canSet)
     {
-        BtnConfig.interactable = flag;
+        BtnConfig.interactable = canSet;
     }
 
     public void OnClickBtnConfig()

@@ -285,14 +285,14 @@ public class EverydayPanel : BaseView
         if(Ran_Type == 2)
         {
             #region 纸类
-            int num = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[0] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[0] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) =>
             {
@@ -304,14 +304,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 3)
         {
             #region 塑料
-            int num = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[1] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[1] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) =>
             {
@@ -323,14 +323,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 4)
         {
             #region 金属
-            int num = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[2] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[2] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-01", (Sprite sprite) =>
             {
@@ -342,14 +342,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 5)
         {
             #region 危险
-            int num = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[3] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[3] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-04", (Sprite sprite) =>
             {
@@ -382,14 +382,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 2)
         {
             #region 纸类
-            int num = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[0] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[0] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) =>
             {
@@ -401,14 +401,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 3)
         {
             #region 塑料
-            int num = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[1] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[1] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) =>
             {
@@ -420,14 +420,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 4)
         {
             #region 金属
-            int num = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[2] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[2] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-01", (Sprite sprite) =>
             {
@@ -439,14 +439,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 5)
         {
             #region 危险
-            int num = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
-            Xmultiple = 100 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
+            Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[3] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[3] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-04", (Sprite sprite) =>
             {
@@ -471,14 +471,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 1)
         {
          
-            int num = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[0] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[0] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) =>
             {
@@ -489,14 +489,14 @@ public class EverydayPanel : BaseView
         #region 塑料
         if (Ran_Type == 2)
         {
-            int num = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[1] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[1] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) =>
             {
@@ -507,14 +507,14 @@ public class EverydayPanel : BaseView
         #region 金属
         if (Ran_Type == 3)
         {
-            int num = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[2] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[2] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-01", (Sprite sprite) =>
             {
@@ -525,14 +525,14 @@ public class EverydayPanel : BaseView
         #region 危险
         if (Ran_Type == 4)
         {
-            int num = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[3] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[3] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-04", (Sprite sprite) =>
             {
@@ -557,14 +557,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 1)
         {
             
-            int num = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[0] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[0] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) =>
             {
@@ -575,14 +575,14 @@ public class EverydayPanel : BaseView
         #region 塑料
         if (Ran_Type == 2)
         {
-            int num = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[1] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[1] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) =>
             {
@@ -593,14 +593,14 @@ public class EverydayPanel : BaseView
         #region 金属
         if (Ran_Type == 3)
         {
-            int num = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[2] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[2] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-01", (Sprite sprite) =>
             {
@@ -611,14 +611,14 @@ public class EverydayPanel : BaseView
         #region 危险
         if (Ran_Type == 4)
         {
-            int num = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
-            Xmultiple = 300 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
+            Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[3] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[3] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-04", (Sprite sprite) =>
             {
@@ -651,14 +651,14 @@ public class EverydayPanel : BaseView
         if(Ran_Type == 2)
         {
             #region 纸类
-            int num = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
-            Xmultiple = 500 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[1].GarbageCanValueMin, LaJiTong[1].GarbageCanValueMax + 1);
+            Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[0] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[0] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-02", (Sprite sprite) =>
             {
@@ -670,14 +670,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 3)
         {
             #region 塑料
-            int num = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
-            Xmultiple = 500 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[2].GarbageCanValueMin, LaJiTong[2].GarbageCanValueMax + 1);
+            Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[1] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[1] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-03", (Sprite sprite) =>
             {
@@ -689,14 +689,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 4)
         {
             #region 金属
-            int num = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
-            Xmultiple = 500 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[3].GarbageCanValueMin, LaJiTong[3].GarbageCanValueMax + 1);
+            Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[2] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[2] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-01", (Sprite sprite) =>
             {
@@ -708,14 +708,14 @@ public class EverydayPanel : BaseView
         if (Ran_Type == 5)
         {
             #region 危险
-            int num = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
-            Xmultiple = 500 / num;
+            int canValue = UnityEngine.Random.Range(LaJiTong[4].GarbageCanValueMin, LaJiTong[4].GarbageCanValueMax + 1);
+            Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData m = null;
-                m = new GarbageData();
-                m.GarbageList[3] += Xmultiple;
-                GameManager.Instance.AddGarbageData(m);
+                GarbageData reward = null;
+                reward = new GarbageData();
+                reward.GarbageList[3] += Xmultiple;
+                GameManager.Instance.AddGarbageData(reward);
             }
             ResourceMgr.Instance.LoadSprite("LaJiTong-04", (Sprite sprite) =>
             {
@@ -765,8 +765,8 @@ public class EverydayPanel : BaseView
         }
         if (day > 0 && day % 7 == 0)
         {
-            int cout = PlayerPrefs.GetInt("ADDDAY") / 7;
-            GameManager.Instance.AddMoney(1000+(cout-1)*200);
+            int weeks = PlayerPrefs.GetInt("ADDDAY") / 7;
+            GameManager.Instance.AddMoney(1000+(weeks-1)*200);
             PlayerPrefs.SetInt("BigPrize", 1);
             this.Btn_Week[7].interactable = false;
             ResourceMgr.Instance.LoadSprite("gold", (Sprite sprite) =>
@@ -817,8 +817,8 @@ public class EverydayPanel : BaseView
 
         Prize_image.transform.DOScale(Vector3.zero, 1).onComplete = () =>
         {
-            GarbageData m = null;
-            m = new GarbageData();
+            GarbageData reward = null;
+            reward = new GarbageData();
             BombParticle.CreateBombParticle(transform, Color.blue);//生成爆炸粒子特效
             Prize_image.transform.position = list[0];
         };

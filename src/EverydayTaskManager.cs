@@ -95,10 +95,10 @@ public class EverydayTaskManager
         CheckNewDay();
         if (!TaskStateDataDic.ContainsKey(id))
         {
-            int cur = PlayerPrefsManager.GetInt(DateTime.Now.ToString("yyyy/MM/dd")+ EverydayStr+ id.ToString(), 0);
+            int savedState = PlayerPrefsManager.GetInt(DateTime.Now.ToString("yyyy/MM/dd")+ EverydayStr+ id.ToString(), 0);
             TaskStateData data = new TaskStateData();
             data.id = id;
-            data.mState = (TaskState)cur;
+            data.mState = (TaskState)savedState;
             TaskStateDataDic.Add(id, data);
         }
         return TaskStateDataDic[id];
@@ -106,9 +106,9 @@ public class EverydayTaskManager
 
     public bool CheckLoadAds()
     {
-        var b = GetTaskData(1).mState == TaskState.GOTO;
-        Debug.Log("CheckLoadAds:" + b);
-        return b;
+        var needAds = GetTaskData(1).mState == TaskState.GOTO;
+        Debug.Log("CheckLoadAds:" + needAds);
+        return needAds;
     }
     public void SaveTaskData(TaskStateData data)
     {
@@ -118,16 +118,16 @@ public class EverydayTaskManager
 
     public bool CheckFinishAllTask()
     {
-        bool b = true;
+        bool allFinished = true;
         for (int i = 0; i < mEverydayTaskDataSerialize.mEverydayTaskDatas.Count; i++)
         {
             // A task in Receive counts as finished here even though its reward is not yet claimed.
             if(GetTaskData(mEverydayTaskDataSerialize.mEverydayTaskDatas[i].Id).mState== TaskState.GOTO)
             {
-                b = false;
+                allFinished = false;
             }
         }
-        return b;
+        return allFinished;
     }
     public void OpenUI()
     {

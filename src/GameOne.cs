@@ -62,21 +62,21 @@ public class GameOne
         //垃圾数量小于10，生成垃圾
         if (garbageCount < GarbageCountMax)
         {
-            //已经经过了多久的时间（如果是新的，从此刻开始计时 LastTime）
-            string tempTimeString = PlayerPrefsManager.GetString(GameOneLastTime);
+            //已经经过了多久的时间（如果是新的，从此刻开始计时 lastTime）
+            string lastTimeString = PlayerPrefsManager.GetString(GameOneLastTime);
             // With no stored timestamp, the first refill happens immediately.
-            if (string.IsNullOrEmpty(tempTimeString))
+            if (string.IsNullOrEmpty(lastTimeString))
             {
                 //没有开始计时，直接开始计时
                 GameOneView.Instance.StartCoroutine(UpdateAddGarbage(0));
             }
             else
             {
-                var LastTime = System.Convert.ToDateTime(tempTimeString);
+                var lastTime = System.Convert.ToDateTime(lastTimeString);
                 // Example: AutoRefeshTime 120 with the last add 45 s ago waits 75 s. At 300 s ago
                 // the wait is clamped to 0, so one item is added at once and the loop continues
                 // every 120 s.
-                var interval = AutoRefeshTime - (int)(System.DateTime.Now - LastTime).TotalSeconds;
+                var interval = AutoRefeshTime - (int)(System.DateTime.Now - lastTime).TotalSeconds;
                 if (interval < 0)
                 {
                     interval = 0;
@@ -207,17 +207,17 @@ public class GameOne
     {
         ResourceMgr.Instance.Load<Object>(data.Resource3DID, (o) =>
         {
-            var tempGo = Object.Instantiate(o) as GameObject;
+            var go = Object.Instantiate(o) as GameObject;
             // parent must already have been created by Init.
-            tempGo.transform.SetParent(parent);
-            tempGo.transform.localScale = Vector3.one * 5;
-            var temp3d = tempGo.AddComponent<Garbage3D>();
-            temp3d.Init(data);
+            go.transform.SetParent(parent);
+            go.transform.localScale = Vector3.one * 5;
+            var garbage3D = go.AddComponent<Garbage3D>();
+            garbage3D.Init(data);
             // The item starts at scale 5 and pulses to 4 and back, one second each way, endlessly.
-            temp3d.transform.DOScale(Vector3.one * 4, 1).SetLoops(-1, LoopType.Yoyo);
+            garbage3D.transform.DOScale(Vector3.one * 4, 1).SetLoops(-1, LoopType.Yoyo);
             if (action != null)
             {
-                action(temp3d);
+                action(garbage3D);
             }
         });
     }

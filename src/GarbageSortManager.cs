@@ -118,16 +118,16 @@ public class GarbageSortManager
             {
                 mList = Dic_Type_GarbageList[3];
             }
-            bool bWhile = false;
+            bool added = false;
             // Redraws within the chosen type until it finds an item not yet taken, so the 12 items
             // are distinct. i advances only on a success.
-            while (!bWhile)
+            while (!added)
             {
                 rand = UnityEngine.Random.Range(0, mList.Count);
                 if (!garbages.Contains(mList[rand]))
                 {
                     garbages.Add(mList[rand]);
-                    bWhile = true;
+                    added = true;
                     i++;
                 }
             }

@@ -206,14 +206,14 @@ public class GarbageSortPanel : BaseView
     /// <summary>
     /// 垃圾条目下方显示积分+1或者-1
     /// </summary>
-    /// <param name="flag"></param>
-    private void ShowTips(bool flag)
+    /// <param name="isPlus"></param>
+    private void ShowTips(bool isPlus)
     {
         if (_curTrashCanBtn == null)
         {
             return;
         }
-        if (flag)
+        if (isPlus)
         {
             textTip.text = "+1";
             textTip.color = Color.green;

@@ -119,10 +119,10 @@ public class GrowPanel : BaseView
     //设置产线图标
     public void Grow_Product()
     {
-        int lev = GameManager.Instance.MData.Level;
+        int level = GameManager.Instance.MData.Level;
         // LevelListss is keyed by level, so a level missing from the table throws
         // KeyNotFoundException here.
-        LevelList = LevelListss[lev].CreateProductList;
+        LevelList = LevelListss[level].CreateProductList;
        
         
         if (LevelList.Count > 0)
@@ -132,13 +132,13 @@ public class GrowPanel : BaseView
 
 
 
-            for (int b = 0; b < LevelList.Count; b++)
+            for (int i = 0; i < LevelList.Count; i++)
             {
-                int IDnum = LevelList[b];
-                Unlock.transform.GetChild(0).GetComponent<Text>().text = ProductS[IDnum].ProductName;
+                int id = LevelList[i];
+                Unlock.transform.GetChild(0).GetComponent<Text>().text = ProductS[id].ProductName;
                 Unlock.transform.GetChild(0).GetComponent<Text>().color = Color.black;
-                Debug.Log(IDnum);
-                ProductData data = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(IDnum);
+                Debug.Log(id);
+                ProductData data = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(id);
                 // The clone is made in the load callback and copies Unlock as it is at that
                 // moment, so each icon appears only once its sprite has loaded.
                 ResourceMgr.Instance.LoadSprite(data.SpriteEnableResourceID, (Sprite sp) =>
@@ -161,21 +161,21 @@ public class GrowPanel : BaseView
     public void Grow_Build()
     {
 
-        int lev = GameManager.Instance.MData.Level;
-        LevelList = LevelListss[lev].CreateBuildingList;
+        int level = GameManager.Instance.MData.Level;
+        LevelList = LevelListss[level].CreateBuildingList;
 
         if (LevelList.Count > 0)
         {
-            for (int b = 0; b < LevelList.Count; b++)
+            for (int i = 0; i < LevelList.Count; i++)
             {
-                 int IDnum = LevelList[b];
+                 int id = LevelList[i];
                 // Same pattern as Grow_Product, using the building table and the Unlock_Factory
                 // template.
-                Unlock_Factory.transform.GetChild(0).GetComponent<Text>().text = BuildingDatas[IDnum].BuildingName;
+                Unlock_Factory.transform.GetChild(0).GetComponent<Text>().text = BuildingDatas[id].BuildingName;
                 Unlock_Factory.transform.GetChild(0).GetComponent<Text>().color = Color.black;
 
-                Debug.Log(IDnum);
-                BuildingData data = ExcelDataManager.Instance.mBuildingDataSerialize.GetBuildingDataData(IDnum);
+                Debug.Log(id);
+                BuildingData data = ExcelDataManager.Instance.mBuildingDataSerialize.GetBuildingDataData(id);
                 ResourceMgr.Instance.LoadSprite(data.SpriteEnableResourceID, (Sprite sp) =>
                 {
                     var icon = Instantiate(Unlock_Factory, GrowNode).gameObject.transform.GetComponent<Image>();

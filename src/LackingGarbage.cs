@@ -29,13 +29,13 @@ public class LackingGarbage : MonoBehaviour {
 	
 	}
 
-    public void LackingG(int i)
+    public void LackingG(int garbageCanId)
     {
-        Debug.Log("yanse:" + i);
+        Debug.Log("yanse:" + garbageCanId);
         string assetName = "";
         // Index and asset number do not line up in order: 0 gives 02, 1 gives 03, 2 gives 01 and 3
         // gives 04, and other values match no case.
-        switch (i)
+        switch (garbageCanId)
         {
             case 0:
                 assetName = "LaJiTong-02";

@@ -183,9 +183,9 @@ public class MarkerGongNeng : MonoBehaviour
             }
             else
             {
-                int num = MarkerGongNeng.Rand(new int[] { 30, 70 }, 100);
-                Debug.Log("num:" + num);
-                Ran_Btn[num].gameObject.SetActive(true);
+                int btnIndex = MarkerGongNeng.Rand(new int[] { 30, 70 }, 100);
+                Debug.Log("num:" + btnIndex);
+                Ran_Btn[btnIndex].gameObject.SetActive(true);
             }
         }
     }

@@ -107,9 +107,9 @@ public class MarketPanel : BaseView
         AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         if (PlayerPrefs.GetInt("F5Num") > 0)
         {
-            int num = PlayerPrefs.GetInt("F5Num");
-            num = num - 1;
-            PlayerPrefs.SetInt("F5Num", num);
+            int refreshCount = PlayerPrefs.GetInt("F5Num");
+            refreshCount = refreshCount - 1;
+            PlayerPrefs.SetInt("F5Num", refreshCount);
             Refresh();
             
         }
@@ -177,10 +177,10 @@ public class MarketPanel : BaseView
             if (GameManager.Instance.MData.AllGarbage >= GameManager.Instance.MData.GetBackpackMax() * 0.5 && YouHai>GameManager.Instance.MData.AllGarbage*0.5)
             {
                 Debug.Log("有害垃圾大于50%");
-                int num = Random.Range(0, 6);//随机生成一个有害垃圾预制体
+                int youHaiIndex = Random.Range(0, 6);//随机生成一个有害垃圾预制体
                 for (int i = 0; i < 6; i++)
                 {
-                    if (num == i)
+                    if (youHaiIndex == i)
                     {
                         GameObject go_YouHai = Instantiate(YouHai_shilihua, transform.position, Quaternion.identity);
                         go_YouHai.transform.parent = weizhi.transform;

@@ -147,8 +147,8 @@ public class ProductItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             return;
         }
 
-        GeneraSeat gs = eventData.pointerEnter.GetComponent<GeneraSeat>();
-        if (gs != null && gs.CheckSeatEmpty())
+        GeneraSeat seat = eventData.pointerEnter.GetComponent<GeneraSeat>();
+        if (seat != null && seat.CheckSeatEmpty())
         {
             //判断垃圾原料够不够
             if (!GameManager.Instance.CheckGarbageEnough(mProduct.GarbageCanId, mProduct.ProductCost))
@@ -159,7 +159,7 @@ public class ProductItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
                 LackingGarbage.instance.show();
                 return;
             }
-            GenrateAction?.Invoke(mProduct.Id, gs, null);
+            GenrateAction?.Invoke(mProduct.Id, seat, null);
 
         }
 
