@@ -289,8 +289,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[0] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -308,8 +307,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[1] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -327,8 +325,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[2] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -346,8 +343,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[3] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -386,8 +382,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[0] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -405,8 +400,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[1] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -424,8 +418,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[2] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -443,8 +436,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 100 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[3] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -475,8 +467,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[0] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -493,8 +484,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[1] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -511,8 +501,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[2] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -529,8 +518,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[3] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -561,8 +549,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[0] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -579,8 +566,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[1] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -597,8 +583,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[2] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -615,8 +600,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 300 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[3] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -655,8 +639,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[0] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -674,8 +657,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[1] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -693,8 +675,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[2] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -712,8 +693,7 @@ public class EverydayPanel : BaseView
             Xmultiple = 500 / canValue;
             if ((GameManager.Instance.MData.GetBackpackMax() - GameManager.Instance.MData.AllGarbage) > Xmultiple)
             {
-                GarbageData reward = null;
-                reward = new GarbageData();
+                GarbageData reward = new GarbageData();
                 reward.GarbageList[3] += Xmultiple;
                 GameManager.Instance.AddGarbageData(reward);
             }
@@ -803,22 +783,20 @@ public class EverydayPanel : BaseView
     /// <summary>
     /// 奖品抛物线
     /// </summary>
-    public void DoAnimation(Vector3 v3)
+    public void DoAnimation(Vector3 target)
     {
         Prize_image.transform.localScale = Vector3.one;
         List<Vector3> list = new List<Vector3>();
         //make sure the path always has 3 points (it's equally spaced throughout)
         list.Add(Prize_image.transform.position);
         list.Add(UIMgr.Instance.transform.position);//这个位置是抛物线的拐点
-        list.Add(v3); //这个位置是抛物线的终点
+        list.Add(target); //这个位置是抛物线的终点
         BombParticle.CreateBombParticle(transform, Color.yellow);//生成爆炸粒子特效
         
         Prize_image.transform.DOPath(Util.DoMoveBezierPath(list, 10).ToArray(), 1, PathType.Linear);
 
         Prize_image.transform.DOScale(Vector3.zero, 1).onComplete = () =>
         {
-            GarbageData reward = null;
-            reward = new GarbageData();
             BombParticle.CreateBombParticle(transform, Color.blue);//生成爆炸粒子特效
             Prize_image.transform.position = list[0];
         };
