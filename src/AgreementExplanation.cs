@@ -43,40 +43,40 @@ public class AgreementExplanation : MonoBehaviour
     }
    public  void X()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Toggle_Agreement.isOn = true;
         Image_XieYi.gameObject.SetActive(false);
     }
     //用户
     public void User()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         User_image_Text.gameObject.SetActive(true);
     }
     //隐私
     public void Privacy()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Privacy_image_Text.gameObject.SetActive(true);
     }
     public void Certification()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Certification_image_Text.gameObject.SetActive(true);
     }
     public void User_X()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         User_image_Text.gameObject.SetActive(false);
     }
     public void Privacy_X()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Privacy_image_Text.gameObject.SetActive(false);
     }
     public void Certification_X()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         Certification_image_Text.gameObject.SetActive(false);
     }
 }

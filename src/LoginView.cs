@@ -81,7 +81,7 @@ public class LoginView : BaseView
 
     private void OnClickBtnStart()
     {
-        AudioManager.Instance.PlayAudio(5);
+        AudioManager.Instance.PlayAudio((int)AudioType.ButtonAudio);
         if (!Toggle_Agreement.isOn)
         {
             EventManager.Broadcast(EventType.ShowTextContent, "请先同意用户服务和隐私政策！");
