@@ -59,14 +59,14 @@ public class PlayerPrefsManager
     {
         string dataStr = GetString(GarbageDataKey, "");
         // A null result is treated as having no save, and a new game is built.
-        GarbageData temp = JsonUtility.FromJson<GarbageData>(dataStr);
-        if (temp == null)
+        GarbageData data = JsonUtility.FromJson<GarbageData>(dataStr);
+        if (data == null)
         {
-            temp = new GarbageData();
-            for (int i = 0; i < temp.GarbageList.Length; i++)
+            data = new GarbageData();
+            for (int i = 0; i < data.GarbageList.Length; i++)
             {
                 // Every garbage slot starts with 3.
-                temp.GarbageList[i] = 3;
+                data.GarbageList[i] = 3;
             }
             // The defaults load asynchronously and fill this same object later, so the returned
             // object may not have them yet. The save is written only after both lists arrive,
@@ -75,16 +75,16 @@ public class PlayerPrefsManager
             {
                 Debug.Log("DefaultBuildingPosDataList:" + asset.text);
                 DefaultBuildingPosDataList list = JsonUtility.FromJson<DefaultBuildingPosDataList>(asset.text);
-                temp.BuildingPosDatas.AddRange(list.list);
-                ResourceMgr.Instance.Load("DefaultRoadDataList", (TextAsset asset1) =>
+                data.BuildingPosDatas.AddRange(list.list);
+                ResourceMgr.Instance.Load("DefaultRoadDataList", (TextAsset roadAsset) =>
                 {
-                    Debug.Log("DefaultRoadDataList:" + asset1.text);
-                    DefaultRoadDataList roadList = JsonUtility.FromJson<DefaultRoadDataList>(asset1.text);
-                    temp.AddRoads(roadList.list);
+                    Debug.Log("DefaultRoadDataList:" + roadAsset.text);
+                    DefaultRoadDataList roadList = JsonUtility.FromJson<DefaultRoadDataList>(roadAsset.text);
+                    data.AddRoads(roadList.list);
                 });
             });
         }    
-        return temp;
+        return data;
     }
 
     /// <summary>
@@ -94,42 +94,42 @@ public class PlayerPrefsManager
     public static void SetGarbageData(GarbageData data)
     {
         // Writes every serializable field; RoadDataDic, a dictionary, is not included.
-        string str = JsonUtility.ToJson(data);
-        SetString(GarbageDataKey, str);
+        string json = JsonUtility.ToJson(data);
+        SetString(GarbageDataKey, json);
     }
 
     #region PlayerPrefs
-    public static int GetInt(string str, int defaultValue = 0)
+    public static int GetInt(string key, int defaultValue = 0)
     {
-        return PlayerPrefs.GetInt(str, defaultValue);
+        return PlayerPrefs.GetInt(key, defaultValue);
     }
 
-    public static string GetString(string str, string defaultValue = "")
+    public static string GetString(string key, string defaultValue = "")
     {
-        return PlayerPrefs.GetString(str, defaultValue);
+        return PlayerPrefs.GetString(key, defaultValue);
     }
 
-    public static float GetFloat(string str, float defaultValue = 0f)
+    public static float GetFloat(string key, float defaultValue = 0f)
     {
-        return PlayerPrefs.GetFloat(str, defaultValue);
+        return PlayerPrefs.GetFloat(key, defaultValue);
     }
 
     /// <summary>
-    /// In the setters the second argument, despite its name, is the value stored.
+    /// In the setters the second argument is the value stored.
     /// </summary>
-    public static void SetInt(string str, int defaultValue = 0)
+    public static void SetInt(string key, int value = 0)
     {
-        PlayerPrefs.SetInt(str, defaultValue);
+        PlayerPrefs.SetInt(key, value);
     }
 
-    public static void SetString(string str, string defaultValue = "")
+    public static void SetString(string key, string value = "")
     {
-        PlayerPrefs.SetString(str, defaultValue);
+        PlayerPrefs.SetString(key, value);
     }
 
-    public static void SetFloat(string str, float defaultValue = 0f)
+    public static void SetFloat(string key, float value = 0f)
     {
-        PlayerPrefs.SetFloat(str, defaultValue);
+        PlayerPrefs.SetFloat(key, value);
     }
 
     public static  void DeleteAll()
@@ -137,9 +137,9 @@ public class PlayerPrefsManager
         PlayerPrefs.DeleteAll();
     }
 
-    public static void DeleteKey(string str)
+    public static void DeleteKey(string key)
     {
-        PlayerPrefs.DeleteKey(str);
+        PlayerPrefs.DeleteKey(key);
     }
 
     #endregion
