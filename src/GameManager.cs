@@ -128,27 +128,27 @@ public class GameManager : MonoBehaviour
     public int CheckLastLogIn()
     {
         Debug.Log("上次登录日期：" + PlayerPrefs.GetString("LastLogIn"));
-        string LastTime = PlayerPrefs.GetString("LastLogIn", "");
+        string lastLogIn = PlayerPrefs.GetString("LastLogIn", "");
         // Returns -1 when no previous login is stored.
-        if (LastTime.CompareTo("") == 0)
+        if (lastLogIn.CompareTo("") == 0)
         {
             return -1;
         }
         // The string is parsed as four year digits, two month digits, then the day.
-        int Year = int.Parse(LastTime.Remove(4));
-        int Month = int.Parse(LastTime.Remove(0, 4).Remove(2));
-        int Day = int.Parse(LastTime.Remove(0, 6));
-        System.DateTime time = new System.DateTime(Year, Month, Day);
+        int Year = int.Parse(lastLogIn.Remove(4));
+        int Month = int.Parse(lastLogIn.Remove(0, 4).Remove(2));
+        int Day = int.Parse(lastLogIn.Remove(0, 6));
+        System.DateTime lastDay = new System.DateTime(Year, Month, Day);
         System.DateTime curTime = System.DateTime.Now;
         // Days counts whole days from midnight of the stored day to now. For example, 30 hours
         // gives 1 and returns 1, while 50 hours gives 2 and returns -1. A future stored day gives
         // a negative value and also returns -1.
-        int Today = (curTime - time).Days;
-        if (Today == 1)
+        int daysPassed = (curTime - lastDay).Days;
+        if (daysPassed == 1)
         {
             return 1;
         }
-        else if (Today == 0)
+        else if (daysPassed == 0)
         {
             return 0;
         }
