@@ -28,10 +28,10 @@ public static class Util
     /// </summary>
     public static Vector3 WorldPostion2UI(Vector3 pos)
     {
-        var _Object = pos;
-        Vector3 temp = Camera.main.WorldToScreenPoint(pos);
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(UIMgr.Instance.GetComponent<RectTransform>(), temp, UIMgr.Instance.UICamera, out _Object);
-        return _Object;
+        var uiPos = pos;
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(pos);
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(UIMgr.Instance.GetComponent<RectTransform>(), screenPos, UIMgr.Instance.UICamera, out uiPos);
+        return uiPos;
     }
 
 
@@ -330,8 +330,7 @@ public static class Util
         string[] strs = str.Split('|');
         foreach (var item in strs)
         {
-            int result = int.Parse(item);
-            cache.Add(result);
+            cache.Add(int.Parse(item));
         }
         return cache;
     }
@@ -345,12 +344,12 @@ public static class Util
     {
         // "1;0;2.5" gives (1, 0, 2.5); any part count other than three logs the string and returns
         // Vector3.zero.
-        string[] t = str.Split(';');
+        string[] parts = str.Split(';');
 
         Vector3 v3 = Vector3.zero;
-        if (t.Length == 3)
+        if (parts.Length == 3)
         {
-            v3 = new Vector3(float.Parse(t[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(t[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(t[2], System.Globalization.CultureInfo.InvariantCulture));
+            v3 = new Vector3(float.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
         }
         else
         {
@@ -371,8 +370,7 @@ public static class Util
         string[] strs = str.Split('|');
         for (int i = 0; i < strs.Length; i++)
         {
-            Vector3 temp = Str2V3(strs[i]);
-            cache.Add(temp);
+            cache.Add(Str2V3(strs[i]));
         }
         return cache;    
     }
@@ -413,7 +411,7 @@ public static class Util
         float rad = 57.295776f;//用于弧度到角度的转换
         float DownAngleLimit = 1f; ; //用户限制下斜角度
 
-        bool isFR = false;
+        bool isSloped = false;
 
         var bounds = BoxCollider.bounds;   //配合射线检测的减一，防止发射线从边缘穿过
         Vector3 v3FR, v3FL, v3RR, v3RL, v3RC, v3LC, v3FC, v3BC;
@@ -490,15 +488,15 @@ public static class Util
             angle7 > DownAngleLimit ||
             angle8 > DownAngleLimit)
         {
-            isFR = true;//下斜角度改变就返回一个true
+            isSloped = true;//下斜角度改变就返回一个true
         }
         else
         {
-            isFR = false;//下斜角度不变就返回一个false
+            isSloped = false;//下斜角度不变就返回一个false
         }
 
 
-        return isFR;
+        return isSloped;
     }
 
 }
