@@ -29,14 +29,14 @@ public class BombParticle : MonoBehaviour
     public static void CreateBombParticle(Transform transform,Color color)
     {
         
-         ResourceMgr.Instance.Load<UnityEngine.Object>("ParticleSystem/BombParticle",delegate(UnityEngine.Object e)
+         ResourceMgr.Instance.Load<UnityEngine.Object>("ParticleSystem/BombParticle",delegate(UnityEngine.Object prefab)
          {
-             GameObject obj = GameObject.Instantiate(e) as GameObject;
+             GameObject go = GameObject.Instantiate(prefab) as GameObject;
              // The position is read when the load completes, so the first, uncached burst may
              // appear where the transform has moved by then.
-             obj.transform.position = transform.position;
-             obj.transform.position -= new Vector3(0,0,1);
-             obj.GetComponent<BombParticle>().Init(color);
+             go.transform.position = transform.position;
+             go.transform.position -= new Vector3(0,0,1);
+             go.GetComponent<BombParticle>().Init(color);
          });
     }
 }

@@ -17,8 +17,7 @@ public class ColorShine : MonoBehaviour
         // Renderer.material returns this renderer's own instance, so the fade does not affect
         // other objects that share the material.
         Material = GetComponent<MeshRenderer>().material;
-        Color color = new Color(1, 0.9215686f, 0.01568628f, 0.7f);
-        Material.color = color;//初始化颜色
+        Material.color = new Color(1, 0.9215686f, 0.01568628f, 0.7f);//初始化颜色
         Material.DOFade(0.2f, 0.5f).SetLoops(-1, LoopType.Yoyo);
     }
 

@@ -67,9 +67,9 @@ public class LoginView : BaseView
         LoadSlider.gameObject.SetActive(false);
         BtnStart.gameObject.SetActive(false);
     }
-    private void OnToggleClick(bool flag)
+    private void OnToggleClick(bool isOn)
     {
-        if (flag)
+        if (isOn)
         {
             PlayerPrefsManager.SetInt("Toggle_Agreement", 1);
         }

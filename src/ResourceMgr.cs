@@ -109,10 +109,10 @@ public class ResourceMgr : MonoBehaviour
         }
 
 
-        var data = Addressables.LoadAssetAsync<T>(path);
-        data.Completed += e =>
+        var handle = Addressables.LoadAssetAsync<T>(path);
+        handle.Completed += e =>
         {
-            if (data.Status != UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationStatus.Succeeded)
+            if (handle.Status != UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationStatus.Succeeded)
             {
                 // Resources.Load is the fallback when Addressables fails. If both fail, action is
                 // still called, with null.
@@ -124,7 +124,7 @@ public class ResourceMgr : MonoBehaviour
             }
             else
             {
-                prefab = data.Result;
+                prefab = handle.Result;
             }
 
             // Two requests for the same path made before either finishes will both load. This

@@ -67,9 +67,9 @@ public class UIMgr : MonoBehaviour
 
     private void CameraYAxisTypeChange(object obj)
     {
-        if (obj is YAxisType e)
+        if (obj is YAxisType axisType)
         {
-            switch (e)
+            switch (axisType)
             {
                 case YAxisType.Middle:
                     break;
@@ -209,8 +209,8 @@ public class UIMgr : MonoBehaviour
 
     private void CreateUI(UIType uiType, OpenUIMsgType msg, object param, Action enterAction)
     {
-        string pathh = UIPath + ( uiType.ToString());
-        ResourceMgr.Instance.Load<Object>(pathh, (o) =>
+        string path = UIPath + uiType.ToString();
+        ResourceMgr.Instance.Load<Object>(path, (o) =>
         {
             var go = Instantiate(o) as GameObject;
             go.transform.parent = UiLevelTransforms[curUIData.UILevel - 1];
