@@ -89,7 +89,7 @@ public class BtnAddProductItem: MonoBehaviour
 
         transform.DOScale( Vector3.one, 0.3f);
 
-        _productData = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(_generateProduceData.ProduceID);
+        _productData = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(_generateProduceData.ProduceID);
         UpdateUIPos(null);
         ResourceMgr.Instance.LoadSprite(_productData.SpriteEnableResourceID, sprite =>
         {

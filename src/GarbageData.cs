@@ -540,7 +540,7 @@ public class GenerateProduceData
         // Once BFinish is true, the method returns at once, so the table and clock are not read
         // again.
         if(BFinish) return BFinish;
-        PriroNex.ProductData pd = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(ProduceID);
+        PriroNex.ProductData pd = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(ProduceID);
         if(DateTime.TryParse(CreateTime,out DateTime dt)){
             // Example: TimeRequired 60 with CreateTime 45 s ago leaves 15, so not finished; 70 s
             // ago gives -10, so finished. A CreateTime that DateTime.TryParse cannot read in the

@@ -14,7 +14,7 @@ public class GeneratItem : MonoBehaviour
     public void Init(GenerateProduceData data)
     {
         _mGenerateProduceData = data;
-        mProductData = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(data.ProduceID);
+        mProductData = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(data.ProduceID);
         ResourceMgr.Instance.LoadSprite(mProductData.SpriteEnableResourceID, (sprite) =>
          {
              ImageItem.sprite = sprite;

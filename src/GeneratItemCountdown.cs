@@ -15,7 +15,7 @@ public class GeneratItemCountdown : MonoBehaviour
     public void Init(Transform transform, GenerateProduceData data)
     {
         mGenerateProduceData = data;
-        mProductData = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(data.ProduceID);
+        mProductData = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(data.ProduceID);
         ResourceMgr.Instance.LoadSprite(mProductData.SpriteEnableResourceID,sprite =>
          {
              ItemImage.sprite = sprite;

@@ -186,7 +186,7 @@ public class GeneratingPanel : BaseView
         }
         if (seat)
         {
-            ProductData data = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(productID);
+            ProductData data = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(productID);
             
             GameManager.Instance.ConsumGarbage(data.GarbageCanId, data.ProductCost);
             GenerateProduceData createData = new GenerateProduceData();

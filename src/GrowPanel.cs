@@ -138,7 +138,7 @@ public class GrowPanel : BaseView
                 Unlock.transform.GetChild(0).GetComponent<Text>().text = ProductS[id].ProductName;
                 Unlock.transform.GetChild(0).GetComponent<Text>().color = Color.black;
                 Debug.Log(id);
-                ProductData data = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(id);
+                ProductData data = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(id);
                 // The clone is made in the load callback and copies Unlock as it is at that
                 // moment, so each icon appears only once its sprite has loaded.
                 ResourceMgr.Instance.LoadSprite(data.SpriteEnableResourceID, (Sprite sp) =>

@@ -90,7 +90,7 @@ public class LevelPanel : BaseView
                 int id = LevelList[i];
                 JieSuo1.transform.GetChild(0).GetComponent<Text>().text = mProduct[id].ProductName;
                 Debug.Log(id);
-                ProductData productData = ExcelDataManager.Instance.mProductDataSerialize.GetProductlistData(id);
+                ProductData productData = ExcelDataManager.Instance.mProductDataSerialize.GetProductDataData(id);
                 ResourceMgr.Instance.LoadSprite(productData.SpriteEnableResourceID, sprite =>
                 {
                     Instantiate(JieSuo1, Imagetransform).GetComponent<Image>().sprite = sprite;

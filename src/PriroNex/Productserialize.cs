@@ -28,7 +28,7 @@ namespace PriroNex
 		public Dictionary<int,ProductData> DicProductDatas = new Dictionary<int, ProductData>();
 		public List<ProductData> mProductDatas = new List<ProductData>();
 
-		public ProductData GetProductlistData(int id)
+		public ProductData GetProductDataData(int id)
 		{
 			ProductData productData = null;
 			DicProductDatas.TryGetValue(id, out productData);
