@@ -1,6 +1,6 @@
 /*
  * Named ids of rows of the audio table, handed to AudioManager.PlayAudio as numbers: 5 the button
- * click, the same id the other buttons pass as a plain 5, and 6 the coin sound. It stands in the
+ * click and 6 the coin sound. It stands in the
  * global namespace, where it wins over UnityEngine's own AudioType.
  */
 public enum AudioType
